@@ -1,0 +1,8 @@
+namespace NorleZo.SecureTower.PriteTec.FGIPAddressControl
+{
+    public enum Selection
+    {
+        None,
+        All
+    }
+}

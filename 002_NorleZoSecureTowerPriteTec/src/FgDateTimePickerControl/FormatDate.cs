@@ -1,0 +1,9 @@
+namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
+{
+    public enum FormatDate
+    {
+        Long,
+        Short,
+        Custom
+    }
+}

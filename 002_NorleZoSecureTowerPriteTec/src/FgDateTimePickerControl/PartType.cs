@@ -1,0 +1,9 @@
+namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
+{
+    public enum PartType
+    {
+        Day,
+        Month,
+        Year
+    }
+}

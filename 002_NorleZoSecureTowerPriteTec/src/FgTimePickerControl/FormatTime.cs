@@ -1,0 +1,8 @@
+namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
+{
+    public enum FormatTime
+    {
+        Short,
+        Long
+    }
+}

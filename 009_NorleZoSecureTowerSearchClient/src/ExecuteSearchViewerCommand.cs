@@ -1,0 +1,27 @@
+using System.Windows;
+using NorleZo.SecureTower.ViewerPluginInterface;
+
+namespace NorleZo.SecureTower.SearchClient
+{
+    public class ExecuteSearchViewerCommand : IViewerCommand
+    {
+        #region Implementation of IViewerCommand
+
+        public string ID
+        {
+            get { return ViewerCommands.ExecuteSearch; }
+        }
+
+        public void Execute(object sender, object param)
+        {
+            if (onExecuteEvent == null)
+                return;
+
+            onExecuteEvent(sender, param);
+        }
+
+        public event ExecuteEventHandler onExecuteEvent;
+
+        #endregion
+    }
+}

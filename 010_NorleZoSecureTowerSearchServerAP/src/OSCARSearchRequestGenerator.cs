@@ -1,0 +1,243 @@
+using System;
+using System.Collections.Generic;
+
+namespace NorleZo.SecureTower.SearchServerAPI
+{
+    /// <summary>
+    /// Builds the restriction tree for OSCAR instant-messenger conversations, filtered by user ID,
+    /// peer ID or client IP depending on Type.
+    /// </summary>
+    public class OSCARSearchRequestGenerator : SearchRequestGenerator
+    {
+        public string LocalUserUIN { get; set; }
+        public string LocaUserIPAddress { get; set; }
+        public string RemoteUserUIN { get; set; }
+        public SearchRequestType Type { get; set; }
+
+        /// <summary>
+        /// Rebuilds the tree on every read, so property changes made before reading are always
+        /// reflected; each read also replaces Processor.RequestRestrictionsTree.
+        /// </summary>
+        public override string RestrictionsString
+        {
+            get
+            {
+                GenerateRestrictionsRequest();
+
+                return base.RestrictionsString;
+            }
+        }
+
+
+        /// <summary>
+        /// Every branch ANDs the user filter with typeRestrictions, so only documents whose
+        /// protocol is OSCAR and whose MIME type is text/oscar can match.
+        /// </summary>
+        private void GenerateRestrictionsRequest()
+        {
+            IRequestRestrictionOperationTextSearch typeOscar = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
+            typeOscar.FieldName = "ProtocolName";
+            typeOscar.Strings = new List<string>
+			    {
+				    "OSCAR"
+			    };
+
+            IRequestRestrictionOperationTextSearch mimetext = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
+            mimetext.FieldName = "MimeType";
+            mimetext.Strings = new List<string>
+			    {
+				    "text/oscar"
+			    };
+
+            
+            IRequestRestrictionBinary typeRestrictions = RequestRestrictionsProcessor.Create_AND_RequestRestriction();
+            typeRestrictions.Operand1 = typeOscar;
+            typeRestrictions.Operand2 = mimetext;
+            
+
+            // A Type value outside the three cases leaves Processor.RequestRestrictionsTree as it
+            // was.
+            switch (Type)
+            {
+                // Shape: ((local_user-or-IP AND remote peer) OR (LocalUserUIN as remote_user AND
+                // RemoteUserUIN as local_user)) AND type. This matches the conversation in either
+                // direction.
+                case SearchRequestType.BothUsers:
+                    {
+                        IRequestRestrictionOperationTextSearch localUserIMRestriction = null;
+                        IRequestRestrictionOperationTextSearch remoteUserIMRestriction = null;
+                        // Compared with String.Empty only, so a null ID still builds a restriction
+                        // holding a null string. When the ID is empty, both operands stay null and
+                        // the binary nodes built below get null operands.
+                        if (LocalUserUIN != String.Empty)
+                        {
+                            localUserIMRestriction = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
+                            localUserIMRestriction.FieldName = "local_user";
+                            localUserIMRestriction.Strings = new List<String>()
+							    {
+								    LocalUserUIN
+							    };
+
+                            // The same local ID is searched in remote_user as well, so it can be
+                            // used for the reversed direction in bin122.
+                            remoteUserIMRestriction = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
+                            remoteUserIMRestriction.FieldName = "remote_user";
+                            remoteUserIMRestriction.Strings = new List<String>()
+							    {
+								    LocalUserUIN
+							    };
+                        }
+
+                        IRequestRestrictionOperationIPAddressSearch ipLocalSearch = null;
+                        if (LocaUserIPAddress != String.Empty)
+                        {
+                            ipLocalSearch = RequestRestrictionsProcessor.Create_IPAddressSearch_RequestRestriction();
+                            ipLocalSearch.FieldName = "local_ip";
+                            ipLocalSearch.IPAddress1 = LocaUserIPAddress;
+                        }
+
+
+                        // Either operand may be null here when the matching input is empty; the
+                        // tree consumer has to handle null operands.
+                        IRequestRestrictionBinary binLocalRestrictions = RequestRestrictionsProcessor.Create_OR_RequestRestriction();
+                        binLocalRestrictions.Operand1 = localUserIMRestriction;
+                        binLocalRestrictions.Operand2 = ipLocalSearch;
+
+                        IRequestRestrictionOperationTextSearch localUserIMRestrictionR = null;
+                        IRequestRestrictionOperationTextSearch remoteUserIMRestrictionR = null;
+                        if (RemoteUserUIN != String.Empty)
+                        {
+                            // The variable names are swapped relative to their fields: the ...R
+                            // variable named local holds remote_user and the one named remote
+                            // holds local_user. The pairing in bin111 and bin122 depends on
+                            // exactly this.
+                            localUserIMRestrictionR = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
+                            localUserIMRestrictionR.FieldName = "remote_user";
+                            localUserIMRestrictionR.Strings = new List<String>()
+						    {
+							    RemoteUserUIN
+						    };
+
+                            remoteUserIMRestrictionR = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
+                            remoteUserIMRestrictionR.FieldName = "local_user";
+                            remoteUserIMRestrictionR.Strings = new List<String>()
+						    {
+							    RemoteUserUIN
+						    };
+                        }
+
+                        IRequestRestrictionBinary bin111 = RequestRestrictionsProcessor.Create_AND_RequestRestriction();
+                        bin111.Operand1 = binLocalRestrictions;
+                        bin111.Operand2 = localUserIMRestrictionR;
+
+                        IRequestRestrictionBinary bin122 = RequestRestrictionsProcessor.Create_AND_RequestRestriction();
+                        bin122.Operand1 = remoteUserIMRestriction;
+                        bin122.Operand2 = remoteUserIMRestrictionR;
+
+                        IRequestRestrictionBinary bin11 = RequestRestrictionsProcessor.Create_OR_RequestRestriction();
+                        bin11.Operand1 = bin111;
+                        bin11.Operand2 = bin122;
+
+                        IRequestRestrictionBinary bin1 = RequestRestrictionsProcessor.Create_AND_RequestRestriction();
+                        bin1.Operand1 = bin11;
+                        bin1.Operand2 = typeRestrictions;
+
+                        Processor.RequestRestrictionsTree = bin1;
+                        break;
+                    }
+
+                // Matches the local ID on either side of the conversation, ORed with the client
+                // IP. Whichever input is empty is left out.
+                case SearchRequestType.LocalUser:
+                    {
+                        IRequestRestrictionBinary userRestrictions = null;
+                        if (LocalUserUIN != String.Empty)
+                        {
+                            IRequestRestrictionOperationTextSearch localUserIMRestriction = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
+                            localUserIMRestriction.FieldName = "local_user";
+                            localUserIMRestriction.Strings = new List<String>()
+						    {
+							    LocalUserUIN
+						    };
+
+                            IRequestRestrictionOperationTextSearch remoteUserIMRestriction = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
+                            remoteUserIMRestriction.FieldName = "remote_user";
+                            remoteUserIMRestriction.Strings = new List<String>()
+						    {
+							    LocalUserUIN
+						    };
+
+                            userRestrictions = RequestRestrictionsProcessor.Create_OR_RequestRestriction();
+                            userRestrictions.Operand1 = localUserIMRestriction;
+                            userRestrictions.Operand2 = remoteUserIMRestriction;
+                        }
+
+                        if (LocaUserIPAddress != String.Empty)
+                        {
+                            IRequestRestrictionOperationIPAddressSearch ipLocalSearch = RequestRestrictionsProcessor.Create_IPAddressSearch_RequestRestriction();
+                            ipLocalSearch.FieldName = "local_ip";
+                            ipLocalSearch.IPAddress1 = LocaUserIPAddress;
+
+                            // When there is no ID filter, the OR node gets only Operand1, leaving
+                            // Operand2 null. When both inputs are empty, userRestrictions stays
+                            // null and is ANDed as a null operand.
+                            if (userRestrictions == null)
+                            {
+                                userRestrictions = RequestRestrictionsProcessor.Create_OR_RequestRestriction();
+                                userRestrictions.Operand1 = ipLocalSearch;
+                            }
+                            else
+                            {
+                                // Wraps the existing ID OR node so the result is (local_user OR
+                                // remote_user) OR local_ip.
+                                IRequestRestrictionBinary tempBin = userRestrictions;
+                                userRestrictions = RequestRestrictionsProcessor.Create_OR_RequestRestriction();
+                                userRestrictions.Operand1 = tempBin;
+                                userRestrictions.Operand2 = ipLocalSearch;
+                            }
+                        }
+
+                        IRequestRestrictionBinary bin = RequestRestrictionsProcessor.Create_AND_RequestRestriction();
+                        bin.Operand1 = userRestrictions;
+                        bin.Operand2 = typeRestrictions;
+
+                        Processor.RequestRestrictionsTree = bin;
+                        break;
+                    }
+                // Matches the remote ID on either side of the conversation. No IP filter is
+                // applied in this mode.
+                case SearchRequestType.RemoteUser:
+                    {
+                        IRequestRestrictionBinary userRestrictions = null;
+                        if (RemoteUserUIN != String.Empty)
+                        {
+                            IRequestRestrictionOperationTextSearch localUserIMRestriction = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
+                            localUserIMRestriction.FieldName = "local_user";
+                            localUserIMRestriction.Strings = new List<String>()
+						    {
+							    RemoteUserUIN
+						    };
+
+                            IRequestRestrictionOperationTextSearch remoteUserIMRestriction = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
+                            remoteUserIMRestriction.FieldName = "remote_user";
+                            remoteUserIMRestriction.Strings = new List<String>()
+						    {
+							    RemoteUserUIN
+						    };
+
+                            userRestrictions = RequestRestrictionsProcessor.Create_OR_RequestRestriction();
+                            userRestrictions.Operand1 = localUserIMRestriction;
+                            userRestrictions.Operand2 = remoteUserIMRestriction;
+                        }
+
+                        IRequestRestrictionBinary bin = RequestRestrictionsProcessor.Create_AND_RequestRestriction();
+                        bin.Operand1 = userRestrictions;
+                        bin.Operand2 = typeRestrictions;
+
+                        Processor.RequestRestrictionsTree = bin;
+                        break;
+                    }
+            }
+        }
+    }
+}

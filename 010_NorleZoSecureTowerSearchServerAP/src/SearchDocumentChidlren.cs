@@ -1,0 +1,58 @@
+using System;
+using System.Text;
+using System.Xml;
+using NorleZo.SecureTower.CommonInformation.Log;
+
+namespace NorleZo.SecureTower.SearchServerAPI
+{
+    public class SearchDocumentChidlren : ISearchDocumentChildren
+    {
+        readonly int _searchDocumentIndexNumber;
+        readonly XmlNodeList _childs;
+        readonly IntPtr _searchSessionHandle = IntPtr.Zero;
+        readonly IntPtr _documentTreeHandle = IntPtr.Zero;
+        readonly XmlDocument _document = new XmlDocument();
+
+        public SearchDocumentChidlren(IntPtr searchSessionHandle, IntPtr documentTreeHandle, int searchDocumentIndexNumber)
+        {
+            _searchSessionHandle = searchSessionHandle;
+            _documentTreeHandle = documentTreeHandle;
+            _searchDocumentIndexNumber = searchDocumentIndexNumber;
+
+            // An empty or unreadable tree leaves _childs null, and Count then returns 0.
+            int totalLength = External.GetDocumentTreeXML(_documentTreeHandle, null, 0);
+            if (totalLength <= 0) return;
+
+            var currentData = new StringBuilder(totalLength);
+            if(External.GetDocumentTreeXML(_documentTreeHandle, currentData, totalLength) <= 0)
+                return;
+
+            string data = currentData.ToString();
+            _document.XmlResolver = null;
+            _document.LoadXml(data);
+            if (_document.DocumentElement == null) return;
+            // Only the direct children of the root item are listed; deeper descendants are reached
+            // through each child's own Document.
+            _childs = _document.DocumentElement.SelectNodes("Item/Children/Item");
+        }
+
+        public int Count
+        {
+            get
+            {
+                if (_childs != null) return _childs.Count;
+                return 0;
+            }
+        }
+
+        public ISearchDocumentChild Child(int index)
+        {
+            // Child throws if _childs is null or the index is out of range; check Count first.
+            return new SearchDocumentChild(_childs[index], this);
+        }
+
+        public IntPtr SearchSessionHandle { get { return _searchSessionHandle; } }
+        public IntPtr DocumentTreeHandle { get { return _documentTreeHandle; } }
+        public int SearchDocumentIndexNumber { get { return _searchDocumentIndexNumber; } }
+    }
+}
