@@ -3,12 +3,12 @@ using System.Windows.Controls;
 
 namespace NorleZo.SecureTower.UIComponents
 {
-    public class ToolBarFunctions
+    public static class ToolBarFunctions
     {
         /// <summary>
         /// Every item must be a FrameworkElement or the loop cast throws.
         /// </summary>
-        public static void HideOverflowButton(ItemsControl toolbar)
+        public static void HideOverflowButton(this ItemsControl toolbar)
         {
             foreach (FrameworkElement item in toolbar.Items)
             {
