@@ -2,6 +2,21 @@ using System;
 
 namespace NorleZo.SecureTower.SearchServerAPI
 {
+    internal class RequestRestriction : IRequestRestriction
+    {
+        public RequestRestriction(RequestRestrictionType type)
+        {
+            this.Type = type;
+        }
+
+        public RequestRestrictionType Type
+        {
+            get;
+            // Private setter keeps the type fixed after construction.
+            private set;
+        }
+    }
+
     /// <summary>
     /// Filter node with a single child operand.
     /// </summary>

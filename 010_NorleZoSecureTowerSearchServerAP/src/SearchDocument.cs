@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Runtime.InteropServices;
-using NorleZo.SecureTower.CommonInformation.Log;
+using NorleZo.SecureTower.CommonInformation;
 using NorleZo.SecureTower.UIComponents;
 using System.Xml;
 

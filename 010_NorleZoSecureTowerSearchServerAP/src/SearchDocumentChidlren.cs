@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Xml;
-using NorleZo.SecureTower.CommonInformation.Log;
+using NorleZo.SecureTower.CommonInformation;
 
 namespace NorleZo.SecureTower.SearchServerAPI
 {
