@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Linq;
+using NorleZo.SecureTower.CommonInformation;
+using NorleZo.SecureTower.SearchServerAPI;
+using Xunit;
+
+namespace NorleZo.SecureTower.Tests
+{
+    /// <summary>
+    /// Runs the search server API on the stand-in of its native library over an index that the
+    /// test writes: a mail on 1 December with an attachment, an older mail, and a chat.
+    /// </summary>
+    public class SearchServerAPITests : IDisposable
+    {
+        private const string MailPluginID = "8B0C4BC6-66CD-4d6d-A2F4-09B00E22E837";
+        private readonly string _dataFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        private readonly SearchServerAPIClass _searchServer = new SearchServerAPIClass();
+
+        public SearchServerAPITests()
+        {
+            WriteFile("mail/index.txt", "name=Mail\nsource=pop3|" + MailPluginID + "\n");
+            WriteDocument("mail/mail1", "subject=Quarterly figures\nintercept_date=20261201\nintercept_time=100000",
+                "letter.eml", "message/rfc822", "letter.txt", "Here is the quarterly report that you asked for last week");
+            WriteDocument("mail/mail1/att1", "original_name=report.xls", "report.xls", "application/vnd.ms-excel", null, "quarterly report sheet");
+            WriteDocument("mail/mail2", "subject=Old figures\nintercept_date=20261101\nintercept_time=100000",
+                "old.eml", "message/rfc822", null, "the quarterly report of October");
+            WriteDocument("mail/chat1", "subject=Chat\nintercept_date=20261202\nintercept_time=100000",
+                "chat.txt", "text/plain", null, "the report is late");
+            Environment.SetEnvironmentVariable("SECURETOWER_SEARCH_DATA", _dataFolder);
+            _searchServer.Connect("localhost", ProjectCommonInformation.SearchServerDefaultPort);
+        }
+
+        public void Dispose()
+        {
+            _searchServer.Disconnect();
+            Directory.Delete(_dataFolder, true);
+        }
+
+        private void WriteFile(string path, string text)
+        {
+            string fileName = Path.Combine(_dataFolder, path);
+            Directory.CreateDirectory(Path.GetDirectoryName(fileName));
+            File.WriteAllText(fileName, text);
+        }
+
+        private void WriteDocument(string folder, string storedFields, string original, string mimeType, string extracted, string text)
+        {
+            WriteFile(folder + "/" + original, text);
+            string content = "original=" + original + "|" + mimeType + "|utf-8\n";
+            if (extracted != null)
+            {
+                WriteFile(folder + "/" + extracted, text);
+                content += "extracted=" + extracted + "|text/plain|utf-8\n";
+            }
+            WriteFile(folder + "/document.txt", "[stored]\n" + storedFields + "\n[content]\n" + content);
+        }
+
+        [Fact]
+        public void ConnectListsTheIndexesWithTheirDocumentSources()
+        {
+            Assert.True(_searchServer.IsConnected);
+            SearchIndex index = Assert.Single(_searchServer.Indexes);
+            Assert.Equal("mail", index.ID);
+            Assert.Equal(MailPluginID, Assert.Single(index.DocumentSources).PluginID);
+        }
+
+        [Fact]
+        public void SearchWithWordsAndDatesFindsJustTheMatchingDocuments()
+        {
+            var searchRequest = new AdvancedSearchRequestGenerator(_searchServer.Indexes)
+            {
+                SearchInMail = true,
+                QueryString = "quarterly report",
+                FromDate = new DateTime(2026, 12, 1, 0, 0, 0, DateTimeKind.Utc),
+                ToDate = new DateTime(2026, 12, 10, 0, 0, 0, DateTimeKind.Utc)
+            };
+
+            using (SearchSession searchSession = _searchServer.ExecuteSearch(searchRequest))
+            {
+                Assert.True(searchSession.SearchSuccessfull);
+                SearchDocument found = Assert.Single(searchSession.GetDocuments());
+                Assert.Equal("ds://mail1", found.ID);
+                Assert.Equal("Quarterly figures", found.FieldValue("subject"));
+                Assert.Equal(new DateTime(2026, 12, 1, 10, 0, 0, DateTimeKind.Utc), found.InterceptDate.ToUniversalTime());
+                Assert.Contains(ProjectCommonInformation.SynopsisHighlightBegin + "quarterly" + ProjectCommonInformation.SynopsisHighlightEnd, found.Synopsys);
+                Assert.True(found.Open());
+                Assert.True(found.IsHasExtractedContent);
+                Assert.Equal("Here is the quarterly report that you asked for last week", File.ReadAllText(found.FileName(WithContentTypes.Extracted)));
+                Assert.Equal("message/rfc822", found.MimeType(WithContentTypes.Original));
+            }
+        }
+
+        [Fact]
+        public void DocumentOpenedByIDHasItsChildrenAndItsParent()
+        {
+            using (SearchDocument mail = _searchServer.GetDocumentByID("mail", "ds://mail1"))
+            {
+                Assert.False(mail.IsParentExist);
+                Assert.Equal(1, mail.Children.Count);
+                ISearchDocumentChild child = mail.Children.Child(0);
+                Assert.Equal("report.xls", child.Name);
+
+                using (ISearchDocument attachment = child.Document)
+                {
+                    Assert.Equal("ds://mail1/att1", attachment.ID);
+                    Assert.True(attachment.IsParentExist);
+                    Assert.Equal("ds://mail1", attachment.Parent.ID);
+                    Assert.Equal("Quarterly figures", attachment.Parent.FieldValue("subject"));
+                }
+            }
+        }
+
+        [Fact]
+        public void AnUnknownDocumentIDGivesNull()
+        {
+            Assert.Null(_searchServer.GetDocumentByID("mail", "ds://nothing"));
+        }
+
+        [Fact]
+        public void DocumentsOfAlertsAreFoundAgainByTheirSerializedData()
+        {
+            var searchRequest = new AdvancedSearchRequestGenerator(_searchServer.Indexes) { SearchInMail = true, QueryString = "late" };
+            byte[] serializedData;
+            using (SearchSession searchSession = _searchServer.ExecuteSearch(searchRequest))
+            {
+                serializedData = searchSession.GetDocuments().Single().GetSerializedData();
+            }
+
+            using (SearchSession alertsSession = _searchServer.CreateSearchSession(new[] { "mail" }.ToList()))
+            {
+                alertsSession.AddDocumentToSearchSession(serializedData);
+                Assert.Equal("ds://chat1", alertsSession.GetDocuments().Single().ID);
+            }
+        }
+
+        [Fact]
+        public void ConnectingToAnotherMachineThrows()
+        {
+            var searchServer = new SearchServerAPIClass();
+            Assert.Throws<ApplicationException>(() => searchServer.Connect("search-server.example", ProjectCommonInformation.SearchServerDefaultPort));
+            Assert.False(searchServer.IsConnected);
+        }
+    }
+}
