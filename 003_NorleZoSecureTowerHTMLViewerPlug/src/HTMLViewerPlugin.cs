@@ -92,8 +92,8 @@ namespace NorleZo.SecureTower.HTMLViewerPlugin
         private void ViewDocument()
         {
             var file = _document.IsHasExtractedContent
-                       ? _document.FileName(WithContentTypes.ExtractedContent)
-                       : _document.FileName();
+                       ? _document.FileName(WithContentTypes.Extracted)
+                       : _document.FileName(WithContentTypes.Original);
 
             _isCharsetPresent = false;
 
@@ -139,8 +139,8 @@ namespace NorleZo.SecureTower.HTMLViewerPlugin
 
             propChar.SetValue(htmlViewer.Document,
                               _document.IsHasExtractedContent
-                                  ? _document.Charset(WithContentTypes.ExtractedContent)
-                                  : _document.Charset(),
+                                  ? _document.Charset(WithContentTypes.Extracted)
+                                  : _document.Charset(WithContentTypes.Original),
                               null);
 
             htmlViewer.Refresh();

@@ -181,8 +181,8 @@ namespace NorleZo.SecureTower.ImageViewerPlugin
             // The extracted content file is shown when the document has one.
             Image = new BitmapImage(
                 new Uri(_document.IsHasExtractedContent
-                    ? _document.FileName(WithContentTypes.AlwaysWithContent)
-                            : _document.FileName(WithContentTypes.NoEmbeddedContent)));
+                    ? _document.FileName(WithContentTypes.Extracted)
+                            : _document.FileName(WithContentTypes.Original)));
 
             IsRealSize = false;
         }

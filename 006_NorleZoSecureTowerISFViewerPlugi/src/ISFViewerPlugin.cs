@@ -89,7 +89,7 @@ namespace NorleZo.SecureTower.ISFViewerPlugin
         {
             // Prefer the file with extracted content when the document has one; otherwise use the
             // file without content.
-            var fileName = _document.IsHasExtractedContent ? _document.FileName(WithContentTypes.WithExtractedContent) : _document.FileName(WithContentTypes.WithoutContent);
+            var fileName = _document.IsHasExtractedContent ? _document.FileName(WithContentTypes.Extracted) : _document.FileName(WithContentTypes.Original);
 
             var objCSIntegerDisp = new ISFToPNG();
 

@@ -73,7 +73,7 @@ namespace NorleZo.SecureTower.MSNViewerPlugin {
         private void BuildDocument() {
             this._users.Clear();
 
-            string docFileName = this._document.FileName(WithContentTypes.NativeContent);
+            string docFileName = this._document.FileName(WithContentTypes.Original);
             var messages = new XmlDocument();
             // With no resolver, DTDs or external entities referenced by the file are not fetched.
             messages.XmlResolver = null;

@@ -491,7 +491,7 @@ namespace NorleZo.SecureTower.SearchClient
 			// Open runs before FileName is read, and the name it returns is then passed to
 			// ProcessEx.StartEx.
 			SearchResult.Open();
-			string fileName = this.SearchResult.FileName();
+			string fileName = this.SearchResult.FileName(WithContentTypes.Original);
 			ProcessEx.StartEx(fileName);
 		}
 
@@ -760,7 +760,7 @@ namespace NorleZo.SecureTower.SearchClient
 			{
 				//не меняется в зависимости от языка
 				if (_mimetype == null)
-					_mimetype = SearchResult.MimeType();
+					_mimetype = SearchResult.MimeType(WithContentTypes.Original);
 
 				return _mimetype;
 			}

@@ -293,7 +293,7 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
         /// </summary>
         private void ViewDocumentText()
         {
-            string fileName = _document.FileName();
+            string fileName = _document.FileName(WithContentTypes.Original);
             var xmlDocument = new XmlDocument();
             // With no resolver, DTDs and external entities referenced by the captured file are not
             // fetched while loading.
@@ -412,7 +412,7 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
         /// </summary>
         private void ViewDocumentSms()
         {
-            string fileName = _document.FileName();
+            string fileName = _document.FileName(WithContentTypes.Original);
 
             var document = new FlowDocument();
             var paragraph = new Paragraph {Margin = new Thickness(0)};
@@ -654,7 +654,7 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
         public void SetDocument(ISearchDocument document)
         {
             _document = document;
-            _mimeType = _document.MimeType();
+            _mimeType = _document.MimeType(WithContentTypes.Original);
 
             toolBarControl.SetDocument(_document);
             parentLineControl.SetDocument(_document);
@@ -686,8 +686,8 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
                     if (saveFileDialog.ShowDialog() != true)
                         return;
 
-                    string fileName1 = children.Child(0).Document.FileName();
-                    string fileName2 = children.Child(1).Document.FileName();
+                    string fileName1 = children.Child(0).Document.FileName(WithContentTypes.Original);
+                    string fileName2 = children.Child(1).Document.FileName(WithContentTypes.Original);
 
                     // The current user's data path is passed to the merge along with the two
                     // children.

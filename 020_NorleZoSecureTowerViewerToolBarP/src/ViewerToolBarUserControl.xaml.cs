@@ -230,9 +230,9 @@ namespace NorleZo.SecureTower.ViewerToolBarPart
                 return;
             }
             //Иначе стандартная функция сохранения
-            string tmpFileName = _document.Name(WithContentTypes.Text); 
+            string tmpFileName = _document.Name(WithContentTypes.Extracted); 
             if (tmpFileName == string.Empty)
-                tmpFileName = _document.Name(WithContentTypes.NoText);
+                tmpFileName = _document.Name(WithContentTypes.Original);
             if (tmpFileName == string.Empty)
                 tmpFileName = "Document";
            
@@ -251,7 +251,7 @@ namespace NorleZo.SecureTower.ViewerToolBarPart
                 {
                     FileName = userDocumentsFolderPath,
                     Filter = MultiLanguage.TranslationManager.Instance.Translate("Client.ViewerOtherComponents.ViewAttachmentsUserControl.AllFiles"),
-                    DefaultExt = System.IO.Path.GetExtension(_document.FileName(WithContentTypes.NoText)),
+                    DefaultExt = System.IO.Path.GetExtension(_document.FileName(WithContentTypes.Original)),
                     AddExtension = true,
                     FilterIndex = 0,
                 };
@@ -261,7 +261,7 @@ namespace NorleZo.SecureTower.ViewerToolBarPart
                 if (fileDialog.ShowDialog() != true)
                     return;
 
-                string fileName = _document.FileName(WithContentTypes.NoText);
+                string fileName = _document.FileName(WithContentTypes.Original);
                 // Overwrite is true because the dialog has already asked the user about replacing
                 // an existing file.
                 System.IO.File.Copy(fileName, fileDialog.FileName, true);
@@ -305,7 +305,7 @@ namespace NorleZo.SecureTower.ViewerToolBarPart
         {
             if (_document == null)
                 return;
-            string fileName = _document.FileName(WithContentTypes.NoText);
+            string fileName = _document.FileName(WithContentTypes.Original);
             // Opens the stored NoText file in whatever program the system associates with it.
             ProcessEx.StartEx(fileName);
         }
