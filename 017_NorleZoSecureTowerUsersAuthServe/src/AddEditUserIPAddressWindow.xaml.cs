@@ -8,11 +8,6 @@ using NorleZo.SecureTower.UIComponents;
 
 namespace NorleZo.SecureTower.UsersAuthServerAPI
 {
-    /// <summary>
-    /// Returns false when the address with these dates is already listed.
-    /// </summary>
-    public delegate bool CheckIPAddress(string ipAddress, DateTime? fromTime, DateTime? toTime);
-  
     public partial class AddEditUserIPAddressWindow : Window
     {
         public AddEditUserIPAddressWindow()

@@ -164,6 +164,7 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
 
             userNameTextBox.Text = user.UserName;
             passwordTextBox.Password = user.Password;
+            rePasswordTextBox.Password = user.Password;
             
             // Only a non-empty stored photo is decoded; with an empty value the image box keeps
             // its blank source and IsImageChanged stays false, so SetUserData leaves user.Photo as

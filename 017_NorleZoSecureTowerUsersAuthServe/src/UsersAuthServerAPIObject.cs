@@ -123,8 +123,9 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
             addEditUserWindow.SetUserData(userReal);
             // ModifyUser's result is not checked; CommitChanges makes the change persistent.
             UsersAuthServerAPI.Users.ModifyUser(userReal);
-            UsersAuthServerAPI.CommitChanges();
             UserCardGroups = addEditUserWindow.GetUserGroups();
+            UsersAuthServerAPI.Groups.SetUserMembership(userReal, UserCardGroups);
+            UsersAuthServerAPI.CommitChanges();
             // Copied into the caller's instance so bound rows show the new values.
             user.DeepCopyFrom(userReal);
             return true;
