@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows;
-using NorleZo.SecureTower.CommonInformation.Logs;
 using NorleZo.SecureTower.MultiLanguage;
 using NorleZo.SecureTower.UIComponents;
 using NorleZo.SecureTower.UsersAuthServerAPI;

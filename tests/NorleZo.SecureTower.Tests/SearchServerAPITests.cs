@@ -14,46 +14,26 @@ namespace NorleZo.SecureTower.Tests
     public class SearchServerAPITests : IDisposable
     {
         private const string MailPluginID = "8B0C4BC6-66CD-4d6d-A2F4-09B00E22E837";
-        private readonly string _dataFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        private readonly SearchDataFolder _data = new SearchDataFolder();
         private readonly SearchServerAPIClass _searchServer = new SearchServerAPIClass();
 
         public SearchServerAPITests()
         {
-            WriteFile("mail/index.txt", "name=Mail\nsource=pop3|" + MailPluginID + "\n");
-            WriteDocument("mail/mail1", "subject=Quarterly figures\nintercept_date=20261201\nintercept_time=100000",
+            _data.WriteFile("mail/index.txt", "name=Mail\nsource=pop3|" + MailPluginID + "\n");
+            _data.WriteDocument("mail/mail1", "subject=Quarterly figures\nintercept_date=20261201\nintercept_time=100000",
                 "letter.eml", "message/rfc822", "letter.txt", "Here is the quarterly report that you asked for last week");
-            WriteDocument("mail/mail1/att1", "original_name=report.xls", "report.xls", "application/vnd.ms-excel", null, "quarterly report sheet");
-            WriteDocument("mail/mail2", "subject=Old figures\nintercept_date=20261101\nintercept_time=100000",
+            _data.WriteDocument("mail/mail1/att1", "original_name=report.xls", "report.xls", "application/vnd.ms-excel", null, "quarterly report sheet");
+            _data.WriteDocument("mail/mail2", "subject=Old figures\nintercept_date=20261101\nintercept_time=100000",
                 "old.eml", "message/rfc822", null, "the quarterly report of October");
-            WriteDocument("mail/chat1", "subject=Chat\nintercept_date=20261202\nintercept_time=100000",
+            _data.WriteDocument("mail/chat1", "subject=Chat\nintercept_date=20261202\nintercept_time=100000",
                 "chat.txt", "text/plain", null, "the report is late");
-            Environment.SetEnvironmentVariable("SECURETOWER_SEARCH_DATA", _dataFolder);
             _searchServer.Connect("localhost", ProjectCommonInformation.SearchServerDefaultPort);
         }
 
         public void Dispose()
         {
             _searchServer.Disconnect();
-            Directory.Delete(_dataFolder, true);
-        }
-
-        private void WriteFile(string path, string text)
-        {
-            string fileName = Path.Combine(_dataFolder, path);
-            Directory.CreateDirectory(Path.GetDirectoryName(fileName));
-            File.WriteAllText(fileName, text);
-        }
-
-        private void WriteDocument(string folder, string storedFields, string original, string mimeType, string extracted, string text)
-        {
-            WriteFile(folder + "/" + original, text);
-            string content = "original=" + original + "|" + mimeType + "|utf-8\n";
-            if (extracted != null)
-            {
-                WriteFile(folder + "/" + extracted, text);
-                content += "extracted=" + extracted + "|text/plain|utf-8\n";
-            }
-            WriteFile(folder + "/document.txt", "[stored]\n" + storedFields + "\n[content]\n" + content);
+            _data.Dispose();
         }
 
         [Fact]
@@ -140,6 +120,43 @@ namespace NorleZo.SecureTower.Tests
             var searchServer = new SearchServerAPIClass();
             Assert.Throws<ApplicationException>(() => searchServer.Connect("search-server.example", ProjectCommonInformation.SearchServerDefaultPort));
             Assert.False(searchServer.IsConnected);
+        }
+    }
+
+    /// <summary>
+    /// A data folder of the search server's stand-in, named by its setting while the test runs.
+    /// </summary>
+    public class SearchDataFolder : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+
+        public SearchDataFolder()
+        {
+            Environment.SetEnvironmentVariable("SECURETOWER_SEARCH_DATA", _folder);
+        }
+
+        public void WriteFile(string path, string text)
+        {
+            string fileName = Path.Combine(_folder, path);
+            Directory.CreateDirectory(Path.GetDirectoryName(fileName));
+            File.WriteAllText(fileName, text);
+        }
+
+        public void WriteDocument(string folder, string storedFields, string original, string mimeType, string extracted, string text)
+        {
+            WriteFile(folder + "/" + original, text);
+            string content = "original=" + original + "|" + mimeType + "|utf-8\n";
+            if (extracted != null)
+            {
+                WriteFile(folder + "/" + extracted, text);
+                content += "extracted=" + extracted + "|text/plain|utf-8\n";
+            }
+            WriteFile(folder + "/document.txt", "[stored]\n" + storedFields + "\n[content]\n" + content);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_folder, true);
         }
     }
 }

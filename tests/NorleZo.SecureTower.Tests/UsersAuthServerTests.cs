@@ -66,7 +66,13 @@ namespace NorleZo.SecureTower.Tests
         }
     }
 
-    public class UsersAuthServerTests : IClassFixture<UsersAuthServerFixture>
+    [CollectionDefinition("UsersAuthServer")]
+    public class UsersAuthServerCollection : ICollectionFixture<UsersAuthServerFixture>
+    {
+    }
+
+    [Collection("UsersAuthServer")]
+    public class UsersAuthServerTests
     {
         private readonly UsersAuthServerFixture _server;
 
@@ -75,7 +81,7 @@ namespace NorleZo.SecureTower.Tests
             _server = server;
         }
 
-        private static User NewUser(string lastName)
+        internal static User NewUser(string lastName)
         {
             var user = new User { FirstName = "Anna", LastName = lastName, UserName = lastName.ToLower() };
             user.EMails.Add(lastName.ToLower() + "@example.com");
