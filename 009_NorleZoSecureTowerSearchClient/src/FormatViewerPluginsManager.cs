@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using NorleZo.SecureTower.CommonInformation.Log;
+using static NorleZo.SecureTower.CommonInformation.Log;
 using NorleZo.SecureTower.ViewerPluginInterface;
 
 namespace NorleZo.SecureTower.SearchClient

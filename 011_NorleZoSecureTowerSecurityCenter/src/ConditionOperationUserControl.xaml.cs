@@ -80,6 +80,10 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                     this.DataContext = item.Tag;
                 }
 
+                // The kinds of condition that the chosen operation offers.
+                var operation = this.DataContext as ConditionOperation;
+                conditionTypeList.ItemsSource = operation != null ? operation.ConditionTypes : null;
+
                 // Called directly because resetting an index that is already 0 raises no
                 // SelectionChanged, and the editor must still switch to the new operation.
                 conditionTypeList_SelectionChanged(null, null);

@@ -7,7 +7,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using NorleZo.SecureTower.PriteTec.FgDateTimePickerControl;
 using NorleZo.SecureTower.CommonInformation;
-using NorleZo.SecureTower.CommonInformation.Log;
+using static NorleZo.SecureTower.CommonInformation.Log;
 using NorleZo.SecureTower.MultiLanguage;
 using NorleZo.SecureTower.SearchServerAPI;
 

@@ -23,16 +23,44 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
             //Устанавливаем владельцем окна, главное окно приложения.
             Owner = Application.Current.MainWindow;
 
-            // DataContext is set, but the XAML fields have no bindings, so EMailNotifierSettings
-            // is never shown or edited by this control itself.
             DataContext = this;
         }
 
+        private EMailNotifierSettings _eMailNotifierSettings;
+
         /// <summary>
-        /// Настройки оповещений по e-mail.
+        /// Настройки оповещений по e-mail. Setting them shows them in the fields; OK and Test
+        /// replace them with a new object read from the fields.
         /// </summary>
         public EMailNotifierSettings EMailNotifierSettings
-        { get; set; }
+        {
+            get { return _eMailNotifierSettings; }
+            set
+            {
+                _eMailNotifierSettings = value;
+                if (value == null)
+                    return;
+                smtpServerText.Text = value.SMTPServer;
+                emailFromText.Text = value.EMailFrom;
+                smtpServerAuthenticationCheckBox.IsChecked = value.IsSMTPServerAuthentication;
+                smtpLoginText.Text = value.SMTPLogin;
+                smtpPasswordText.Password = value.SMTPPassword;
+                smtpSslCheckBox.IsChecked = value.IsSSL;
+            }
+        }
+
+        private void ReadSettings()
+        {
+            _eMailNotifierSettings = new EMailNotifierSettings
+                {
+                    SMTPServer = smtpServerText.Text.Trim(),
+                    EMailFrom = emailFromText.Text.Trim(),
+                    IsSMTPServerAuthentication = smtpServerAuthenticationCheckBox.IsChecked == true,
+                    SMTPLogin = smtpLoginText.Text,
+                    SMTPPassword = smtpPasswordText.Password,
+                    IsSSL = smtpSslCheckBox.IsChecked == true
+                };
+        }
 
         /// <summary>
         /// Ссылка на прокси для обращения к серверной части диспетчера безопасности.
@@ -61,6 +89,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         /// </summary>
         private void okButton_Click(object sender, RoutedEventArgs e)
         {
+            ReadSettings();
             // The control does not close anything; the hosting window decides what OK and Cancel
             // do.
             if (OkClicked != null)
@@ -100,9 +129,9 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 
                 try
                 {
-                    // Both SecurityCenterServerAPI and EMailNotifierSettings must be assigned by
-                    // the host before Test is pressed; the settings are passed exactly as they
-                    // were assigned.
+                    // SecurityCenterServerAPI must be assigned by the host before Test is
+                    // pressed; the settings are the ones in the fields.
+                    ReadSettings();
                     SecurityCenterServerAPI.TestSendEMail(EMailNotifierSettings, eMail, null);
 
                     // Owner is the main window captured in the constructor and supplies the

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using NorleZo.SecureTower.SearchServerAPI;
-using NorleZo.SecureTower.UIComponents.FTPSettings;
 
 namespace NorleZo.SecureTower.SecurityCenterServerAPI
 {

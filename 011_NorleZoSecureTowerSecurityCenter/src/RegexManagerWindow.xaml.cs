@@ -7,7 +7,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using NorleZo.SecureTower.CommonInformation;
-using NorleZo.SecureTower.CommonInformation.Log;
 using NorleZo.SecureTower.UIComponents;
 using System.Collections.Generic;
 

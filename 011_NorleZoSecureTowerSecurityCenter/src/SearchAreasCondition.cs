@@ -4,11 +4,10 @@ using System.Collections.Generic;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Media;
-using NorleZo.SecureTower.CommonInformation.Extensions;
 using NorleZo.SecureTower.UICommonParts;
 using NorleZo.SecureTower.SearchServerAPI;
 using System.Windows.Controls;
-using NorleZo.SecureTower.CommonInformation.Log;
+using NorleZo.SecureTower.CommonInformation;
 
 namespace NorleZo.SecureTower.SecurityCenterServerAPI {
     /// <summary>

@@ -8,7 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using NorleZo.SecureTower.CommonInformation;
-using NorleZo.SecureTower.CommonInformation.Log;
+using static NorleZo.SecureTower.CommonInformation.Log;
 using NorleZo.SecureTower.MultiLanguage;
 using NorleZo.SecureTower.SearchServerAPI;
 using NorleZo.SecureTower.UIComponents;
