@@ -576,7 +576,7 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
                                          LocaUserIPAddress = LocalIPAddress,
                                          LocalUser = LocalUser,
                                          RemoteUsers = RemoteUsers,
-                                         Type = SearchRequestType.Both,
+                                         Type = SearchRequestType.BothUsers,
                                          SearchInMessengers = true,
                                          ResultCount = 1000
                                      };
@@ -607,7 +607,7 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
                                          QueryString = string.Empty,
                                          LocaUserIPAddress = LocalIPAddress,
                                          LocalUser = LocalUser,
-                                         Type = SearchRequestType.IPv4,
+                                         Type = SearchRequestType.LocalUser,
                                          SearchInMessengers = true,
                                          ResultCount = 1000
                                      };
@@ -627,7 +627,7 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
                                      {
                                          QueryString = string.Empty,
                                          RemoteUsers = RemoteUsers,
-                                         Type = SearchRequestType.SkypeRemoteUsers,
+                                         Type = SearchRequestType.RemoteUser,
                                          SearchInMessengers = true,
                                          ResultCount = 1000
                                      };
