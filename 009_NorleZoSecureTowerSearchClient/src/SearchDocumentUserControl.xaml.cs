@@ -6,7 +6,6 @@ using System.Windows.Threading;
 
 using NorleZo.SecureTower.SearchServerAPI;
 using NorleZo.SecureTower.SecurityCenterServerAPI;
-using NorleZo.SecureTower.TabControl;
 using NorleZo.SecureTower.UICommonParts;
 using NorleZo.SecureTower.UsersAuthServerAPI;
 using NorleZo.SecureTower.UIComponents;
