@@ -61,6 +61,22 @@ namespace NorleZo.SecureTower.UsersAuthServer
         }
 
         /// <summary>
+        /// Holds the object for the user unless another user holds it, in one step; false when
+        /// another user does.
+        /// </summary>
+        public bool TakeLock(Guid userGUID, int type, int ID)
+        {
+            lock (_databaseLocks)
+            {
+                if (!IsEditAvailable(userGUID, type, ID))
+                    return false;
+
+                AddLock(userGUID, type, ID);
+                return true;
+            }
+        }
+
+        /// <summary>
         /// Drops every lock the user holds. An unknown user is a no-op.
         /// </summary>
         public void RemoveLocks(Guid userGUID)

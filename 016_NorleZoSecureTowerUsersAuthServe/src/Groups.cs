@@ -77,14 +77,7 @@ namespace NorleZo.SecureTower.UsersAuthServer
 		/// </summary>
 		public bool IsEditAvailable(Group group)
 		{
-			lock (DatabaseEditRightsChecker.Instance)
-			{
-				if (!DatabaseEditRightsChecker.Instance.IsEditAvailable(_serverObjectGUID, LockType_Group, group.ID))
-					return (false);
-
-				DatabaseEditRightsChecker.Instance.AddLock(_serverObjectGUID, LockType_Group, group.ID);
-				return (true);
-			}
+			return (DatabaseEditRightsChecker.Instance.TakeLock(_serverObjectGUID, LockType_Group, group.ID));
 		}
 
 		public ObservableCollection<Group> GetUserMembership(User user)

@@ -76,14 +76,7 @@ namespace NorleZo.SecureTower.UsersAuthServer
 		/// </summary>
 		public bool IsEditAvailable(User user)
 		{
-			lock (DatabaseEditRightsChecker.Instance)
-			{
-				if (!DatabaseEditRightsChecker.Instance.IsEditAvailable(_serverObjectGUID, LockType_User, user.ID))
-					return (false);
-
-				DatabaseEditRightsChecker.Instance.AddLock(_serverObjectGUID, LockType_User, user.ID);
-				return (true);
-			}
+			return (DatabaseEditRightsChecker.Instance.TakeLock(_serverObjectGUID, LockType_User, user.ID));
 		}
 
 		#endregion
