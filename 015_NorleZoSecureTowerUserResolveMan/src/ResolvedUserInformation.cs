@@ -55,7 +55,7 @@ namespace NorleZo.SecureTower.UserResolveManager
         public void ResolveLocalUserInformationByDocument(ISearchDocument document)
         {
             AddRequest(LinkInformationType.SID, document.FieldValue("user_sid"), null);
-            AddRequest(LinkInformationType.IPAddress, IPAddress(document, "local_ip"), document.InterceptDate);
+            AddRequest(LinkInformationType.IPAddress, IPAddress(document, "local_ip"), document.InterceptDate.Date);
             AddUsers(document, document.FieldValue("local_user"), document.FieldValue("from"));
             Resolve();
         }
@@ -65,7 +65,7 @@ namespace NorleZo.SecureTower.UserResolveManager
         /// </summary>
         public void ResolveRemoteUserInformationByDocument(ISearchDocument document)
         {
-            AddRequest(LinkInformationType.IPAddress, IPAddress(document, "remote_ip"), document.InterceptDate);
+            AddRequest(LinkInformationType.IPAddress, IPAddress(document, "remote_ip"), document.InterceptDate.Date);
             AddUsers(document, document.FieldValue("remote_user") + ";" + document.FieldValue("remote_users"), document.FieldValue("to"));
             Resolve();
         }
@@ -109,7 +109,7 @@ namespace NorleZo.SecureTower.UserResolveManager
             var parts = new string[4];
             for (int i = 0; i < parts.Length; i++)
             {
-                parts[i] = document.FieldValue(fieldName + i);
+                parts[i] = document.FieldValue(fieldName + (parts.Length - 1 - i));
                 if (parts[i] == string.Empty)
                     return string.Empty;
             }

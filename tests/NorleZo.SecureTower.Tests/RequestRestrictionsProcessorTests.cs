@@ -21,7 +21,7 @@ namespace NorleZo.SecureTower.Tests
             address.DateFieldName = "lease_date";
             address.StartDate = new DateTime(2026, 12, 1);
 
-            Assert.Equal("(lease_date contains (20261201~~20350101)) AND ((local_ip0 contains (192)) AND (local_ip1 contains (168)) AND (local_ip3 contains (5)))",
+            Assert.Equal("(lease_date contains (20261201~~20350101)) AND ((local_ip0 contains (5)) AND (local_ip2 contains (168)) AND (local_ip3 contains (192)))",
                 Build(address));
         }
 
@@ -33,7 +33,7 @@ namespace NorleZo.SecureTower.Tests
             range.IPAddress1 = "10.0.0.1";
             range.IPAddress2 = "10.0.255.-1";
 
-            Assert.Equal("(remote_ip0 contains (10~~10)) and (remote_ip1 contains (0~~0)) and (remote_ip2 contains (0~~255)) and (remote_ip3 contains (1))",
+            Assert.Equal("(remote_ip0 contains (1)) and (remote_ip1 contains (0~~255)) and (remote_ip2 contains (0~~0)) and (remote_ip3 contains (10~~10))",
                 Build(range));
         }
 

@@ -29,7 +29,7 @@ namespace NorleZo.SecureTower.Tests
             user.SkypeAccounts.Add(user.LastName.ToLower() + ".skype");
             user.Phones.Add("+100" + number);
             user.IPAddressLeases.AddressLeases.Clear();
-            user.IPAddressLeases.Add(new IPAddressLease { IPAddress = "10.1.1.1", FromDate = new DateTime(2026, 5, 1), ToDate = new DateTime(2026, 5, 10) });
+            user.IPAddressLeases.Add(new IPAddressLease { IPAddress = "10.1.2.3", FromDate = new DateTime(2026, 5, 1), ToDate = new DateTime(2026, 5, 10) });
             _userID = authServer.Users.AddUser(user);
             authServer.CommitChanges();
 
@@ -62,9 +62,33 @@ namespace NorleZo.SecureTower.Tests
         [Fact]
         public void AnIPAddressResolvesOnlyWithinItsLeaseDates()
         {
-            Assert.Contains(_userID, Resolve(LinkInformationType.IPAddress, "10.1.1.1", new DateTime(2026, 5, 10)).ResolvedUsers.Select(user => user.ID));
-            Assert.DoesNotContain(_userID, Resolve(LinkInformationType.IPAddress, "10.1.1.1", new DateTime(2026, 5, 11)).ResolvedUsers.Select(user => user.ID));
-            Assert.DoesNotContain(_userID, Resolve(LinkInformationType.IPAddress, "10.1.1.1", new DateTime(2026, 4, 30)).ResolvedUsers.Select(user => user.ID));
+            Assert.Contains(_userID, Resolve(LinkInformationType.IPAddress, "10.1.2.3", new DateTime(2026, 5, 10)).ResolvedUsers.Select(user => user.ID));
+            Assert.DoesNotContain(_userID, Resolve(LinkInformationType.IPAddress, "10.1.2.3", new DateTime(2026, 5, 11)).ResolvedUsers.Select(user => user.ID));
+            Assert.DoesNotContain(_userID, Resolve(LinkInformationType.IPAddress, "10.1.2.3", new DateTime(2026, 4, 30)).ResolvedUsers.Select(user => user.ID));
+        }
+
+        [Fact]
+        public void TheLocalAddressOfADocumentOfTheLeasesLastDayResolvesToItsUserCard()
+        {
+            using (var data = new SearchDataFolder())
+            {
+                data.WriteFile("web/index.txt", "name=Web\n");
+                data.WriteDocument("web/visit1", "ProtocolName=HTTP\nlocal_ip3=10\nlocal_ip2=1\nlocal_ip1=2\nlocal_ip0=3\nintercept_date=20260510\nintercept_time=153000",
+                    "page.html", "text/html", null, "hello");
+                var searchServer = new SearchServerAPIClass();
+                searchServer.Connect("localhost", ProjectCommonInformation.SearchServerDefaultPort);
+
+                using (SearchDocument visit = searchServer.GetDocumentByID("web", "ds://visit1"))
+                using (var localUsers = new ResolvedUserInformation())
+                {
+                    localUsers.ResolveLocalUserInformationByDocument(visit);
+                    Assert.Equal("10.1.2.3", localUsers.ResolveRequests.Single().Data);
+                    for (int attempt = 0; attempt < 100 && localUsers.ResolvedUsers.All(user => user.ID != _userID); attempt++)
+                        Thread.Sleep(50);
+
+                    Assert.Contains(_userID, localUsers.ResolvedUsers.Select(user => user.ID));
+                }
+            }
         }
 
         [Fact]
