@@ -967,6 +967,15 @@ namespace NorleZo.SecureTower.SearchClient
                         }
                     }
 
+                    // The tab keeps the document in a search session of its own, so it stays usable
+                    // when the results page or the viewer that it comes from closes theirs.
+                    var ownDocument = searchDocument as SearchDocument;
+                    if (ownDocument == null || !ownDocument.NeedCloseSearchSessionAtCloseDocument)
+                    {
+                        searchDocument = _searchServer.GetDocumentByID(searchDocument.IndexID, searchDocument.ID) ?? searchDocument;
+                        searchDocument.Open();
+                    }
+
                     var page = new TabItem();
                     var image = SearchDocumentHelper.DocumentUserFriedlyImage(searchDocument, false);
                     string header = searchDocument.DisplayName;
@@ -1195,6 +1204,7 @@ namespace NorleZo.SecureTower.SearchClient
 				var connectToServerWindow = new ConnectToServerWindow { Owner = this };
 				connectToServerWindow.FillRecentServers(recentServers);
 				connectToServerWindow.ServerName = CurrentServerName;
+				connectToServerWindow.ConnectOnNextStartup = string.Compare(UserPreferences.Preferences["CurrentServer"].GetStringAttribute("ConnectOnNextStartup"), "False", true) != 0;
 				bool? result = connectToServerWindow.ShowDialog();
 				if (!result.Value)
 					return;

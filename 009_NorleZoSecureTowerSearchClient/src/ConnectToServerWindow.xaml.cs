@@ -22,6 +22,7 @@ namespace NorleZo.SecureTower.SearchClient
         public bool ConnectOnNextStartup
         {
             get { return connectOnNextStartupCheckBox.IsChecked == true; }
+            set { connectOnNextStartupCheckBox.IsChecked = value; }
         }
 
         public void FillRecentServers(List<string> recentServers)

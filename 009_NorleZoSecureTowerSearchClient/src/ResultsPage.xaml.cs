@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Documents;
 using System.Windows.Input;
 using NorleZo.SecureTower.CommonInformation;
+using NorleZo.SecureTower.InterfaceDeclarations;
 using NorleZo.SecureTower.SearchServerAPI;
 using NorleZo.SecureTower.SecurityCenterServerAPI;
 using NorleZo.SecureTower.ViewerPluginInterface;
@@ -21,11 +24,24 @@ namespace NorleZo.SecureTower.SearchClient
         private readonly SearchRequestGenerator _searchRequest;
         private SearchSession _searchSession;
         private List<SearchDocumentView> _documentViews = new List<SearchDocumentView>();
+        private PreviewPosition _previewPosition;
 
+        /// <summary>
+        /// The preview is placed and sized as the ResultsList settings say, the way ClientMainWindow
+        /// reads them: right when nothing is stored, 500 x 400.
+        /// </summary>
         public ResultsPage()
         {
             InitializeComponent();
-            SetPreviewPosition(PreviewPosition.PreviewRight, 500, 400);
+
+            ISettingsNode settingsNode = UserPreferences.Preferences["ResultsList"];
+            string s = settingsNode.GetStringAttribute("PreviewPosition");
+            int w, h;
+            if (!int.TryParse(settingsNode.GetStringAttribute("PreviewPanelWidth"), out w))
+                w = 500;
+            if (!int.TryParse(settingsNode.GetStringAttribute("PreviewPanelHeight"), out h))
+                h = 400;
+            SetPreviewPosition(string.IsNullOrEmpty(s) || s == "1" ? PreviewPosition.PreviewRight : s == "2" ? PreviewPosition.PreviewBottom : PreviewPosition.PreviewNone, w, h);
         }
 
         public ResultsPage(ClientMainWindow mainWindow, SearchRequestGenerator searchRequest)
@@ -79,7 +95,7 @@ namespace NorleZo.SecureTower.SearchClient
 
             documentsListBox.ItemsSource = _documentViews;
             resultsCountTextBlock.Text = _documentViews.Count.ToString();
-            if (_documentViews.Count > 0 && UserPreferences.AutoPreviewFirstResult)
+            if (_documentViews.Count > 0 && UserPreferences.AutoPreviewFirstResult && _previewPosition != PreviewPosition.PreviewNone)
                 documentsListBox.SelectedIndex = 0;
         }
 
@@ -104,17 +120,22 @@ namespace NorleZo.SecureTower.SearchClient
         }
 
         /// <summary>
-        /// Puts the preview to the right of the list or below it, with its size, or hides it.
+        /// Puts the preview to the right of the list or below it, with its size, or hides it out of
+        /// the list's cell. The splitter runs along the whole edge between list and preview.
         /// </summary>
         public void SetPreviewPosition(PreviewPosition position, int previewPanelWidth, int previewPanelHeight)
         {
             bool right = position == PreviewPosition.PreviewRight;
             bool bottom = position == PreviewPosition.PreviewBottom;
+            _previewPosition = position;
 
-            Grid.SetRow(previewSplitter, bottom ? 1 : 0);
-            Grid.SetColumn(previewSplitter, right ? 1 : 0);
-            Grid.SetRow(previewControl, bottom ? 2 : 0);
-            Grid.SetColumn(previewControl, right ? 2 : 0);
+            Grid.SetRow(previewSplitter, right ? 0 : 1);
+            Grid.SetColumn(previewSplitter, bottom ? 0 : 1);
+            Grid.SetRow(previewControl, right ? 0 : 2);
+            Grid.SetColumn(previewControl, bottom ? 0 : 2);
+            previewSplitter.ResizeDirection = right ? GridResizeDirection.Columns : GridResizeDirection.Rows;
+            previewSplitter.Width = right ? 5 : double.NaN;
+            previewSplitter.Height = bottom ? 5 : double.NaN;
             previewColumn.Width = new GridLength(right ? previewPanelWidth : 0);
             previewRow.Height = new GridLength(bottom ? previewPanelHeight : 0);
             previewSplitter.Visibility = previewControl.Visibility = position == PreviewPosition.PreviewNone ? Visibility.Collapsed : Visibility.Visible;
@@ -178,6 +199,34 @@ namespace NorleZo.SecureTower.SearchClient
             viewer.SetDocument(selectedView.SearchResult);
             viewer.SetDeepLevel(1);
             previewControl.SetContent(viewer);
+        }
+
+        /// <summary>
+        /// The dragged size is kept for the next results pages.
+        /// </summary>
+        private void previewSplitter_DragCompleted(object sender, DragCompletedEventArgs e)
+        {
+            ISettingsNode settingsNode = UserPreferences.Preferences["ResultsList"];
+            if (_previewPosition == PreviewPosition.PreviewRight)
+                settingsNode.SetAttribute("PreviewPanelWidth", (int)previewColumn.ActualWidth);
+            else
+                settingsNode.SetAttribute("PreviewPanelHeight", (int)previewRow.ActualHeight);
+        }
+
+        /// <summary>
+        /// The words that the search found are shown in bold, without the server's highlight tags.
+        /// </summary>
+        private void synopsisTextBlock_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            var textBlock = (TextBlock)sender;
+            var documentView = e.NewValue as SearchDocumentView;
+            textBlock.Inlines.Clear();
+            if (documentView == null)
+                return;
+
+            string[] parts = documentView.Synopsis.Split(new[] { ProjectCommonInformation.SynopsisHighlightBegin, ProjectCommonInformation.SynopsisHighlightEnd }, StringSplitOptions.None);
+            for (int i = 0; i < parts.Length; i++)
+                textBlock.Inlines.Add(i % 2 == 1 ? (Inline)new Bold(new Run(parts[i])) : new Run(parts[i]));
         }
 
         private void documentsListBox_MouseDoubleClick(object sender, MouseButtonEventArgs e)

@@ -63,6 +63,22 @@ namespace NorleZo.SecureTower.SearchClient
             get { return new BitmapImage(Images.Image32_Skype); }
         }
 
+        /// <summary>
+        /// A call, an SMS or a conversation, by the document's MIME type.
+        /// </summary>
+        public override string Type
+        {
+            get
+            {
+                string mimeType = SearchResult.FieldValue("MimeType").ToLower();
+                if (mimeType == MimeTypes.SkypeP2PCall || mimeType == MimeTypes.SkypePstnCall)
+                    return TranslationManager.Instance.Translate("Client.SearchDocument.TypeSkypeCall");
+                if (mimeType == MimeTypes.SkypeSms)
+                    return TranslationManager.Instance.Translate("Client.SearchDocument.TypeSkypeSMS");
+                return TranslationManager.Instance.Translate("Client.SearchDocument.TypeSkypeConversation");
+            }
+        }
+
         public override List<PropertyData> ElementProperties
         {
             get

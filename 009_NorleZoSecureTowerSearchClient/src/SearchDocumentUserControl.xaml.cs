@@ -116,7 +116,9 @@ namespace NorleZo.SecureTower.SearchClient
 			if (documentView == null)
 				return;
 
-			// A result with no parent does nothing and leaves the event unhandled.
+			// The parent is known once the document is open. A result with no parent does nothing
+			// and leaves the event unhandled.
+			documentView.SearchResult.Open();
 			ISearchDocumentParent parent = documentView.SearchResult.Parent;
 			if (parent == null)
 				return;
