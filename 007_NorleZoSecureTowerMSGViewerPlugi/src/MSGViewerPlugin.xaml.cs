@@ -22,6 +22,7 @@ namespace NorleZo.SecureTower.MSGViewerPlugin
             InitializeComponent();
 
             _managersCoordinator = managersCoordinator;
+            toolBarControl.ViewDocumentInNativeFormatButtonVisible = false;
             toolBarControl.SetCommandsManager(_managersCoordinator.CommandsManager);
             parentLineControl.SetCommandsManager(_managersCoordinator.CommandsManager);
         }

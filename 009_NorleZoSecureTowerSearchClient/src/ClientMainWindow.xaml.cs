@@ -1165,8 +1165,9 @@ namespace NorleZo.SecureTower.SearchClient
 
         private void CloseCommand_Executed(object sender, ExecutedRoutedEventArgs e)
         {
+            // The tabs inside a viewer raise the same commands; only this window's tabs are closed.
             TabItem item = e.Parameter as TabItem;
-            if (item != null)
+            if (item != null && tabControl.Items.Contains(item))
             {
                 item.Close();
             }
@@ -1174,6 +1175,8 @@ namespace NorleZo.SecureTower.SearchClient
 
         private void CloseAllButThisCommand_Executed(object sender, ExecutedRoutedEventArgs e)
         {
+            if (!tabControl.Items.Contains(e.Parameter))
+                return;
             // Materialized with ToList before removal, because removing tabs changes the Items
             // collection being enumerated.
             var allButThis = (from item in tabControl.Items.Cast<TabItem>()
@@ -1185,6 +1188,8 @@ namespace NorleZo.SecureTower.SearchClient
 
         private void CloseAllCommand_Executed(object sender, ExecutedRoutedEventArgs e)
         {
+            if (!tabControl.Items.Contains(e.Parameter))
+                return;
             tabControl.RemoveAllTabItems();
         }
 

@@ -111,6 +111,9 @@ namespace NorleZo.SecureTower.SearchServerAPI
                     return InternalViewerFormats.SkypeVoice;
                 case MimeTypes.SkypeSms:
                     return InternalViewerFormats.SkypeSMS;
+                case MimeTypes.HtmlText:
+                case MimeTypes.HtmlXml:
+                    return "html";
                 case MimeTypes.HttpGet:
                     return InternalViewerFormats.HttpGet;
                 case MimeTypes.HttpPostRaw:

@@ -796,6 +796,12 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
 
         private void LanguageChanged(object sender, EventArgs e)
         {
+            if (showUserConversationsButton != null)
+                showUserConversationsButton.ToolTip = _showUsersConversationsCommand.Text = TranslationManager.Instance.Translate("Client.SkypeViewerPlugin.UsersConversations");
+            allConversationsMenuItem.Header = _showBothUsersConversationsCommand.Text = TranslationManager.Instance.Translate("Client.SkypeViewerPlugin.BothUsersConversations");
+            localConversationsMenuItem.Header = _showLocalUsersConversationsCommand.Text = TranslationManager.Instance.Translate("Client.SkypeViewerPlugin.LocalUserConversations");
+            remoteConversationsMenuItem.Header = _showRemoteUsersConversationsCommand.Text = TranslationManager.Instance.Translate("Client.SkypeViewerPlugin.RemoteUsersConversations");
+
             _localUserPropertyDictionary.Clear();
             _remoteUserPropertyDictionary.Clear();
             _commonPropertyDictionary.Clear();

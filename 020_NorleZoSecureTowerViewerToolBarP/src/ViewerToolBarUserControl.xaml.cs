@@ -1,7 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Media;
 
 using NorleZo.SecureTower.CommonInformation;
@@ -36,6 +38,13 @@ namespace NorleZo.SecureTower.ViewerToolBarPart
             if (DesignerProperties.GetIsInDesignMode(this))
                 return;//Выходим если проект открыт в режиме дизанера
          
+
+            SetCaption(saveDocumentButton, saveDocumentTextBlock, "Client.ViewerToolbarPart.Save");
+            SetCaption(viewDocumentInNativeFormatButton, viewDocumentInNativeFormatTextBlock, "Client.ViewerToolbarPart.ViewInNativeFormat");
+            SetCaption(printDocumentButton, printDocumentTextBlock, "Client.ViewerToolbarPart.Print");
+            SetCaption(openAtNewTabButton, openAtNewTabTextBlock, "Client.ViewerToolbarPart.OpenAtNewTab");
+            SetCaption(openExternalButton, openExternalTextBlock, "Client.ViewerToolbarPart.OpenExternal");
+            SetCaption(copyLinkButton, null, "Client.ViewerToolbarPart.CopyLink");
 
             // The print button starts hidden. The host must set PrintButtonVisible to show it.
             PrintButtonVisible = false;
@@ -197,6 +206,17 @@ namespace NorleZo.SecureTower.ViewerToolBarPart
         #endregion //public properties
         #region internal functions
 
+        /// <summary>
+        /// The button's caption and tooltip follow the current language; the copy-link button has
+        /// only the tooltip.
+        /// </summary>
+        private static void SetCaption(FrameworkElement button, TextBlock caption, string key)
+        {
+            var text = new TranslationData(key);
+            button.SetBinding(FrameworkElement.ToolTipProperty, new Binding("Value") { Source = text });
+            if (caption != null)
+                caption.SetBinding(TextBlock.TextProperty, new Binding("Value") { Source = text });
+        }
         /// <summary>
         /// Recomputes both separators from the current button states. Every visibility setter for a
         /// button calls it, so each separator follows its buttons without the caller handling it.

@@ -4,7 +4,7 @@ namespace NorleZo.SecureTower.Wpf.Controls
 {
     /// <summary>
     /// A tab with an icon before its header and, while AllowDelete is set, a close button after it.
-    /// Its context menu offers the close commands of the tab control.
+    /// Its context menu offers the close commands of the tab control, while AllowDelete is set.
     /// </summary>
     public partial class TabItem : System.Windows.Controls.TabItem
     {

@@ -20,7 +20,7 @@ namespace NorleZo.SecureTower.ViewerOtherCommonParts
 
         public void SetDocument(ISearchDocument document)
         {
-            if (document.BeginDate.ToUniversalTime() != DateTime.MinValue)
+            if (document.BeginDate.Year != DateTime.MinValue.Year)
                 interceptDateTextBlock.Text = document.BeginDate + " - " + document.EndDate;
             else
                 interceptDateTextBlock.Text = document.InterceptDate.ToString();

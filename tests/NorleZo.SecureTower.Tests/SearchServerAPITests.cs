@@ -115,6 +115,21 @@ namespace NorleZo.SecureTower.Tests
         }
 
         [Fact]
+        public void TheViewerFormatComesFromTheMimeTypeElseFromTheName()
+        {
+            _data.WriteDocument("mail/page1", "subject=Page", "page", MimeTypes.HtmlText, null, "<html></html>");
+            using (SearchDocument mail = _searchServer.GetDocumentByID("mail", "ds://mail1"))
+            using (SearchDocument page = _searchServer.GetDocumentByID("mail", "ds://page1"))
+            using (SearchDocument sheet = _searchServer.GetDocumentByID("mail", "ds://mail1/att1"))
+            {
+                Assert.True(mail.Open() && page.Open() && sheet.Open());
+                Assert.Equal(InternalViewerFormats.MailMessage, SearchDocumentHelper.RecognizeDocumentFormat(mail));
+                Assert.Equal("html", SearchDocumentHelper.RecognizeDocumentFormat(page));
+                Assert.Equal("xls", SearchDocumentHelper.RecognizeDocumentFormat(sheet));
+            }
+        }
+
+        [Fact]
         public void ConnectingToAnotherMachineThrows()
         {
             var searchServer = new SearchServerAPIClass();

@@ -382,6 +382,8 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
         }
         private void UpdateDatePicker()
         {
+            // The parts exist once the template is applied.
+            if (_fgPartDateTimePicker == null) return;
             foreach (var f in _fgPartDateTimePicker)
             {
                 f.EmptyValue = SetDate == null;
