@@ -29,6 +29,8 @@ namespace NorleZo.SecureTower.SearchClient
 
             operationListUserControl.SetSecurityCenterServerAPI(_securityCenterServerAPI);
             operationListUserControl.Owner = Application.Current.MainWindow;
+            operationListUserControl.ButtonSettingsVisibility = true;
+            operationListUserControl.ShowHideButtonVisibility = true;
             loggerUserControl.SetSecurityCenterServerAPI(_securityCenterServerAPI);
             resultsPage.ShowHideSearchButtonVisibility = false;
 

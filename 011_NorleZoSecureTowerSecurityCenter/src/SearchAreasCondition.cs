@@ -8,6 +8,7 @@ using NorleZo.SecureTower.UICommonParts;
 using NorleZo.SecureTower.SearchServerAPI;
 using System.Windows.Controls;
 using NorleZo.SecureTower.CommonInformation;
+using NorleZo.SecureTower.MultiLanguage;
 
 namespace NorleZo.SecureTower.SecurityCenterServerAPI {
     /// <summary>
@@ -121,11 +122,10 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI {
         /// </summary>
         public override List<KeyValuePair<FrameworkElement, string>> GetErrorsList() {
             List<KeyValuePair<FrameworkElement, string>> errorsList = new List<KeyValuePair<FrameworkElement, string>>();
-            // The message is a resource key, not display text.
             if (!IsMailAreaChecked && !IsMessengersAreaChecked && !IsWebAreaChecked && !IsFilesAreaChecked) {
                 errorsList.Add(
                   new KeyValuePair<FrameworkElement, string>(_lastGettedControl,
-                  "SecurityCenterServerAPI.Operations.SearchAreasCondition.NotSearchIn"));
+                  TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.SearchAreasCondition.NotSearchIn")));
             }
             return errorsList;
         }

@@ -14,6 +14,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
     }
 
     public SearchRuleTreeListViewItem(object tag)
+      : base(new AlertsCountConverter())
     {
       Tag = tag;
       // Сортировка множества правил поиска: сначала группы, потом сами правила поиска, каждая в алфавитном порядке
