@@ -23,6 +23,7 @@
 #include <dlfcn.h>
 #include <fstream>
 #include <map>
+#include <regex>
 #include <set>
 #include <sstream>
 #include <string>
@@ -192,13 +193,14 @@ bool IsWordChar(unsigned char c)
     return std::isalnum(c) || c == '_' || c >= 0x80;
 }
 
-std::vector<std::string> Words(const std::string &text)
+// With digitMarks, "=" (one digit in the search server's text syntax) is a word character too.
+std::vector<std::string> Words(const std::string &text, bool digitMarks = false)
 {
     std::vector<std::string> words;
     std::string word;
     for (unsigned char c : text)
     {
-        if (IsWordChar(c))
+        if (IsWordChar(c) || (digitMarks && c == '='))
             word += char(std::tolower(c));
         else if (!word.empty())
             words.push_back(word), word.clear();
@@ -416,13 +418,19 @@ std::string ContentPath(const Document &document, int type)
     return document.folder + "/" + document.content[type].file;
 }
 
-// The text that words are searched in: the extracted content, else the original one, and the
-// values of the stored fields.
-std::string DocumentText(const Document &document)
+// The text of the content: the extracted one, else the original one.
+std::string ContentText(const Document &document)
 {
     std::string text;
     if (!ReadFile(ContentPath(document, Extracted), text))
         ReadFile(ContentPath(document, Original), text);
+    return text;
+}
+
+// The text that query words are searched in: the content given and the values of the stored
+// fields.
+std::string DocumentText(const Document &document, std::string text)
+{
     for (const auto &field : document.stored)
         text += "\n" + field.second;
     return text;
@@ -432,12 +440,14 @@ std::string DocumentText(const Document &document)
 
 // Evaluates the conditions that 010's RequestRestrictionsProcessor writes:
 // field contains ("a" OR "b"), field contains (a~~b), field contains (5), //text contains (words),
-// combined with AND, OR, NOT and parentheses.
+// combined with AND, OR, NOT and parentheses. //text is matched against the content, given as it
+// is and as words.
 class Conditions
 {
 public:
-    Conditions(const std::string &text, const Document &document, const std::set<std::string> &words)
-        : _text(text), _document(document), _words(words)
+    Conditions(const std::string &text, const Document &document, const std::string &documentText,
+               const std::vector<std::string> &textWords)
+        : _text(text), _document(document), _documentText(documentText), _textWords(textWords)
     {
     }
 
@@ -456,7 +466,8 @@ public:
 private:
     const std::string &_text;
     const Document &_document;
-    const std::set<std::string> &_words;
+    const std::string &_documentText;
+    const std::vector<std::string> &_textWords;
     size_t _position = 0;
     bool _failed = false;
 
@@ -545,14 +556,89 @@ private:
         std::string values = _text.substr(start, _position++ - start);
 
         if (field == "//text")
-        {
-            for (const std::string &word : Words(values))
-                if (!_words.count(word))
-                    return false;
-            return true;
-        }
+            return TextMatches(values);
         const std::string *value = FindField(_document.stored, field);
         return value && Matches(*value, values);
+    }
+
+    // The search server's text syntax: alternatives joined by "or", each of items that must all
+    // be found: a quoted phrase (a regular expression when it begins with "##") or a word, where
+    // "=" stands for one digit. An alternative with nothing to match finds nothing.
+    bool TextMatches(const std::string &values) const
+    {
+        std::vector<std::pair<std::string, bool> > items;  // the item and whether it was quoted
+        for (size_t i = 0; i < values.size();)
+        {
+            if (std::isspace((unsigned char)values[i]) || values[i] == '(' || values[i] == ')')
+                ++i;
+            else if (values[i] == '"')
+            {
+                size_t end = std::min(values.find('"', i + 1), values.size());
+                items.push_back({values.substr(i + 1, end - i - 1), true});
+                i = end + 1;
+            }
+            else
+            {
+                size_t end = std::min(values.find_first_of(" \t\r\n()\"", i), values.size());
+                items.push_back({values.substr(i, end - i), false});
+                i = end;
+            }
+        }
+
+        bool result = false, alternative = true, empty = true;
+        for (size_t k = 0; k <= items.size(); ++k)
+        {
+            if (k == items.size() || (!items[k].second && Lower(items[k].first) == "or"))
+            {
+                result = result || (alternative && !empty);
+                alternative = true, empty = true;
+            }
+            else
+            {
+                alternative = alternative && ItemMatches(items[k].first, items[k].second);
+                empty = false;
+            }
+        }
+        return result;
+    }
+
+    // The words of a phrase must follow each other in the text.
+    bool ItemMatches(const std::string &item, bool quoted) const
+    {
+        if (quoted && item.compare(0, 2, "##") == 0)
+        {
+            try
+            {
+                return std::regex_search(_documentText, std::regex(item.substr(2), std::regex::icase));
+            }
+            catch (const std::regex_error &)
+            {
+                return false;
+            }
+        }
+
+        std::vector<std::string> phrase = Words(item, true);
+        if (phrase.empty())
+            return false;
+        for (size_t start = 0; start + phrase.size() <= _textWords.size(); ++start)
+        {
+            size_t n = 0;
+            while (n < phrase.size() && WordMatches(phrase[n], _textWords[start + n]))
+                ++n;
+            if (n == phrase.size())
+                return true;
+        }
+        return false;
+    }
+
+    static bool WordMatches(const std::string &pattern, const std::string &word)
+    {
+        if (pattern.size() != word.size())
+            return false;
+        for (size_t i = 0; i < pattern.size(); ++i)
+            if (pattern[i] == '=' ? !std::isdigit((unsigned char)word[i]) : pattern[i] != word[i])
+                return false;
+        return true;
     }
 
     static bool Matches(const std::string &fieldValue, const std::string &values)
@@ -900,7 +986,8 @@ int FGS_Search_ExecW(Search *search, int mode, const wchar *query, const wchar *
             Document document;
             if (!LoadDocument(*index, int(indexNumber), id, document))
                 continue;
-            std::vector<std::string> textWords = Words(DocumentText(document));
+            std::string content = ContentText(document);
+            std::vector<std::string> textWords = Words(DocumentText(document, content)), contentWords = Words(content);
             std::set<std::string> words(textWords.begin(), textWords.end());
 
             size_t found = 0;
@@ -910,7 +997,7 @@ int FGS_Search_ExecW(Search *search, int mode, const wchar *query, const wchar *
                 continue;
 
             bool matches;
-            if (!Conditions(conditions, document, words).Evaluate(matches))
+            if (!Conditions(conditions, document, content, contentWords).Evaluate(matches))
             {
                 search->errors++;
                 return 1;
@@ -968,10 +1055,7 @@ int FGS_Doc_AttachToList(Doc *doc, DocList *list, int number)
     if (!doc->loaded)
         return -1;
     doc->score = result.score;
-    std::string text;
-    if (!ReadFile(ContentPath(doc->document, Extracted), text))
-        ReadFile(ContentPath(doc->document, Original), text);
-    doc->synopsis = MakeSynopsis(text, list->search->words, *list);
+    doc->synopsis = MakeSynopsis(ContentText(doc->document), list->search->words, *list);
     return 0;
 }
 

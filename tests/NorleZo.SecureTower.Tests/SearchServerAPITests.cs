@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using NorleZo.SecureTower.CommonInformation;
 using NorleZo.SecureTower.SearchServerAPI;
+using NorleZo.SecureTower.SecurityCenterServerAPI;
 using Xunit;
 
 namespace NorleZo.SecureTower.Tests
@@ -127,6 +128,29 @@ namespace NorleZo.SecureTower.Tests
                 Assert.Equal("html", SearchDocumentHelper.RecognizeDocumentFormat(page));
                 Assert.Equal("xls", SearchDocumentHelper.RecognizeDocumentFormat(sheet));
             }
+        }
+
+        [Fact]
+        public void TextPatternsOfTheSecurityRulesMatchDigitsPhrasesAndRegularExpressions()
+        {
+            _data.WriteDocument("mail/card", "subject=Order", "card.txt", "text/plain", null, "pay with 4111 1111 1111 1111 please");
+            _data.WriteDocument("mail/zip", "subject=Address", "zip.txt", "text/plain", null, "post code 123456, write to anna@example.com");
+
+            Assert.Equal(new[] { "ds://card" }, FindByText("(\"==== ==== ==== ====\") or (\"================\")"));
+            Assert.Equal(new[] { "ds://zip" }, FindByText("======"));
+            Assert.Equal(new[] { "ds://zip" }, FindByText("\"##[^@]+@[^@]+\""));
+            Assert.Equal(new[] { "ds://card", "ds://mail1" }, FindByText("\"pay\" or \"report that\""));
+            Assert.Empty(FindByText("\"=== == ====\""));
+        }
+
+        private string[] FindByText(string pattern)
+        {
+            IRequestRestrictionOperationDocumentTextSearch text = RequestRestrictionsProcessor.Create_DocumentTextSearch_RequestRestriction();
+            text.Text = pattern;
+            var searchRequest = new SecurityCenterSearchRequestGenerator { AvailableIndexes = _searchServer.Indexes, SearchInMail = true };
+            searchRequest.SetRestrictionsString(new RequestRestrictionsProcessor { RequestRestrictionsTree = text }.BuildRequestRestrictionString());
+            using (SearchSession searchSession = _searchServer.ExecuteSearch(searchRequest))
+                return searchSession.GetDocuments().Select(document => document.ID).OrderBy(id => id).ToArray();
         }
 
         [Fact]
