@@ -24,6 +24,7 @@ namespace NorleZo.SecureTower.SecurityCenterServer
         private readonly Dictionary<int, OperationBase> _operations = new Dictionary<int, OperationBase>();
         private readonly Dictionary<int, List<AlertResultBase>> _alerts = new Dictionary<int, List<AlertResultBase>>();
         private readonly List<RegexItem> _regexes = new List<RegexItem>();
+        private readonly Dictionary<string, StatisticalAlertResult> _lastStatisticalAlerts = new Dictionary<string, StatisticalAlertResult>();
         private readonly ServerLogger _logger = new ServerLogger();
         private int _lastID;
         private int _revisionStructure;
@@ -272,8 +273,8 @@ namespace NorleZo.SecureTower.SecurityCenterServer
 
         /// <summary>
         /// Runs the enabled rules (or the one rule given) in all indexes of the search server and
-        /// keeps the documents found that are not alerts of the rule yet. A statistical rule alerts
-        /// once when the number of documents found meets its condition.
+        /// keeps the documents found that are not alerts of the rule yet. A statistical rule counts
+        /// the documents of its condition and alerts when the count meets it.
         /// </summary>
         private void CheckRules(int? onlyRuleID)
         {
@@ -312,6 +313,9 @@ namespace NorleZo.SecureTower.SecurityCenterServer
                         SearchInFiles = true,
                         ResultCount = 10000
                     };
+                var statisticalOperation = operation as StatisticalOperation;
+                if (statisticalOperation != null)
+                    restriction = StatisticalRestriction(statisticalOperation.Condition, searchRequest, restriction);
                 searchRequest.SetRestrictionsString(new RequestRestrictionsProcessor { RequestRestrictionsTree = restriction }.BuildRequestRestrictionString());
 
                 using (SearchSession searchSession = searchServer.ExecuteSearch(searchRequest))
@@ -321,15 +325,62 @@ namespace NorleZo.SecureTower.SecurityCenterServer
                         _logger.Add(LoggerLevel.Warning, "Security rule \"" + rule.Name + "\" could not be checked.");
                         continue;
                     }
-                    List<DocumentID> found = searchSession.GetDocuments()
-                        .Select(document => new DocumentID { Index = document.IndexID, SerializedData = document.GetSerializedData() }).ToList();
+                    // A statistical rule counts for each local user when it says so, else all together.
+                    Dictionary<string, List<DocumentID>> found = searchSession.GetDocuments()
+                        .GroupBy(document => statisticalOperation != null && statisticalOperation.Condition.PerUser ? document.FieldValue("local_user") : string.Empty)
+                        .ToDictionary(group => group.Key, group => group.Select(document => new DocumentID { Index = document.IndexID, SerializedData = document.GetSerializedData() }).ToList());
                     AddAlerts(rule, operation, found);
                 }
             }
             searchServer.Disconnect();
         }
 
-        private void AddAlerts(SearchRule rule, OperationBase operation, List<DocumentID> found)
+        /// <summary>
+        /// A statistical rule looks in the areas of its condition type, over its period back from
+        /// now (or today's time range) and in its direction only.
+        /// </summary>
+        private static IRequestRestriction StatisticalRestriction(StatisticalAlertCondition condition, SearchRequestGenerator searchRequest, IRequestRestriction restriction)
+        {
+            bool anyActivity = condition.ConditionType == StatisticalAlertConditionType.AnyActivity;
+            searchRequest.SearchInMail = anyActivity || condition.ConditionType == StatisticalAlertConditionType.Mails;
+            searchRequest.SearchInMessengers = anyActivity || condition.ConditionType == StatisticalAlertConditionType.Conversations;
+            searchRequest.SearchInWeb = anyActivity || condition.ConditionType == StatisticalAlertConditionType.Web;
+            searchRequest.SearchInFiles = anyActivity || condition.ConditionType == StatisticalAlertConditionType.Files;
+
+            DateTime now = DateTime.Now;
+            IRequestRestrictionOperationDateRangeSearch period = RequestRestrictionsProcessor.Create_DateTimeRangeSearch_RequestRestriction();
+            period.FieldName = SearchServerAPIClass.InterceptDateUnix;
+            period.EndValue = now;
+            switch (condition.Period)
+            {
+                case StatisticalAlertPeriod.NMinutes:
+                    period.StartValue = now.AddMinutes(-condition.NValue);
+                    break;
+                case StatisticalAlertPeriod.NHours:
+                    period.StartValue = now.AddHours(-condition.NValue);
+                    break;
+                case StatisticalAlertPeriod.NDays:
+                    period.StartValue = now.AddDays(-condition.NValue);
+                    break;
+                case StatisticalAlertPeriod.NWeeks:
+                    period.StartValue = now.AddDays(-7 * condition.NValue);
+                    break;
+                default:
+                    period.StartValue = now.Date + condition.FromTime.GetValueOrDefault();
+                    period.EndValue = now.Date + condition.ToTime.GetValueOrDefault(TimeSpan.FromDays(1));
+                    break;
+            }
+            restriction = RequestRestrictionsProcessor.CombineRestrictionByAND(restriction, period);
+
+            if (condition.Direction == StatisticalAlertDirection.AnyDirection)
+                return restriction;
+            IRequestRestrictionOperationTextSearch direction = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
+            direction.FieldName = "received";
+            direction.Strings = new List<string> { condition.Direction == StatisticalAlertDirection.OnlyIncoming ? "yes" : "no" };
+            return RequestRestrictionsProcessor.CombineRestrictionByAND(restriction, direction);
+        }
+
+        private void AddAlerts(SearchRule rule, OperationBase operation, Dictionary<string, List<DocumentID>> found)
         {
             lock (_locker)
             {
@@ -341,12 +392,24 @@ namespace NorleZo.SecureTower.SecurityCenterServer
                 var statisticalOperation = operation as StatisticalOperation;
                 if (statisticalOperation != null)
                 {
-                    if (found.Count > 0 && CountMet(statisticalOperation.Condition, found.Count))
-                        alerts.Add(new StatisticalAlertResult { SearchRuleNodeID = rule.ID, DocumentIDs = found });
+                    // Nothing found is a count of none; a check that finds just what the last alert
+                    // of that user holds adds no new one.
+                    if (found.Count == 0)
+                        found[string.Empty] = new List<DocumentID>();
+                    foreach (KeyValuePair<string, List<DocumentID>> documents in found)
+                    {
+                        string key = rule.ID + "|" + documents.Key;
+                        StatisticalAlertResult last;
+                        if (!CountMet(statisticalOperation.Condition, documents.Value.Count) ||
+                            (_lastStatisticalAlerts.TryGetValue(key, out last) && SameDocuments(last.DocumentIDs, documents.Value)))
+                            continue;
+                        _lastStatisticalAlerts[key] = new StatisticalAlertResult { SearchRuleNodeID = rule.ID, DocumentIDs = documents.Value };
+                        alerts.Add(_lastStatisticalAlerts[key]);
+                    }
                 }
                 else
                 {
-                    foreach (DocumentID documentID in found)
+                    foreach (DocumentID documentID in found.Values.SelectMany(documents => documents))
                     {
                         if (!alerts.OfType<GeneralAlertResult>().Any(alert => alert.DocumentID.SerializedData.SequenceEqual(documentID.SerializedData)))
                             alerts.Add(new GeneralAlertResult { SearchRuleNodeID = rule.ID, DocumentID = documentID });
@@ -361,6 +424,11 @@ namespace NorleZo.SecureTower.SecurityCenterServer
                     _logger.Add(LoggerLevel.Message, string.Format("Security rule \"{0}\": {1} new alerts.", rule.Name, alerts.Count - before));
                 }
             }
+        }
+
+        private static bool SameDocuments(List<DocumentID> first, List<DocumentID> second)
+        {
+            return first.Count == second.Count && first.Zip(second, (one, other) => one.SerializedData.SequenceEqual(other.SerializedData)).All(same => same);
         }
 
         private static bool CountMet(StatisticalAlertCondition condition, int count)
