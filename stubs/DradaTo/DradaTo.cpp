@@ -562,8 +562,8 @@ private:
     }
 
     // The search server's text syntax: alternatives joined by "or", each of items that must all
-    // be found: a quoted phrase (a regular expression when it begins with "##") or a word, where
-    // "=" stands for one digit. An alternative with nothing to match finds nothing.
+    // be found: a quoted phrase (a regular expression, matched within a word, when it begins with
+    // "##") or a word, where "=" stands for one digit. An alternative with nothing to match finds nothing.
     bool TextMatches(const std::string &values) const
     {
         std::vector<std::pair<std::string, bool> > items;  // the item and whether it was quoted
@@ -607,9 +607,16 @@ private:
     {
         if (quoted && item.compare(0, 2, "##") == 0)
         {
+            // Matched within each word of the text, as the other items are: libstdc++'s engine
+            // recurses once for each character that it matches.
             try
             {
-                return std::regex_search(_documentText, std::regex(item.substr(2), std::regex::icase));
+                std::regex expression(item.substr(2), std::regex::icase);
+                std::istringstream stream(_documentText);
+                for (std::string word; stream >> word;)
+                    if (std::regex_search(word, expression))
+                        return true;
+                return false;
             }
             catch (const std::regex_error &)
             {

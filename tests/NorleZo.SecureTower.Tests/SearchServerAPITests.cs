@@ -135,10 +135,12 @@ namespace NorleZo.SecureTower.Tests
         {
             _data.WriteDocument("mail/card", "subject=Order", "card.txt", "text/plain", null, "pay with 4111 1111 1111 1111 please");
             _data.WriteDocument("mail/zip", "subject=Address", "zip.txt", "text/plain", null, "post code 123456, write to anna@example.com");
+            _data.WriteDocument("mail/long", "subject=Long", "long.txt", "text/plain", null,
+                string.Join(" ", Enumerable.Repeat("text", 7000)) + "\nReply to petr@example.ru");
 
             Assert.Equal(new[] { "ds://card" }, FindByText("(\"==== ==== ==== ====\") or (\"================\")"));
             Assert.Equal(new[] { "ds://zip" }, FindByText("======"));
-            Assert.Equal(new[] { "ds://zip" }, FindByText("\"##[^@]+@[^@]+\""));
+            Assert.Equal(new[] { "ds://long", "ds://zip" }, FindByText("\"##[^@]+@[^@]+\""));
             Assert.Equal(new[] { "ds://card", "ds://mail1" }, FindByText("\"pay\" or \"report that\""));
             Assert.Empty(FindByText("\"=== == ====\""));
         }
