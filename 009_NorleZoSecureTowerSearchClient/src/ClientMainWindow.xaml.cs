@@ -1557,6 +1557,14 @@ namespace NorleZo.SecureTower.SearchClient
 				{
 					plugin.Dispose();
 				}
+
+				// A document that holds a search session of its own closes it with its tab; one that
+				// a results page still shows is left to that page.
+				var searchDocument = tabInformation.SearchDocument as SearchDocument;
+				if (searchDocument != null && searchDocument.NeedCloseSearchSessionAtCloseDocument)
+				{
+					searchDocument.Dispose();
+				}
 			}
 
 			// The viewer plugin and the tab content are disposed separately; both apply when a

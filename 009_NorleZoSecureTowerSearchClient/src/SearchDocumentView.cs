@@ -172,7 +172,7 @@ namespace NorleZo.SecureTower.SearchClient
 				// When BeginDate is set the document covers a time range, so the age is measured
 				// from EndDate and the text shows "begin - end". Otherwise InterceptDate is used
 				// for both.
-				TimeSpan span = DateTime.Now - (SearchResult.BeginDate.ToUniversalTime() != DateTime.MinValue ? SearchResult.EndDate : SearchResult.InterceptDate);
+				TimeSpan span = DateTime.Now - (SearchResult.BeginDate.Year != DateTime.MinValue.Year ? SearchResult.EndDate : SearchResult.InterceptDate);
 				string timeAgo;
 
 				// Same calendar day: show whole hours ago, or minutes when under an hour. For
@@ -185,7 +185,7 @@ namespace NorleZo.SecureTower.SearchClient
 					else
 						timeAgo = span.Minutes + " " + TranslationManager.Instance.Translate("Client.SearchDocument.MinutesAgo");
 
-					return SearchResult.BeginDate.ToUniversalTime() != DateTime.MinValue ?
+					return SearchResult.BeginDate.Year != DateTime.MinValue.Year ?
 						SearchResult.BeginDate.ToLongTimeString() + " - " + SearchResult.EndDate.ToLongTimeString() +
 						" (" + timeAgo + ")" :
 						SearchResult.InterceptDate.ToLongTimeString() + " (" + timeAgo + ")";
@@ -193,14 +193,14 @@ namespace NorleZo.SecureTower.SearchClient
 
 				// The age in days is counted between calendar dates, not exact times, so yesterday
 				// at 23:59 counts as 1 day.
-				span = DateTime.Now.Date - (SearchResult.BeginDate.ToUniversalTime() != DateTime.MinValue ? SearchResult.EndDate : SearchResult.InterceptDate).Date;
+				span = DateTime.Now.Date - (SearchResult.BeginDate.Year != DateTime.MinValue.Year ? SearchResult.EndDate : SearchResult.InterceptDate).Date;
 
 				// From 1 to 13 days the date gets a "days ago" suffix. From 14 days on only the
 				// date and time are shown.
 				if (span.Days < 14)
-					return SearchResult.BeginDate.ToUniversalTime() != DateTime.MinValue ? SearchResult.BeginDate.ToLongDateString() + " " + SearchResult.BeginDate.ToLongTimeString() + " - " + SearchResult.EndDate.ToLongTimeString() + "  (" + span.Days + " " + TranslationManager.Instance.Translate("Client.SearchDocument.DaysAgo") + ")" : SearchResult.InterceptDate.ToLongDateString() + " " + SearchResult.InterceptDate.ToLongTimeString() + " (" + span.Days + " " + TranslationManager.Instance.Translate("Client.SearchDocument.DaysAgo") + ")";
+					return SearchResult.BeginDate.Year != DateTime.MinValue.Year ? SearchResult.BeginDate.ToLongDateString() + " " + SearchResult.BeginDate.ToLongTimeString() + " - " + SearchResult.EndDate.ToLongTimeString() + "  (" + span.Days + " " + TranslationManager.Instance.Translate("Client.SearchDocument.DaysAgo") + ")" : SearchResult.InterceptDate.ToLongDateString() + " " + SearchResult.InterceptDate.ToLongTimeString() + " (" + span.Days + " " + TranslationManager.Instance.Translate("Client.SearchDocument.DaysAgo") + ")";
 
-				return SearchResult.BeginDate.ToUniversalTime() != DateTime.MinValue ? SearchResult.BeginDate.ToLongDateString() + " " + SearchResult.BeginDate.ToLongTimeString() + " - " + SearchResult.EndDate.ToLongTimeString() : SearchResult.InterceptDate.ToLongDateString() + " " + SearchResult.InterceptDate.ToLongTimeString();
+				return SearchResult.BeginDate.Year != DateTime.MinValue.Year ? SearchResult.BeginDate.ToLongDateString() + " " + SearchResult.BeginDate.ToLongTimeString() + " - " + SearchResult.EndDate.ToLongTimeString() : SearchResult.InterceptDate.ToLongDateString() + " " + SearchResult.InterceptDate.ToLongTimeString();
 			}
 		}
 
