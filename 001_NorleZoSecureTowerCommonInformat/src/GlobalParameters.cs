@@ -92,6 +92,7 @@ namespace NorleZo.SecureTower.CommonInformation
                     else
                     {
                         object languageObject = fgstKey.GetValue("SetupLanguage");
+                        fgstKey.Close();
                         if ((languageObject == null) || !(languageObject is string))
                         {
                             return string.Empty;

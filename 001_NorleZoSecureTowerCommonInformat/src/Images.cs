@@ -248,7 +248,7 @@ namespace NorleZo.SecureTower.CommonInformation
 
         public static readonly Uri Image16_Contacts = new Uri(Image16_ContactsKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image16_ActiveDirectoryUser = new Uri(Image16_ActiveDirectoryUserKey, UriKind.RelativeOrAbsolute);
-        public static readonly Uri Image16_ContactsLocked = new Uri(Image16_ContactsKey, UriKind.RelativeOrAbsolute);
+        public static readonly Uri Image16_ContactsLocked = new Uri(Image16_ContactsLockedKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image16_Calendar = new Uri(Image16_CalendarKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image16_CalendarYesterday = new Uri(Image16_CalendarYesterdayKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image16_CalendarWeek = new Uri(Image16_CalendarWeekKey, UriKind.RelativeOrAbsolute);
@@ -288,7 +288,7 @@ namespace NorleZo.SecureTower.CommonInformation
         public static readonly Uri Image16_Settings = new Uri(Image16_SettingsKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image16_EPAWork = new Uri(Image16_EPAWorkKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image16_EPAWarning = new Uri(Image16_EPAWarningKey, UriKind.RelativeOrAbsolute);
-        public static readonly Uri Image16_EPAError = new Uri(Image16_EPAWarningKey, UriKind.RelativeOrAbsolute);
+        public static readonly Uri Image16_EPAError = new Uri(Image16_EPAErrorKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image16_EPAInstalling = new Uri(Image16_EPAInstallingKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image16_EPAOff = new Uri(Image16_EPAOffKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image16_Search = new Uri(Image16_SearchKey, UriKind.RelativeOrAbsolute);

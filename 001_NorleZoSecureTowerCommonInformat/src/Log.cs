@@ -17,6 +17,7 @@ namespace NorleZo.SecureTower.CommonInformation
     public class Log
     {
         private static Log _instance;
+        private static readonly object _instanceLock = new object();
         private readonly ILog _mainLog;
 
         private static readonly string _configPath = Path.Combine(ProjectCommonInformation.DataPath, "log4net.config");
@@ -76,10 +77,13 @@ namespace NorleZo.SecureTower.CommonInformation
             get
             {
                 // The first access builds and registers the appenders. Later accesses reuse that
-                // instance, so the appenders are never registered twice.
-                if (_instance == null)
+                // instance, and the lock keeps two threads from registering them twice.
+                lock (_instanceLock)
                 {
-                    _instance = new Log();
+                    if (_instance == null)
+                    {
+                        _instance = new Log();
+                    }
                 }
                 return _instance;
             }

@@ -132,6 +132,7 @@ namespace NorleZo.SecureTower.CommonInformation
                     if (prodKey != null)
                     {
                         productVersion = (string)prodKey.GetValue("ProductVersion") ?? productVersion;
+                        prodKey.Close();
                     }
                 }
                 catch (Exception e)
@@ -158,6 +159,7 @@ namespace NorleZo.SecureTower.CommonInformation
                     if (prodKey != null)
                     {
                         productPlatform = (string)prodKey.GetValue("ProductPlatform") ?? productPlatform;
+                        prodKey.Close();
                     }
                 }
                 catch (Exception e)

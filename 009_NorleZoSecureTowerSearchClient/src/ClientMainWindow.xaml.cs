@@ -565,6 +565,7 @@ namespace NorleZo.SecureTower.SearchClient
 				{
 					MemoryStream stream = new MemoryStream();
 					stream.Write(recentDocument.Image, 0, recentDocument.Image.Length);
+					stream.Position = 0;
 					// The stored icon bytes are decoded as PNG, the format AddResultPage encodes
 					// them in. An entry whose image yields no frames gets no icon.
 					PngBitmapDecoder decoder = new PngBitmapDecoder(stream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
@@ -1132,9 +1133,9 @@ namespace NorleZo.SecureTower.SearchClient
 
             server = splits[0];
             indexID = splits[1];
-            // Parts after the index are joined with no separator, so any "|" inside the document
-            // part is dropped.
-            documentID = string.Join(string.Empty, splits.Skip(2).ToArray());
+            // Parts after the index are joined again with their separator, so a "|" inside the
+            // document part is kept.
+            documentID = string.Join("|", splits.Skip(2).ToArray());
             if (documentID.IndexOf("ds://") != 0)
             {
                 documentID = "ds://" + documentID;

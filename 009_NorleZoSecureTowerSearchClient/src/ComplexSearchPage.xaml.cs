@@ -45,6 +45,7 @@ namespace NorleZo.SecureTower.SearchClient
             string query;
             IRequestRestriction restrictions;
             operationBlock.GetSearchRequest(out query, out restrictions);
+		    searchRequestGenerator.QueryString = query;
 
 		    var restrictionsProcessor = new RequestRestrictionsProcessor { RequestRestrictionsTree = restrictions };
 		    string restrictionsString = restrictionsProcessor.BuildRequestRestrictionString();

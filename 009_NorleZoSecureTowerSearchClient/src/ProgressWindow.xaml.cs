@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
@@ -12,6 +13,7 @@ namespace NorleZo.SecureTower.SearchClient
 
         private readonly WorkDelegate _workMethod; 
         private readonly object[] _parameters;
+        private Exception _workException;
 
         /// <summary>
         /// When parameters are given, this window is appended as the last element, so the work
@@ -60,6 +62,10 @@ namespace NorleZo.SecureTower.SearchClient
             // Restored only after the modal dialog closes, so the wait cursor stays for the whole
             // operation when the window is shown.
             Cursor = prevCursor;
+            if (_workException != null)
+            {
+                throw new TargetInvocationException(_workException);
+            }
         }
 
         /// <summary>
@@ -176,14 +182,23 @@ namespace NorleZo.SecureTower.SearchClient
         }
 
         /// <summary>
-        /// Runs on a worker thread; an exception from the work method is not caught here and would
-        /// leave the dialog open.
+        /// Runs on a worker thread; an exception from the work method closes the dialog and is
+        /// thrown again by Start.
         /// </summary>
         void DoWorkInThread()
         {
             // Invoke the method that does work in this dialog, 
             // and pass any given parameters.
-            Result = _workMethod(_parameters);
+            try
+            {
+                Result = _workMethod(_parameters);
+            }
+            catch (Exception ex)
+            {
+                _workException = ex;
+                HideProgress();
+                return;
+            }
             
             // Hide the modal dialog when work method returns.
             if (HideProgressOnOperationComplete)

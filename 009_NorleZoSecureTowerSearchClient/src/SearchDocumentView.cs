@@ -229,10 +229,10 @@ namespace NorleZo.SecureTower.SearchClient
 				if (_sizeInBytes == null)
 				{
 					string size = SearchResult.IndexedFieldValue("original_size");
-					int intSize;
-					// Uses the same int parse as Size, so an unparsable or oversized value reports
+					long longSize;
+					// Parsed as a long, so a size above 2 GB is kept; an unparsable value reports
 					// 0 bytes.
-					_sizeInBytes = int.TryParse(size, out intSize) ? intSize : 0;
+					_sizeInBytes = long.TryParse(size, out longSize) ? longSize : 0;
 				}
 
 				return (long)_sizeInBytes;

@@ -781,9 +781,9 @@ namespace NorleZo.SecureTower.SearchServerAPI
         #endregion
         public void Dispose()
         {
-            // Cleanup happens only while IsOpened is true. A list document that was never opened
-            // keeps its native document handle, and its session is not closed either.
-            if (IsOpened)
+            // A list document that was never opened still holds the native document handle that
+            // its constructor opened; its session is not closed.
+            if (IsOpened || _documentHandle != IntPtr.Zero)
             {
                 IsOpened = false;
                 if (_documentHandle != IntPtr.Zero)

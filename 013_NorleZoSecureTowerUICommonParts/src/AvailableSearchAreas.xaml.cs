@@ -166,6 +166,10 @@ namespace NorleZo.SecureTower.UICommonParts
             //Начинаем настраивать контрол
             _isReady = false;
 
+            // The warning of an earlier call with no usable source is hidden again.
+            firstImage.Visibility = Visibility.Collapsed;
+            IsSearchAreaTextVisible = false;
+
             //Доступных областей пока что нет
             IsMailAreaAvailable    = false;
             // Reset everything before scanning, so areas found on an earlier call do not survive a
@@ -295,6 +299,9 @@ namespace NorleZo.SecureTower.UICommonParts
         /// <summary>Инициализирует все области поиска.</summary>
         public void InitAllAvailableSearchAreas()
         {
+            firstImage.Visibility = Visibility.Collapsed;
+            IsSearchAreaTextVisible = false;
+
             //Разрешаем все области поиска
             IsMailAreaAvailable = true;
             // Unlike InitAvailableSearchAreas, this enables every area without looking at any

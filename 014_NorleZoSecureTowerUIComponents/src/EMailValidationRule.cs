@@ -21,7 +21,7 @@ namespace NorleZo.SecureTower.UIComponents
 				return new ValidationResult(true, null);
 			}
 
-			const string ePattern = @"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$";
+			const string ePattern = @"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\]?)$";
 			bool isEmail = Regex.IsMatch(str, ePattern);
 
 			if (!isEmail)

@@ -284,8 +284,8 @@ namespace NorleZo.SecureTower.UIComponents
 
                     // Wraps the tooltip text into lines. A leading space is skipped at the start
                     // of each line. Past the limit, a line breaks at the next comma or space. It
-                    // breaks hard once the count exceeds limit + (limit % 10), for example 150 + 0
-                    // = 150.
+                    // breaks hard once the count exceeds limit + (limit / 10), for example 150 + 15
+                    // = 165.
                     foreach (char c in data.Value)
                     {
                         if (counter == 0 && c == ' ')
@@ -300,7 +300,7 @@ namespace NorleZo.SecureTower.UIComponents
                                 tooltipSb.AppendLine();
                                 counter = 0;
                             }
-                            if (counter > LargeDataLimit + (LargeDataLimit % 10))
+                            if (counter > LargeDataLimit + (LargeDataLimit / 10))
                             {
                                 tooltipSb.AppendLine();
                                 counter = 0;
@@ -373,10 +373,10 @@ namespace NorleZo.SecureTower.UIComponents
 
         private void BuildPropertyGrid()
         {
-            // Clears the children only; RowDefinitions are never removed, so each rebuild appends
-            // rows after the ones left from earlier builds.
+            // Clears the children and their rows, so each rebuild starts from the first row.
             if (Properties == null) return;
             propertyGrid.Children.Clear();
+            propertyGrid.RowDefinitions.Clear();
             foreach (var item in Properties)
             {
                 // Skips values that are empty or only whitespace. A null Value throws here.

@@ -86,8 +86,8 @@ namespace NorleZo.SecureTower.UIComponents
         }
 
         /// <summary>
-        /// Writes paramName_0 onward but never removes old higher indices; saving a shorter list
-        /// after a longer one leaves stale entries that GetStringCollection will read back.
+        /// Writes paramName_0 onward and removes the higher indices that a longer list saved
+        /// before, so GetStringCollection reads back just this list.
         /// </summary>
         public void SetStringCollection(string attributeName, string paramName, ICollection<string> value)
         {
@@ -96,6 +96,13 @@ namespace NorleZo.SecureTower.UIComponents
             foreach (string val in value)
             {
                 subItem.SetAttribute(paramName + "_" + i, val);
+                i++;
+            }
+
+            XmlAttributeCollection attributes = _xmlNode.SelectSingleNode(attributeName).Attributes;
+            while (attributes[paramName + "_" + i] != null)
+            {
+                attributes.RemoveNamedItem(paramName + "_" + i);
                 i++;
             }
         }

@@ -44,13 +44,13 @@ namespace NorleZo.SecureTower.UIComponents
         }
 
         /// <summary>
-        /// Casting the returned item to TreeViewItem yields null for data-bound items, so this only
-        /// finds items that are themselves TreeViewItems.
+        /// Returns the data item of a data-bound tree, or the TreeViewItem itself when the tree
+        /// holds TreeViewItems; a generator that did not create the container gives UnsetValue.
         /// </summary>
         public static object ItemFromContainer(this TreeView treeView, TreeViewItem container)
         {
-            var current = (TreeViewItem)treeView.ItemContainerGenerator.ItemFromContainer(container);
-            if (current != null)
+            var current = treeView.ItemContainerGenerator.ItemFromContainer(container);
+            if (current != DependencyProperty.UnsetValue)
                 return current;
             return ItemFromContainer(treeView.ItemContainerGenerator, treeView.Items, container);
         }
@@ -66,11 +66,11 @@ namespace NorleZo.SecureTower.UIComponents
                 var current = (TreeViewItem) parentItemContainerGenerator.ContainerFromItem(child);
                 if (current == null)
                     return null;
-                var childContainer = (TreeViewItem)current.ItemContainerGenerator.ItemFromContainer(container);
-                if (childContainer != null)
+                var childContainer = current.ItemContainerGenerator.ItemFromContainer(container);
+                if (childContainer != DependencyProperty.UnsetValue)
                     return childContainer;
 
-                var containerInChildren = ItemFromContainer(current.ItemContainerGenerator, current.Items, container) as TreeViewItem;
+                var containerInChildren = ItemFromContainer(current.ItemContainerGenerator, current.Items, container);
                 if (containerInChildren != null)
                     return containerInChildren;
             }

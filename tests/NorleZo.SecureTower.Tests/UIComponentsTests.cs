@@ -38,6 +38,10 @@ namespace NorleZo.SecureTower.Tests
             Assert.Equal(string.Empty, reloaded["UILanguage"].GetStringAttribute("Image"));
             Assert.Null(reloaded["UILanguage"].GetAttribute("Image"));
             Assert.Equal(new[] { "first", "second" }, documents);
+
+            reloaded["RecentDocuments"].SetStringCollection("RecentDocuments", "RecentDocument", new List<string> { "third" });
+            reloaded["RecentDocuments"].GetStringCollection("RecentDocuments", "RecentDocument", documents);
+            Assert.Equal(new[] { "third" }, documents);
         }
     }
 }

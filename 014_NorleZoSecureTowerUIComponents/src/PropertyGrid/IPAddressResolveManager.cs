@@ -99,7 +99,8 @@ namespace NorleZo.SecureTower.UIComponents.PropertyGrid
             try
             {
                 var restrictedComputer = ipAddressResolveRequest.IPAddress;
-                if (restrictedComputer.Contains(":"))
+                // Only a single colon sets off a port; an IPv6 address is looked up whole.
+                if (restrictedComputer.Contains(":") && restrictedComputer.IndexOf(":") == restrictedComputer.LastIndexOf(":"))
                 {
                     restrictedComputer = restrictedComputer.Substring(0, restrictedComputer.IndexOf(":"));
                 }
