@@ -229,9 +229,13 @@ namespace NorleZo.SecureTower.PriteTec.FGIPAddressControl
 
 			foreach (string stas in strArr)
 			{
-				// Convert.ToInt32 throws FormatException on a part that is not a number, such as
-				// an empty one from "1..2.3".
-				iresult = Convert.ToInt32(stas);
+				// A part that is not a number, such as an empty one from "1..2.3", makes the
+				// string invalid.
+				if (!int.TryParse(stas, out iresult))
+				{
+					result = false;
+					break;
+				}
 
 				if (!result)
 					break;

@@ -27,6 +27,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
         /// treated as leaving the control.
         /// </summary>
         private readonly List<UIElement> _allControls = new List<UIElement>();
+        private bool _valueChangedHandlersRemoved;
 
         public FgDateTimePicker()
         {
@@ -48,6 +49,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
             separatorDescriptor.AddValueChanged(this, OnCustomFormatValueChanged);
             SizeChanged += FgDateTimePicker_SizeChanged;
             Loaded += FgDateTimePicker_Loaded;
+            Unloaded += FgDateTimePicker_Unloaded;
             IsEnabledChanged += FgDateTimePicker_IsEnabledChanged;
             PreviewLostKeyboardFocus += FgDateTimePicker_PreviewLostKeyboardFocus;
             _allControls.Add(this);
@@ -94,7 +96,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
             ((FgDateTimePicker)sender).UpdateDatePicker();
             if (((FgDateTimePicker)sender)._clearButton != null)
             {
-                ((FgDateTimePicker)sender)._clearButton.Visibility = e.NewValue == null ? Visibility.Hidden : Visibility.Visible;
+                ((FgDateTimePicker)sender)._clearButton.Visibility = e.NewValue == null || !((FgDateTimePicker)sender).IsNullableDate ? Visibility.Hidden : Visibility.Visible;
             }
         }
 
@@ -133,6 +135,8 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
 
         private void FgDateTimePicker_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            // The parts exist once the template is applied.
+            if (_fgPartDateTimePicker == null) return;
             foreach (var fgPart in _fgPartDateTimePicker)
             {
                 fgPart.IsEnabled = (bool)e.NewValue;
@@ -172,6 +176,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                 // ImgSource.
                 _clearButton.Source = new BitmapImage(new Uri("pack://application:,,,/NorleZo.SecureTower.PriteTec;component/images/del.bmp", UriKind.RelativeOrAbsolute));
                 _clearButton.Visibility = SetDate == null ? Visibility.Hidden : Visibility.Visible;
+                _clearButton.MouseUp -= ClearButton_Click;
                 _clearButton.MouseUp += ClearButton_Click;
                 // A date that may not be emptied never shows the clear button, whatever the
                 // current value.
@@ -182,14 +187,16 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
             }
             if (_toogleButton != null)
             {
+                // A rebuild finds the same button, so its handler is taken off before it is added.
+                _toogleButton.Click -= ToogleButton_Click;
                 _toogleButton.Click += ToogleButton_Click;
+                _allControls.Add(_toogleButton);
             }
             if (ImgSource != null)
             {
                 var image = new Image { Source = ImgSource };
                 if (_toogleButton != null)
                 {
-                    _allControls.Add(_toogleButton);
                     _toogleButton.Content = image;
                 }
             }
@@ -234,8 +241,9 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
             _fgPartDateTimePicker = new FgPartDateTimePicker[3];
             FgPartDateTimePicker fgCtrl;
             // The shown separator is always Separator, not the one in the pattern, so "yyyy-MM-dd"
-            // with Separator "." displays as year.month.day.
-            var tempDate = tempStr.Split(SeparatorsArray);
+            // with Separator "." displays as year.month.day. Spaces part the pieces too, so the
+            // culture pattern "yyyy. MM. dd." gives "yyyy", "MM", "dd".
+            var tempDate = tempStr.Split(new[] { '.', '/', '-', ' ' }, StringSplitOptions.RemoveEmptyEntries);
             for (var i = 0; i < 3; i++)
             {
                 string name;
@@ -438,7 +446,32 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
 
         private void FgDateTimePicker_Loaded(object sender, RoutedEventArgs e)
         {
+            // A box loaded again after Unloaded takes back the handlers that Unloaded removed.
+            if (_valueChangedHandlersRemoved)
+            {
+                var properties = TypeDescriptor.GetProperties(typeof(FgDateTimePicker));
+                properties["FontSize"].AddValueChanged(this, OnFontSizeValueChanged);
+                properties["ImgSource"].AddValueChanged(this, OnImgSourceValueChanged);
+                properties["CustomFormat"].AddValueChanged(this, OnCustomFormatValueChanged);
+                properties["DateFormat"].AddValueChanged(this, OnCustomFormatValueChanged);
+                properties["Separator"].AddValueChanged(this, OnCustomFormatValueChanged);
+                _valueChangedHandlersRemoved = false;
+            }
             CalculateSizeByFont();
+        }
+        /// <summary>
+        /// The property descriptors hold this box strongly, so their handlers are removed while it
+        /// is out of the window; otherwise a removed box is never collected.
+        /// </summary>
+        private void FgDateTimePicker_Unloaded(object sender, RoutedEventArgs e)
+        {
+            var properties = TypeDescriptor.GetProperties(typeof(FgDateTimePicker));
+            properties["FontSize"].RemoveValueChanged(this, OnFontSizeValueChanged);
+            properties["ImgSource"].RemoveValueChanged(this, OnImgSourceValueChanged);
+            properties["CustomFormat"].RemoveValueChanged(this, OnCustomFormatValueChanged);
+            properties["DateFormat"].RemoveValueChanged(this, OnCustomFormatValueChanged);
+            properties["Separator"].RemoveValueChanged(this, OnCustomFormatValueChanged);
+            _valueChangedHandlersRemoved = true;
         }
         private void OnFontSizeValueChanged(object sender, EventArgs e)
         {

@@ -180,8 +180,9 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                 {
                     case PartType.Year:
                         {
-                            // Short years keep only the last two digits, so 1987 shows as "87".
-                            Text = Short ? IntValue.ToString().Substring(2) : IntValue.ToString();
+                            // Short years keep only the last two digits, so 1987 shows as "87" and
+                            // a year of one digit such as 5 as "05".
+                            Text = Short ? (IntValue % 100).ToString("00") : IntValue.ToString();
                             break;
                         }
                     case PartType.Month:
@@ -370,7 +371,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                 // nothing to do
                 e.Handled = false;
             }
-            else if (e.Key < Key.D0 || e.Key > Key.D9 || e.Key < Key.NumPad0 || e.Key > Key.NumPad9)
+            else if ((e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9))
             {
                 _changeDate = true;
                 EmptyValue = false;
@@ -412,7 +413,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                             return IntValue.ToString();
                         }
 
-                        return !Short ? IntValue.ToString() : IntValue.ToString().Substring(2);
+                        return !Short ? IntValue.ToString() : (IntValue % 100).ToString("00");
                     }
                 case PartType.Month:
                     {
@@ -533,8 +534,8 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                             }
                             else
                             {
-                                strOutValue = "31";
-                                IntValue = 31;
+                                strOutValue = DaysInMonth.ToString();
+                                IntValue = DaysInMonth;
                             }
 
                             break;

@@ -109,7 +109,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
         public static readonly DependencyProperty IsOpenProperty;
         /// <summary>
         /// The inner popup only exists after IsOpen has first become true; a StaysOpen change
-        /// arriving before that reaches a null parentPopup.
+        /// arriving before that is taken up when CreateRootPopup links the properties.
         /// </summary>
         static void OnStaysOpenChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -134,7 +134,8 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
 
         void StaysOpenParentPopop(bool newValue)
         {
-            this.parentPopup.StaysOpen = newValue;
+            if (this.parentPopup != null)
+                this.parentPopup.StaysOpen = newValue;
         }
         void HookupParentPopup()
         {

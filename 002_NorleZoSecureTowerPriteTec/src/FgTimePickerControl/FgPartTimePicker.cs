@@ -14,8 +14,8 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
     internal class FgPartTimePicker : TextBox
     {
         /// <summary>
-        /// Set by OnPreviewKeyDown for keys it does not handle itself. Typed characters are
-        /// collected only while it is true, and losing focus clears it.
+        /// Set by OnPreviewKeyDown for a digit key. Typed characters are collected only while it
+        /// is true, and losing focus clears it.
         /// </summary>
         private bool _changeDate;
         /// <summary>
@@ -189,10 +189,10 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
             {
                 e.Handled = false;
             }
-            else if (e.Key < System.Windows.Input.Key.D0 || e.Key > System.Windows.Input.Key.D9 ||
-                     (e.Key < System.Windows.Input.Key.NumPad0 || e.Key > System.Windows.Input.Key.NumPad9))
+            else if ((e.Key >= System.Windows.Input.Key.D0 && e.Key <= System.Windows.Input.Key.D9) ||
+                     (e.Key >= System.Windows.Input.Key.NumPad0 && e.Key <= System.Windows.Input.Key.NumPad9))
             {
-                // Any other key starts an edit and clears the empty state.
+                // A digit key starts an edit and clears the empty state.
                 _changeDate = true;
                 EmptyValue = false;
             }
@@ -240,6 +240,7 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
                     FieldIndex = FieldIndex,
                     Direction = direction,
                     Type = Type,
+                    Value = IntValue,
                 };
                 CedeFocusEvent(this, focusEvent);
             }
@@ -278,8 +279,8 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
                             // at two digits.
                             if (inputText.Length == 3 && inputText.StartsWith("0"))
                                 inputText = inputText.Substring(1);
-                            // Inclusive bound, so 24 is accepted.
-                            if (Convert.ToInt32(inputText) <= 24)
+                            // Hours run from 0 to 23.
+                            if (Convert.ToInt32(inputText) < 24)
                             {
                                 desiredResult = inputText;
                                 IntValue = intResult;
@@ -291,8 +292,8 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
                         {
                             if (inputText.Length == 3 && inputText.StartsWith("0"))
                                 inputText = inputText.Substring(1);
-                            // Inclusive bound, so 60 is accepted.
-                            if (Convert.ToInt32(inputText) <= 60)
+                            // Minutes and seconds run from 0 to 59.
+                            if (Convert.ToInt32(inputText) < 60)
                             {
                                 desiredResult = inputText;
                                 IntValue = intResult;

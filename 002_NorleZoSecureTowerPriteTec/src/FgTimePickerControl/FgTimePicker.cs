@@ -470,27 +470,22 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
                     switch (e.Type)
                     {
                         case PartTime.Second:
-                            // A typed 0 is not written into the value, and nothing is written
-                            // while the value is null.
-                            if (e.Value != 0)
-                            {
-                                if (SetTime != null)
-                                    SetTime = new TimeSpan(((TimeSpan) SetTime).Hours, ((TimeSpan) SetTime).Minutes,
-                                                           e.Value);
-                            }
+                            // The typed value, 0 too, is written into the value; nothing is
+                            // written while the value is null.
+                            if (SetTime != null)
+                                SetTime = new TimeSpan(((TimeSpan) SetTime).Hours, ((TimeSpan) SetTime).Minutes,
+                                                       e.Value);
 
                             break;
                         case PartTime.Minute:
-                            if (e.Value != 0)
-                                if (SetTime != null)
-                                    SetTime = new TimeSpan(((TimeSpan) SetTime).Hours, e.Value,
-                                                           ((TimeSpan) SetTime).Seconds);
+                            if (SetTime != null)
+                                SetTime = new TimeSpan(((TimeSpan) SetTime).Hours, e.Value,
+                                                       ((TimeSpan) SetTime).Seconds);
                             break;
                         case PartTime.Hour:
-                            if (e.Value != 0)
-                                if (SetTime != null)
-                                    SetTime = new TimeSpan(e.Value, ((TimeSpan) SetTime).Minutes,
-                                                           ((TimeSpan) SetTime).Seconds);
+                            if (SetTime != null)
+                                SetTime = new TimeSpan(e.Value, ((TimeSpan) SetTime).Minutes,
+                                                       ((TimeSpan) SetTime).Seconds);
                             break;
                     }
                     
@@ -508,8 +503,8 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
                     {
                         case PartTime.Second:
                             // TimeSpan.Add carries into the next unit, e.g. 10:59:59 plus one
-                            // second gives 11:00:00; hours pass 23 without wrapping (23:30 plus
-                            // one hour gives 1.00:30:00, shown as hour 0).
+                            // second gives 11:00:00; past 23 hours the value wraps into the same
+                            // day (23:30 plus one hour gives 00:30:00), as the down steps do.
                             var addSec = TimeSpan.FromSeconds(1);
                             if (SetTime != null)
                                 SetTime = ((TimeSpan) SetTime).Add(addSec);
@@ -557,6 +552,8 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
                             }
                             break;
                     }
+                    if (SetTime != null && ((TimeSpan) SetTime).Days > 0)
+                        SetTime = ((TimeSpan) SetTime).Subtract(TimeSpan.FromDays(1));
                     if (SetTime != null && SetTime != null) UpdateDatePicker();
                     break;
                 case NorleZo.SecureTower.PriteTec.FgDateTimePickerControl.Direction.Down:
@@ -565,12 +562,11 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
                         case PartTime.Second:
                             if (SetTime != null)
                             {
-                                // Stepping down from hh:00:00 jumps to hh:59:59 in the same hour
-                                // instead of borrowing; otherwise one second is taken with borrow,
-                                // e.g. 10:05:00 gives 10:04:59.
-                                if (((TimeSpan) SetTime).Minutes == 0 && ((TimeSpan) SetTime).Seconds == 0)
+                                // At 00:00:00 the second step wraps to 23:59:59; otherwise one
+                                // second is taken with borrow, e.g. 10:00:00 gives 09:59:59.
+                                if (((TimeSpan) SetTime).Hours == 0 && ((TimeSpan) SetTime).Minutes == 0 && ((TimeSpan) SetTime).Seconds == 0)
                                 {
-                                    SetTime = new TimeSpan(((TimeSpan) SetTime).Hours, 59, 59);
+                                    SetTime = new TimeSpan(23, 59, 59);
                                 }
                                 else
                                 {
