@@ -75,12 +75,13 @@ namespace NorleZo.SecureTower.HTTPRCVViewerPlugin
             Mouse.OverrideCursor = Cursors.Wait;
             try
             {
-                var currentIndex = 0;
+                // Each hour takes its messages from the whole list, so messages out of order or
+                // across midnight are shown too.
                 for (var hour = 0; hour < 24; hour++)
                 {
                     var tabParagraph = new Paragraph();
                     var hourUrlCount = 0;
-                    for (; currentIndex < _messages.Count; currentIndex++)
+                    for (var currentIndex = 0; currentIndex < _messages.Count; currentIndex++)
                     {
                         // получить дату возникновения сообщения
                         var messageNode = _messages[currentIndex];
@@ -94,12 +95,17 @@ namespace NorleZo.SecureTower.HTTPRCVViewerPlugin
                             dt = dt.ToLocalTime();
                             if (hour != dt.Hour)
                             {
-                                break;
+                                continue;
                             }
                             dateTime = dt.ToString();
                         }
                         catch (Exception)
-                        {                            
+                        {
+                            // A message without a readable time is shown once, with the first hour.
+                            if (hour != 0)
+                            {
+                                continue;
+                            }
                         }
 
                         // получить текст сообщения
@@ -213,7 +219,9 @@ namespace NorleZo.SecureTower.HTTPRCVViewerPlugin
                                           Foreground = Brushes.Gray,
                                       });
 
-            // Ссылка
+            // Ссылка; an address that is not a valid absolute URI gets no target
+            Uri navigateUri;
+            Uri.TryCreate(urlText, UriKind.Absolute, out navigateUri);
             var hyperlink = new Hyperlink(new Run("  " + urlText + "\r\n")
                                               {
                                                   FontSize = 12,
@@ -221,7 +229,7 @@ namespace NorleZo.SecureTower.HTTPRCVViewerPlugin
                                                   Cursor = Cursors.Hand
                                               })
                                 {
-                                    NavigateUri = new Uri(urlText)
+                                    NavigateUri = navigateUri
                                 };
             hyperlink.MouseLeftButtonDown += hyperlink_MouseLeftButtonDown;
             paragraph.Inlines.Add(hyperlink);
@@ -241,7 +249,7 @@ namespace NorleZo.SecureTower.HTTPRCVViewerPlugin
             object sender, MouseButtonEventArgs e)
         {
             var hyperlink = sender as Hyperlink;
-            if (hyperlink == null)
+            if (hyperlink == null || hyperlink.NavigateUri == null)
             {
                 return;
             }

@@ -143,13 +143,16 @@ namespace NorleZo.SecureTower.ImageViewerPlugin
                     imageViewer.Cursor = null;
                 }
 
-                // The capped smaller side is kept and the other is scaled from it by aspect.
-                if (height > width)
+                // The image's shorter side is fitted within both caps, and its longer side is
+                // scaled from it by aspect, so the image keeps its shape inside the panel.
+                if (Image.PixelHeight > Image.PixelWidth)
                 {
+                    width = Math.Min(width, height/aspect);
                     height = width*aspect;
                 }
                 else
                 {
+                    height = Math.Min(height, width/aspect);
                     width = height*aspect;
                 }
 

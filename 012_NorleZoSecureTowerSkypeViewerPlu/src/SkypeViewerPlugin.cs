@@ -89,11 +89,10 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
 
             if (showUserConversationsButton != null)
             {
-                // This is a class-level binding on every UIElement, so the command executes
-                // regardless of which element it targets.
-                CommandManager.RegisterClassCommandBinding(typeof (UIElement),
-                                                           new CommandBinding(_showUsersConversationsCommand,
-                                                                              ExecutedShowUsersConversationsCommand));
+                // Bound on this viewer like the menu's commands, so a disposed viewer is not kept
+                // alive by a class binding; the command is routed up from the rich text box.
+                CommandBindings.Add(new CommandBinding(_showUsersConversationsCommand,
+                                                       ExecutedShowUsersConversationsCommand));
                 showUserConversationsButton.Command = _showUsersConversationsCommand;
                 showUserConversationsButton.CommandTarget = richTextBox;
 
@@ -325,7 +324,7 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
                     // A message counts as received whenever its sender differs from the local
                     // user. When LocalUser is empty, every message is received.
                     message.IsReceived = LocalUser != senderUserAttribute.Value;
-                    message.Text = node.FirstChild.InnerText;
+                    message.Text = node.FirstChild != null ? node.FirstChild.InnerText : string.Empty;
 
                     XmlAttribute dateTimeAttribute = node.Attributes["datetime"];
                     string dateTime = dateTimeAttribute != null
@@ -388,7 +387,7 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
                         }
                         editedInfo.DateTime = dateTime2;
 
-                        editedInfo.Text = childNode.FirstChild.InnerText;
+                        editedInfo.Text = childNode.FirstChild != null ? childNode.FirstChild.InnerText : string.Empty;
 
                         // The list is created only when an edit exists. BuildFlowDocument relies
                         // on null meaning "no edits".
@@ -447,6 +446,7 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
                 if (isHourBegins && message.DateTime.Hour != _hour)
                 {
                     paragraph.BorderThickness = new Thickness(1, paragraph.BorderThickness.Top, 1, 1);
+                    isHourBegins = false;
                 }
 
                 paragraph = new Paragraph {Margin = new Thickness(0), Padding = new Thickness(4)};
@@ -806,7 +806,8 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
             _remoteUserPropertyDictionary.Clear();
             _commonPropertyDictionary.Clear();
 
-            if (!string.IsNullOrEmpty(LocalIPAddress))
+            // With no local_ip fields the address is only its three dots.
+            if (!string.IsNullOrEmpty(LocalIPAddress.Trim('.')))
             {
                 _localUserPropertyDictionary.Add(new IPAddressPropertyData
                 {

@@ -25,8 +25,18 @@ namespace NorleZo.SecureTower.ViewerParentLinePart
         public bool Visible
         {
             get { return Visibility == Visibility.Visible; }
-            set { Visibility = value ? Visibility.Visible : Visibility.Collapsed; }
+            set
+            {
+                _collapsedWithoutParent = false;
+                Visibility = value ? Visibility.Visible : Visibility.Collapsed;
+            }
         }
+
+        /// <summary>
+        /// Set while the strip is collapsed only because the last document had no parent, so a
+        /// later document with parents shows it again; a strip that the host hid stays hidden.
+        /// </summary>
+        private bool _collapsedWithoutParent;
 
         public void SetCommandsManager(IViewerCommandsManager commandsManager)
         {
@@ -43,12 +53,22 @@ namespace NorleZo.SecureTower.ViewerParentLinePart
 
         private void BuildParentLine()
         {                     
+            // The items of an earlier document are dropped first.
+            parentsStackPanel.Children.Clear();
+
             // With no document, or one without a container, the strip collapses so it takes no
             // space above the viewer.
             if (_document == null || !_document.IsParentExist)
             {
+                if (Visibility == Visibility.Visible)
+                    _collapsedWithoutParent = true;
                 Visibility = Visibility.Collapsed;
                 return;
+            }
+            if (_collapsedWithoutParent)
+            {
+                _collapsedWithoutParent = false;
+                Visibility = Visibility.Visible;
             }
 
             // True only on the first pass, for the opened document itself: it shows as plain text

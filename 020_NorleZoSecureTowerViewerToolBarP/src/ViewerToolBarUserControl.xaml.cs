@@ -224,12 +224,12 @@ namespace NorleZo.SecureTower.ViewerToolBarPart
         private void CheckOpenFunctionsState()
         {
             //Если показана хотя бы одна открывающая кнопка, надо показать для них разделитель        
-            openFunctionsSeparator.Visibility = (OpenExternalButtonVisible || OpenAtNewTabButtonVisible) ?
+            openFunctionsSeparator.Visibility = (openExternalButton.Visibility == Visibility.Visible || openAtNewTabButton.Visibility == Visibility.Visible) ?
                                                     Visibility.Visible : Visibility.Collapsed;
 
             //Если скрыты все открывающие кнопки, надо скрыть разделить перед копированием ссылки
             bool viewDocumentInNativeFormatButtonVisibility    = true;
-            // This test reads the Visibility property rather than IsVisible, so it follows what
+            // These tests read the Visibility property rather than IsVisible, so they follow what
             // the setters asked for even before the toolbar is shown. The save button is not part
             // of it, so hiding only the save button leaves this separator in place.
             if (viewDocumentInNativeFormatButton.Visibility != Visibility.Visible && printDocumentButton.Visibility != Visibility.Visible
@@ -249,6 +249,9 @@ namespace NorleZo.SecureTower.ViewerToolBarPart
                 OnSaveDocument(this, e);
                 return;
             }
+            // Nothing is saved before a document is set.
+            if (_document == null)
+                return;
             //Иначе стандартная функция сохранения
             string tmpFileName = _document.Name(WithContentTypes.Extracted); 
             if (tmpFileName == string.Empty)
