@@ -10,7 +10,8 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 {
     /// <summary>
     /// Matches an IP address on either side of a connection: the search restriction is the OR of
-    /// the local and remote restrictions built from the same parameters and condition type.
+    /// the local and remote restrictions built from the same parameters and condition type, and
+    /// for a negated condition their AND, so neither side matches.
     /// </summary>
     [System.Serializable]
     public class IPCondition : ConditionOperation
@@ -71,7 +72,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         {
             IRequestRestriction localRestriction;
             // The parameters and the condition type are passed on unchanged, so a NotEqual or
-            // OutOfRange condition negates each side separately before the two are joined by OR.
+            // OutOfRange condition negates each side separately.
             var localIPCondition = new LocalIPCondition(Parameter1, Parameter2) { SelectedConditionType = SelectedConditionType };
             localIPCondition.GetSearchRequest(out request, out localRestriction);
 
@@ -80,7 +81,10 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
             // The request text from the local side is overwritten here, so only the remote side's
             // text is returned.
             remoteIPCondition.GetSearchRequest(out request, out remoteRestriction);
-            requestRestriction = RequestRestrictionsProcessor.CombineRestrictionByOR(localRestriction, remoteRestriction);
+            // A negated condition must hold on both sides, so the two are joined by AND.
+            requestRestriction = SelectedConditionType == ConditionType.NotEqual || SelectedConditionType == ConditionType.OutOfRange
+                                     ? RequestRestrictionsProcessor.CombineRestrictionByAND(localRestriction, remoteRestriction)
+                                     : RequestRestrictionsProcessor.CombineRestrictionByOR(localRestriction, remoteRestriction);
         }
 
         public override List<KeyValuePair<FrameworkElement, string>> GetErrorsList()

@@ -42,9 +42,11 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         {
             request = string.Empty;
 
-            // A range is built only when both ends are filled. With one end filled, the filled one
-            // is used as a single address, so "InRange" with one end behaves like "Equal".
-            if (!string.IsNullOrEmpty(Parameter1) && !string.IsNullOrEmpty(Parameter2))
+            // A range is built only for a range condition with both ends filled. With one end
+            // filled, the filled one is used as a single address, so "InRange" with one end behaves
+            // like "Equal"; Equal and NotEqual ignore a second address left from an earlier range.
+            if ((SelectedConditionType == ConditionType.InRange || SelectedConditionType == ConditionType.OutOfRange)
+                && !string.IsNullOrEmpty(Parameter1) && !string.IsNullOrEmpty(Parameter2))
             {
                requestRestriction = RequestRestrictionsProcessor.Create_IPAddressRangeSearch_RequestRestriction();
                 ((IRequestRestrictionOperationIPAddressRangeSearch)requestRestriction).IPAddress1 = Parameter1;

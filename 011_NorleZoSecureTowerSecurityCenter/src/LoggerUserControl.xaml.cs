@@ -64,12 +64,14 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                 if (_logger != null)
                 {
                     // Starting the cursor 500 before the end limits the initial load, e.g. 1200
-                    // messages gives a cursor of 700. With 500 or fewer messages the cursor is
-                    // left unchanged.
+                    // messages gives a cursor of 700. With 500 or fewer messages the cursor starts
+                    // again before the first one, whatever an earlier logger left in it.
                     int messgesCount = _logger.MessgesCount;
 
                     if (messgesCount > 500)
                         _lastLoggerMessageNum = messgesCount - 500;
+                    else
+                        _lastLoggerMessageNum = -1;
                 }
 
                 // Assigning null also calls UpdateLogger, which returns at once.

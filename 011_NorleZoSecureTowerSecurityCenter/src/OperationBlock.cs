@@ -38,7 +38,8 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 
                 var requestRestrictionsProcessor = new RequestRestrictionsProcessor() { RequestRestrictionsTree = requestRestriction };                                
                 string requestRestrictionString = requestRestrictionsProcessor.BuildRequestRestrictionString();
-                return string.IsNullOrEmpty(requestRestrictionString);
+                // A block with search text alone is not empty.
+                return string.IsNullOrEmpty(request) && string.IsNullOrEmpty(requestRestrictionString);
             }
         }
 

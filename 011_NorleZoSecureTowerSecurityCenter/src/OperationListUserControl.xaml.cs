@@ -268,6 +268,11 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 			_securityCenterServerAPI = securityCenterServerAPI;
 
 			UpdateStrucrure();
+			// A failed load has already reported the disconnect and cleared the API.
+			if (_securityCenterServerAPI == null)
+			{
+				return;
+			}
 
 			try
 			{
@@ -384,7 +389,8 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 			foreach (int delID in deletedSearchRulesIDs)
 			{
 				// First throws if two children share an ID; IDs are assumed unique among siblings.
-				oldSearchRuleGroup.Children.Remove(oldSearchRuleGroup.Children.First(n => n.ID == delID));
+				SearchRuleBase delSearchRuleBase = oldSearchRuleGroup.Children.First(n => n.ID == delID);
+				oldSearchRuleGroup.Children.Remove(delSearchRuleBase);
 
 				try
 				{
@@ -397,9 +403,9 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 					// что второй раз не получится удалить. Поэтому в catch ничего не пишем.
 				}
 
-				// Rules removed from the tree also leave the flat list so the stats thread stops
-				// querying them. Children of a removed group are not walked here.
-				_linearSearchRulesList.RemoveAll(n => n.ID == delID);
+				// Rules removed from the tree, and the rules of a removed group, also leave the flat
+				// list so the stats thread stops querying them.
+				RemoveFromLinearSearchRulesList(delSearchRuleBase);
 			}
 
 			// Добавляем новые
@@ -408,11 +414,18 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 				SearchRuleBase addSearchRuleBase = newSearchRuleGroup.Children.First(n => n.ID == addID);
 				oldSearchRuleGroup.Children.Add(addSearchRuleBase);
 
-				searchRuleTreeListViewItem.Items.Add(new SearchRuleTreeListViewItem(addSearchRuleBase));
+				var addSearchRuleTreeListViewItem = new SearchRuleTreeListViewItem(addSearchRuleBase);
+				searchRuleTreeListViewItem.Items.Add(addSearchRuleTreeListViewItem);
 
 				if (addSearchRuleBase is SearchRule)
 				{
 					_linearSearchRulesList.Add((SearchRule)addSearchRuleBase);
+				}
+				else if ((((SearchRuleGroup)addSearchRuleBase).Children != null) && (((SearchRuleGroup)addSearchRuleBase).Children.Count != 0))
+				{
+					// A group that arrives with rules or subgroups brings them into the tree and the
+					// flat list.
+					FillSearchRulesTreeListViewItems(addSearchRuleTreeListViewItem, ((SearchRuleGroup)addSearchRuleBase).Children);
 				}
 			}
 
@@ -438,6 +451,28 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 			}
 
 			searchRuleTreeListViewItem.Items.Refresh();
+		}
+
+		/// <summary>
+		/// Takes a removed rule, or every rule under a removed group, out of the flat list. Groups
+		/// are never in it, and their IDs are not compared with the rules' IDs.
+		/// </summary>
+		private void RemoveFromLinearSearchRulesList(SearchRuleBase searchRuleBase)
+		{
+			var searchRuleGroup = searchRuleBase as SearchRuleGroup;
+			if (searchRuleGroup == null)
+			{
+				_linearSearchRulesList.RemoveAll(n => n.ID == searchRuleBase.ID);
+				return;
+			}
+
+			if (searchRuleGroup.Children != null)
+			{
+				foreach (SearchRuleBase child in searchRuleGroup.Children)
+				{
+					RemoveFromLinearSearchRulesList(child);
+				}
+			}
 		}
 
 		/// <summary>
@@ -896,6 +931,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 					// failed delete leaves both as they were.
 					parentItem.Items.Remove(selectedItem);
 					((SearchRuleGroup)parentItem.Tag).Children.Remove(searchRuleBase);
+					RemoveFromLinearSearchRulesList(searchRuleBase);
 
 					// Recomputes bindings from the root so ancestor groups drop the deleted item's
 					// counts.

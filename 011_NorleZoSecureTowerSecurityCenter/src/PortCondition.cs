@@ -10,7 +10,8 @@ using NorleZo.SecureTower.UIComponents;
 namespace NorleZo.SecureTower.SecurityCenterServerAPI
 {
     /// <summary>
-    /// Matches a port on either side of a connection by OR-ing the local and remote restrictions.
+    /// Matches a port on either side of a connection by OR-ing the local and remote restrictions;
+    /// a negated condition AND-s them, so neither side matches.
     /// Ports are kept as strings so the text boxes can bind to them directly.
     /// </summary>
     [System.Serializable]
@@ -69,15 +70,18 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         public override void GetSearchRequest(out string request, out IRequestRestriction requestRestriction)
         {
             IRequestRestriction localRestriction;
-            // A sub-condition whose port text does not parse gives a null restriction, so the OR
-            // may receive null for one or both sides.
+            // A sub-condition whose port text does not parse gives a null restriction, so the OR or
+            // AND may receive null for one or both sides.
             var localPortCondition = new LocalPortCondition(Parameter1, Parameter2) { SelectedConditionType = SelectedConditionType };
             localPortCondition.GetSearchRequest(out request, out localRestriction);
 
             IRequestRestriction remoteRestriction;
             var remotePortCondition = new RemotePortCondition(Parameter1, Parameter2) { SelectedConditionType = SelectedConditionType };
             remotePortCondition.GetSearchRequest(out request, out remoteRestriction);
-            requestRestriction = RequestRestrictionsProcessor.CombineRestrictionByOR(localRestriction, remoteRestriction);
+            // A negated condition must hold on both sides, so the two are joined by AND.
+            requestRestriction = SelectedConditionType == ConditionType.NotEqual || SelectedConditionType == ConditionType.OutOfRange
+                                     ? RequestRestrictionsProcessor.CombineRestrictionByAND(localRestriction, remoteRestriction)
+                                     : RequestRestrictionsProcessor.CombineRestrictionByOR(localRestriction, remoteRestriction);
         }
 
         public override List<KeyValuePair<FrameworkElement, string>> GetErrorsList()

@@ -127,8 +127,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI {
 
         /// <summary>
         /// Changes are made to the selected item in place before the server update. If the update
-        /// throws, the list still shows the new name and pattern, even though the server did not
-        /// accept them.
+        /// throws, the item gets its old name and pattern back.
         /// </summary>
         private void editRegexButton_Click(object sender, RoutedEventArgs e) {
             if (OperationListUserControl.SecurityCenterServerAPI == null) {
@@ -147,12 +146,16 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI {
                     TitleImage = new BitmapImage(Images.Image32_RegExModify),
                 };
                 if (editRegexWindow.ShowDialog() == true) {
+                    string oldName = regexItem.Name;
+                    string oldRegex = regexItem.Regex;
                     regexItem.Name = editRegexWindow.RegexName;
                     regexItem.Regex = editRegexWindow.Regex;
                     try {
                         OperationListUserControl.SecurityCenterServerAPI.UpdateRegexItem(regexItem);
                     } catch (Exception ex) {
                         Log.MainLog.Error("Can't modify regular expression: ", ex);
+                        regexItem.Name = oldName;
+                        regexItem.Regex = oldRegex;
                         MessageBox.Show(Owner, "Can't modify regular expression: " + Environment.NewLine + ex.Message, Owner.Title, MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
                     }

@@ -60,8 +60,10 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         {
             request = string.Empty;
 
-            // A range search is built only when both addresses are filled in.
-            if( !string.IsNullOrEmpty( this.Parameter1 ) && !string.IsNullOrEmpty( this.Parameter2 ) )
+            // A range search is built only for a range condition with both addresses filled in; an
+            // Equal or NotEqual condition ignores a second address left from an earlier range.
+            if( ( this.SelectedConditionType == ConditionType.InRange || this.SelectedConditionType == ConditionType.OutOfRange )
+                && !string.IsNullOrEmpty( this.Parameter1 ) && !string.IsNullOrEmpty( this.Parameter2 ) )
             {
                 requestRestriction = RequestRestrictionsProcessor.Create_IPAddressRangeSearch_RequestRestriction();
                 ( ( IRequestRestrictionOperationIPAddressSearch )( IRequestRestrictionOperationIPAddressRangeSearch )requestRestriction ).IPAddress1 = this.Parameter1;

@@ -66,7 +66,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
       InitializeComponent();
 
       // Название окна
-      groupNameTextBox.Text = titleText.Text = _isEdit ? TranslationManager.Instance.Translate("SecurityCenterServerAPI.SearchRuleGroupProperties.MessageTitleModify") : TranslationManager.Instance.Translate("SecurityCenterServerAPI.SearchRuleGroupProperties.MessageTitleAdd");
+      titleText.Text = _isEdit ? TranslationManager.Instance.Translate("SecurityCenterServerAPI.SearchRuleGroupProperties.MessageTitleModify") : TranslationManager.Instance.Translate("SecurityCenterServerAPI.SearchRuleGroupProperties.MessageTitleAdd");
       titleImage.Source = new BitmapImage(isEdit ? Images.Image32_SearchGroup : Images.Image32_SearchGroupAdd);
       DataContext = this;
 
@@ -75,6 +75,9 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
       // Заполнить контрол списками почт
       _searchRuleGroupName = _searchRuleGroup.Name;
       _searchRuleGroupDescription = _searchRuleGroup.Description;
+      // The boxes were bound before these fields were filled, and the fields raise no change.
+      groupNameTextBox.Text = _searchRuleGroupName;
+      groupDescriptionTextBox.Text = _searchRuleGroupDescription;
       _searchRuleGroup.Subscribers.ForEach(n => _subscribers.Add(n));
 
       editSubscriberButton.IsEnabled = false;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows;
+using NorleZo.SecureTower.CommonInformation;
 using NorleZo.SecureTower.MultiLanguage;
 using NorleZo.SecureTower.UIComponents;
 using NorleZo.SecureTower.UsersAuthServerAPI;
@@ -119,10 +120,18 @@ namespace NorleZo.SecureTower.UserResolveManager
                 }
                 var response = ResolveUserInternal(request);
                 // The callback runs on the worker thread, so UI code inside it has to marshal to
-                // the dispatcher itself. An exception thrown here ends the worker thread.
+                // the dispatcher itself. An exception thrown here is logged, and the worker goes
+                // on with the next request.
                 if (request.OnResolveComplete != null)
                 {
-                    request.OnResolveComplete(response);
+                    try
+                    {
+                        request.OnResolveComplete(response);
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.MainLog.Error("Resolve callback failed: ", ex);
+                    }
                 }
             }
         }
@@ -169,21 +178,19 @@ namespace NorleZo.SecureTower.UserResolveManager
                 return null;
             }
             // The request's Data is lowered in place, so the caller's object keeps the lowered
-            // value. The list lookups below compare case-sensitively, so stored e-mails, handles
-            // and phones only match if they are held in lower case too.
+            // value. The list lookups below ignore case, so stored e-mails, handles and phones in
+            // upper case match too.
             resolveRequest.Data = resolveRequest.Data.ToLower();
             switch (resolveRequest.InformationType)
             {
                 case LinkInformationType.SID:
-                    // Only the account comparison ignores case; every other type relies on the
-                    // lowering done above.
                     resolvedUsers = UsersAuthServerAPIObject.Users.Where(userCard => string.Compare(userCard.ADAccount, resolveRequest.Data, true)==0).ToList();
                 break;
                 case LinkInformationType.EMail:
-                    resolvedUsers = UsersAuthServerAPIObject.Users.Where(userCard => userCard.EMails.IndexOf(resolveRequest.Data) != -1).ToList();
+                    resolvedUsers = UsersAuthServerAPIObject.Users.Where(userCard => userCard.EMails.Any(eMail => string.Compare(eMail, resolveRequest.Data, true) == 0)).ToList();
                 break;
                 case LinkInformationType.ICQUin:
-                    resolvedUsers = UsersAuthServerAPIObject.Users.Where(userCard => userCard.ICQUINs.IndexOf(resolveRequest.Data) != -1).ToList();
+                    resolvedUsers = UsersAuthServerAPIObject.Users.Where(userCard => userCard.ICQUINs.Any(uin => string.Compare(uin, resolveRequest.Data, true) == 0)).ToList();
                 break;
                 case LinkInformationType.IPAddress:
                     // A user matches when any lease has the same address string and a date range
@@ -198,13 +205,13 @@ namespace NorleZo.SecureTower.UserResolveManager
                                     ipAddress.IPAddress == resolveRequest.Data && CheckIPAddress(ipAddress, resolveRequest.Date)).Count() > 0).ToList();
                 break;
                 case LinkInformationType.MSNAccount:
-                    resolvedUsers = UsersAuthServerAPIObject.Users.Where(userCard => userCard.MSNLogins.IndexOf(resolveRequest.Data) !=- 1).ToList();
+                    resolvedUsers = UsersAuthServerAPIObject.Users.Where(userCard => userCard.MSNLogins.Any(login => string.Compare(login, resolveRequest.Data, true) == 0)).ToList();
                 break;
                 case LinkInformationType.Phone:
-                    resolvedUsers = UsersAuthServerAPIObject.Users.Where(userCard => userCard.Phones.IndexOf(resolveRequest.Data) !=- 1).ToList();
+                    resolvedUsers = UsersAuthServerAPIObject.Users.Where(userCard => userCard.Phones.Any(phone => string.Compare(phone, resolveRequest.Data, true) == 0)).ToList();
                 break;
                 case LinkInformationType.Skype:
-                    resolvedUsers = UsersAuthServerAPIObject.Users.Where(userCard => userCard.SkypeAccounts.IndexOf(resolveRequest.Data) != -1).ToList();
+                    resolvedUsers = UsersAuthServerAPIObject.Users.Where(userCard => userCard.SkypeAccounts.Any(account => string.Compare(account, resolveRequest.Data, true) == 0)).ToList();
                 break;
             }
             var userResponse = new UserResolveResponse(resolveRequest, resolvedUsers != null ? resolvedUsers.ToList() : null);

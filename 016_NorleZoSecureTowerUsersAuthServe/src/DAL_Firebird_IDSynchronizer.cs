@@ -29,6 +29,7 @@ namespace NorleZo.SecureTower.UsersAuthServer
 			_id_user = db.GetUserID();
 			_id_group = db.GetGroupID();
 			_id_userData = db.GetUserDataID();
+			db.Dispose();
 		}
 
 		#endregion

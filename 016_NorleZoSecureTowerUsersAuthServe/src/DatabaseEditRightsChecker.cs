@@ -6,6 +6,7 @@ namespace NorleZo.SecureTower.UsersAuthServer
     public class DatabaseEditRightsChecker
     {
         private static DatabaseEditRightsChecker _instance;
+        private static readonly object _instanceLock = new object();
 
         private readonly Dictionary<Guid, Dictionary<string, bool>> _databaseLocks =
             new Dictionary<Guid, Dictionary<string, bool>>();
@@ -14,9 +15,14 @@ namespace NorleZo.SecureTower.UsersAuthServer
         {
             get
             {
-                if (_instance == null)
+                // Remoting clients call in on their own threads, so one instance is made under a
+                // lock.
+                lock (_instanceLock)
                 {
-                    _instance = new DatabaseEditRightsChecker();
+                    if (_instance == null)
+                    {
+                        _instance = new DatabaseEditRightsChecker();
+                    }
                 }
                 return _instance;
             }
@@ -28,13 +34,18 @@ namespace NorleZo.SecureTower.UsersAuthServer
         /// </summary>
         public bool IsEditAvailable(Guid userGUID, int type, int ID)
         {
-            foreach (var lockedValue in
-                _databaseLocks)
+            // The locks are read and changed under the dictionary's lock, which TakeLock holds
+            // across its check and add.
+            lock (_databaseLocks)
             {
-                var guidLockedObjects = lockedValue.Value;
-                // The key is type text followed by ID text, so type 1 with ID 23 gives "123".
-                if(guidLockedObjects.ContainsKey(type.ToString() + ID.ToString()))
-                    return lockedValue.Key == userGUID;
+                foreach (var lockedValue in
+                    _databaseLocks)
+                {
+                    var guidLockedObjects = lockedValue.Value;
+                    // The key is type text followed by ID text, so type 1 with ID 23 gives "123".
+                    if(guidLockedObjects.ContainsKey(type.ToString() + ID.ToString()))
+                        return lockedValue.Key == userGUID;
+                }
             }
 
             return true;
@@ -47,15 +58,18 @@ namespace NorleZo.SecureTower.UsersAuthServer
         /// </summary>
         public void AddLock(Guid userGUID, int type, int ID)
         {
-            if (!_databaseLocks.ContainsKey(userGUID))
+            lock (_databaseLocks)
             {
-                _databaseLocks.Add(userGUID, new Dictionary<string, bool>() {{type.ToString() + ID.ToString(), true}});
-            }
-            else
-            {
-                if (!_databaseLocks[userGUID].ContainsKey(type.ToString() + ID.ToString()))
+                if (!_databaseLocks.ContainsKey(userGUID))
                 {
-                    _databaseLocks[userGUID].Add(type.ToString() + ID.ToString(), true);
+                    _databaseLocks.Add(userGUID, new Dictionary<string, bool>() {{type.ToString() + ID.ToString(), true}});
+                }
+                else
+                {
+                    if (!_databaseLocks[userGUID].ContainsKey(type.ToString() + ID.ToString()))
+                    {
+                        _databaseLocks[userGUID].Add(type.ToString() + ID.ToString(), true);
+                    }
                 }
             }
         }
@@ -81,7 +95,10 @@ namespace NorleZo.SecureTower.UsersAuthServer
         /// </summary>
         public void RemoveLocks(Guid userGUID)
         {
-            _databaseLocks.Remove(userGUID);
+            lock (_databaseLocks)
+            {
+                _databaseLocks.Remove(userGUID);
+            }
         }
     }
 }

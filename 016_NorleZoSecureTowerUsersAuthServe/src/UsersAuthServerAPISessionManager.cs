@@ -24,25 +24,27 @@ namespace NorleZo.SecureTower.UsersAuthServer
 		{
 			try
 			{
-				if (_sessions.ContainsKey(session))
-					return (_sessions[session]);
-// Удалить старые сессии
+				// Remoting clients call in on their own threads, so the sessions are looked up and
+				// changed under one lock.
 				lock (_sessionsID)
 				{
+					if (_sessions.ContainsKey(session))
+						return (_sessions[session]);
+// Удалить старые сессии
 					while (_sessionsID.Count > 50)
 					{
 						_sessions[_sessionsID[0]].Dispose();
 						_sessions.Remove(_sessionsID[0]);
 						_sessionsID.RemoveAt(0);
 					}
+
+					var newSession = new UsersAuthServerObject();
+
+					_sessions.Add(session, newSession);
+					_sessionsID.Add(session);
+
+					return (newSession);
 				}
-
-				var newSession = new UsersAuthServerObject();
-
-				_sessions.Add(session, newSession);
-				_sessionsID.Add(session);
-
-				return (newSession);
 			}
 			catch (Exception e)
 			{

@@ -154,8 +154,9 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
                         (string)TranslationManager.Instance.Translate("SelectUserControl.DeletedWarning"),
                         (string)TranslationManager.Instance.Translate("Warning"), MessageBoxButton.OK,
                         MessageBoxImage.Exclamation);
-                    // Removed from the backing list only; the ListView is not rebound here.
+                    // Removed from the backing list, which is then bound to the ListView again.
                     _uiUsers.Remove(uiUser);
+                    SetUsersItemSource();
                 }
             }
             // Raised after every attempt, whether or not the card was saved.

@@ -26,13 +26,16 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
 
         public bool Connect(string serverName, int port)
         {
-            // A failed connect replaces the existing connection with null.
+            // A failed connect replaces the existing connection with null; the users of an earlier
+            // connection are loaded again from the new one.
+            _users = null;
             UsersAuthServerAPI = UsersAuthServerActivator.GetAuthServerInterface(serverName, port);
             return (UsersAuthServerAPI != null);
         }
 
         public void Disconnect()
         {
+            _users = null;
             UsersAuthServerAPI = null;
         }
 

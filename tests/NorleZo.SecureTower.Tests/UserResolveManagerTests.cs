@@ -25,8 +25,8 @@ namespace NorleZo.SecureTower.Tests
             User user = UsersAuthServerTests.NewUser("Resolved" + number);
             user.ADAccount = "S-1-5-21-" + user.LastName;
             user.ICQUINs.Add(number);
-            user.MSNLogins.Add(user.LastName.ToLower() + "@msn.example");
-            user.SkypeAccounts.Add(user.LastName.ToLower() + ".skype");
+            user.MSNLogins.Add(user.LastName + "@MSN.example");
+            user.SkypeAccounts.Add(user.LastName + ".Skype");
             user.Phones.Add("+100" + number);
             user.IPAddressLeases.AddressLeases.Clear();
             user.IPAddressLeases.Add(new IPAddressLease { IPAddress = "10.1.2.3", FromDate = new DateTime(2026, 5, 1), ToDate = new DateTime(2026, 5, 10) });

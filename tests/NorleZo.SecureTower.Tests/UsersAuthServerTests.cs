@@ -107,9 +107,14 @@ namespace NorleZo.SecureTower.Tests
         [Fact]
         public void ACommittedUserIsSeenByAnotherSessionAndARolledBackOneIsNot()
         {
+            var client = new UsersAuthServerAPIObject("localhost", _server.Port);
+            Assert.NotNull(client.Users);
             IUsersAuthServerAPI authServer = _server.Connect();
             int committedID = authServer.Users.AddUser(NewUser("Committed"));
             authServer.CommitChanges();
+            client.Disconnect();
+            client.Connect("localhost", _server.Port);
+            Assert.Contains(committedID, client.Users.Select(user => user.ID));
             int rolledBackID = authServer.Users.AddUser(NewUser("RolledBack"));
             Assert.True(authServer.IsChanged());
             authServer.RollbackChanges();
