@@ -342,10 +342,10 @@ namespace NorleZo.SecureTower.UIComponents
             if (hyperlink != null)
             {
                 Uri navigateUri = hyperlink.NavigateUri;
-                if (navigateUri != null)
+                if (navigateUri != null && navigateUri.IsAbsoluteUri)
                 {
-                    // AbsoluteUri throws for a relative Uri, and RelativeOrAbsolute parsing can
-                    // produce one.
+                    // RelativeOrAbsolute parsing can produce a relative Uri, which has no
+                    // absolute form and is not opened.
                     ProcessEx.StartEx(navigateUri.AbsoluteUri);
                 }
             }
