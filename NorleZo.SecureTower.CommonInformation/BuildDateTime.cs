@@ -31,8 +31,7 @@ namespace NorleZo.SecureTower.CommonInformation
                             var data = new byte[streamSize];
                             if (stream.Read(data, 0, (int)streamSize) == streamSize)
                             {
-                                Encoding ascii = Encoding.ASCII;
-                                resultDateTime = ascii.GetString(data);
+                                resultDateTime = Encoding.ASCII.GetString(data);
                                 resultDateTime = Regex.Replace(resultDateTime, @"\s+", " ");
                             }
                         }

@@ -87,28 +87,28 @@ namespace NorleZo.SecureTower.CommonInformation
             get
             {
                 var entryLocation = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
-                var settingsPath = Path.Combine(entryLocation, @"Firebird\fbembed.dll");
+                var libraryPath = Path.Combine(entryLocation, @"Firebird\fbembed.dll");
 
-                if (File.Exists(settingsPath))
+                if (File.Exists(libraryPath))
                 {
-                    return settingsPath;
+                    return libraryPath;
                 }
 
-                settingsPath = Path.Combine(entryLocation, @"fbembed.dll");
+                libraryPath = Path.Combine(entryLocation, @"fbembed.dll");
 
-                if (File.Exists(settingsPath))
+                if (File.Exists(libraryPath))
                 {
-                    return settingsPath;
+                    return libraryPath;
                 }
 
                 // Going up one level lets components in sibling folders share one Common copy of
                 // the engine.
-                var firebirdPath = Path.GetDirectoryName(entryLocation);
-                settingsPath = Path.Combine(firebirdPath, @"Common\Firebird\fbembed.dll");
+                var parentLocation = Path.GetDirectoryName(entryLocation);
+                libraryPath = Path.Combine(parentLocation, @"Common\Firebird\fbembed.dll");
 
-                if (File.Exists(settingsPath))
+                if (File.Exists(libraryPath))
                 {
-                    return settingsPath;
+                    return libraryPath;
                 }
 
                 throw new ApplicationException("Firebird engine files can not be found");

@@ -1,10 +1,6 @@
 namespace NorleZo.SecureTower.CommonInformation {
-    /// <summary>
-    /// The constant Ocsar holds "oscar"; the string value, not the field name, is what callers
-    /// receive.
-    /// </summary>
     public static class InternalViewerFormats {
-        public const string Ocsar = "oscar";
+        public const string Oscar = "oscar";
         public const string Msn = "msn";
         public const string Skype = "skype";
         public const string SkypeVoice = "skype-voice";

@@ -30,7 +30,7 @@ namespace NorleZo.SecureTower.SearchServerAPI
             {
                 case InternalViewerFormats.MailMessage:
                     return TranslationManager.Instance.Translate("Client.SearchDocument.TypeMailMessage");
-                case InternalViewerFormats.Ocsar:
+                case InternalViewerFormats.Oscar:
                     return TranslationManager.Instance.Translate("Client.SearchDocument.TypeICQConversation");
                 case InternalViewerFormats.Msn:
                     return TranslationManager.Instance.Translate("Client.SearchDocument.TypeMSNConversation");
@@ -53,7 +53,7 @@ namespace NorleZo.SecureTower.SearchServerAPI
                 case InternalViewerFormats.MailMessage:
                     image = large ? Images.Image32_Mail : Images.Image16_Mail;
                     break;
-                case InternalViewerFormats.Ocsar:
+                case InternalViewerFormats.Oscar:
                     image = large ? Images.Image32_Icq : Images.Image16_Icq;
                     break;
                 case InternalViewerFormats.Msn:
@@ -98,7 +98,7 @@ namespace NorleZo.SecureTower.SearchServerAPI
             switch (mimeType.ToLower())
             {
                 case MimeTypes.Oscar:
-                    return InternalViewerFormats.Ocsar;
+                    return InternalViewerFormats.Oscar;
                 case MimeTypes.Msn:
                     return InternalViewerFormats.Msn;
                 case MimeTypes.MailRfc822:
