@@ -21,8 +21,8 @@ namespace NorleZo.SecureTower.PriteTec.FGIPAddressControl
 		/// The text says 1 to 255, but parts are checked against 0 to 255, and -1 is accepted as an
 		/// empty part.
 		/// </summary>
-		const string _errMessaage = "{0} is not valid entry. Please specify a value between 1 and 255";
-		private const string _errMessaageStrvalid = "{0} is not valid entry.";
+		const string _errMessage = "{0} is not valid entry. Please specify a value between 1 and 255";
+		private const string _errMessageStrValid = "{0} is not valid entry.";
 
 		private StackPanel mainPanel;
 
@@ -115,8 +115,7 @@ namespace NorleZo.SecureTower.PriteTec.FGIPAddressControl
 			{
 				// Built from the fields on every read rather than from the stored property value,
 				// so empty parts show as "-1".
-				var strIp = this.ToString();
-				return strIp;
+				return this.ToString();
 			}
 			set
 			{
@@ -289,7 +288,7 @@ namespace NorleZo.SecureTower.PriteTec.FGIPAddressControl
 		{
 			int invalidPart;
 			if (!IpPartInputControl.ValidateAllAddress(parts, out invalidPart))
-				throw new Exception(string.Format(_errMessaage, invalidPart));
+				throw new Exception(string.Format(_errMessage, invalidPart));
 		}
 
 		private static void ValidateIPString(string strIpAddress, out string[] ippartArr)

@@ -13,12 +13,12 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
 {
     public class FgDateTimePicker : TextBox
     {
-        private const string ErrMessaage = "Incorrect date format";
+        private const string ErrMessage = "Incorrect date format";
         private const double DefaultWidth = 118d;
         private const double DefaultHeight = 23d;
         public static char[] SeparatorsArray = new[] { '.', '/', '-' };
         private StackPanel _mainPanel;
-        private Button _toogleButton;
+        private Button _toggleButton;
         private Image _clearButton;
         private FgPartDateTimePicker[] _fgPartDateTimePicker;
         private TextBlock[] _ipDotControls;
@@ -167,7 +167,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                 _mainPanel.Children.Clear();
                 _allControls.Add(_mainPanel);
             }
-            _toogleButton = (Button)GetTemplateChild("toogleButton");
+            _toggleButton = (Button)GetTemplateChild("toogleButton");
             _clearButton = (Image)GetTemplateChild("clearButton");
             if (_clearButton != null)
             {
@@ -185,29 +185,29 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                     _clearButton.Visibility = Visibility.Hidden;
                 }
             }
-            if (_toogleButton != null)
+            if (_toggleButton != null)
             {
                 // A rebuild finds the same button, so its handler is taken off before it is added.
-                _toogleButton.Click -= ToogleButton_Click;
-                _toogleButton.Click += ToogleButton_Click;
-                _allControls.Add(_toogleButton);
+                _toggleButton.Click -= ToggleButton_Click;
+                _toggleButton.Click += ToggleButton_Click;
+                _allControls.Add(_toggleButton);
             }
             if (ImgSource != null)
             {
                 var image = new Image { Source = ImgSource };
-                if (_toogleButton != null)
+                if (_toggleButton != null)
                 {
-                    _toogleButton.Content = image;
+                    _toggleButton.Content = image;
                 }
             }
-            LoadChld();
+            LoadChild();
         }
 
         #endregion
 
         #region Methods
 
-        private void LoadChld()
+        private void LoadChild()
         {
             string tempStr;
             switch (DateFormat)
@@ -228,7 +228,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                     string[] tempArr = CustomFormat.Split(SeparatorsArray);
                     if (tempArr.Length != 3)
                     {
-                        throw new Exception(string.Format(ErrMessaage));
+                        throw new Exception(string.Format(ErrMessage));
                     }
                     tempStr = CustomFormat;
                     break;
@@ -293,7 +293,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                 }
                 else
                 {
-                    throw new Exception(string.Format(ErrMessaage));
+                    throw new Exception(string.Format(ErrMessage));
                 }
                 // With no date, 31 is used so any day number can be typed.
                 var daysInMonth = 31;
@@ -365,9 +365,9 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
             }
             UpdateDatePicker();
             _clearButton.Visibility = Visibility.Hidden;
-            _toogleButton.Focus();
+            _toggleButton.Focus();
         }
-        private void ToogleButton_Click(object sender, RoutedEventArgs e)
+        private void ToggleButton_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -484,13 +484,13 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
         {
             if (ImgSource == null)
             {
-                _toogleButton.Content = "...";
+                _toggleButton.Content = "...";
                 return;
             }
             var image = new Image { Source = ImgSource };
-            if (_toogleButton != null)
+            if (_toggleButton != null)
             {
-                _toogleButton.Content = image;
+                _toggleButton.Content = image;
             }
         }
         private void OnCustomFormatValueChanged(object sender, EventArgs e)
@@ -798,13 +798,13 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
         {
             // Sizing needs the separators and both buttons from the template; until they exist it
             // does nothing, which is why Loaded and SizeChanged also call it.
-            if (_ipDotControls == null || _ipDotControls.Length <= 0 || _toogleButton == null || _clearButton == null) return;
+            if (_ipDotControls == null || _ipDotControls.Length <= 0 || _toggleButton == null || _clearButton == null) return;
             var sizeD = GetSampleSize(_fgPartDateTimePicker[0].Text, FontSize, FontFamily, FontStyle, FontWeight, FontStretch);
             var sizeM = GetSampleSize(_fgPartDateTimePicker[1].Text, FontSize, FontFamily, FontStyle, FontWeight, FontStretch);
             var sizeG = GetSampleSize(_fgPartDateTimePicker[2].Text, FontSize, FontFamily, FontStyle, FontWeight, FontStretch);
             // Width is the sum of the three field texts plus both buttons; height comes from the
             // day field's text alone.
-            var size = new Size(sizeD.Width + sizeM.Width + sizeG.Width + _toogleButton.ActualWidth + (_clearButton != null ? _clearButton.ActualWidth : 0), sizeD.Height);
+            var size = new Size(sizeD.Width + sizeM.Width + sizeG.Width + _toggleButton.ActualWidth + (_clearButton != null ? _clearButton.ActualWidth : 0), sizeD.Height);
             var sizeV = GetSampleSize(Separator, FontSize, FontFamily, FontStyle, FontWeight, FontStretch);
             foreach (var dotControl in _ipDotControls)
             {

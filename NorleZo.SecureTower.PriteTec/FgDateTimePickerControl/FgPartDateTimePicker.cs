@@ -490,9 +490,9 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
         /// Validate, whether entered symbol is corect
         /// </summary>
         /// <param name="inputText"> Entered text </param>
-        /// <param name="entrevalue"> Last entered symbol </param>
+        /// <param name="enteredValue"> Last entered symbol </param>
         /// <returns>Text to be inserted into the control</returns>
-        private string ValidateInputText(string inputText, string entrevalue)
+        private string ValidateInputText(string inputText, string enteredValue)
         {
             // validate input text
 
@@ -516,7 +516,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                             }
                             else if (inputText.Length == 3)
                             {
-                                inputText = entrevalue;
+                                inputText = enteredValue;
                             }
 
                             if (Convert.ToInt32(inputText) <= DaysInMonth || DaysInMonth == 0)
@@ -549,7 +549,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                             }
                             else if (inputText.Length == 3)
                             {
-                                inputText = entrevalue;
+                                inputText = enteredValue;
                             }
 
                             // Months above 12 are capped, so "1" then "9" gives 19, which is
@@ -574,7 +574,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                             // second digit. Years from DateTime.MinValue.Year up to below
                             // DateTime.MaxValue.Year are accepted. Anything else returns empty and
                             // leaves IntValue unchanged.
-                            var iVal = inputText.Length > 4 ? entrevalue : inputText;
+                            var iVal = inputText.Length > 4 ? enteredValue : inputText;
 
                             if (Convert.ToInt32(iVal) >= DateTime.MinValue.Year)
                             {

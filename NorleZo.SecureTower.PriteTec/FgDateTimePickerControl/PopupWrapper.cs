@@ -115,7 +115,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
         {
             PopupWrapper popupWrapper = (PopupWrapper)d;
             var newValue = (bool)e.NewValue;
-            popupWrapper.StaysOpenParentPopop(newValue);
+            popupWrapper.StaysOpenParentPopup(newValue);
         }
         static void OnIsOpenChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -132,7 +132,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
             }
         }
 
-        void StaysOpenParentPopop(bool newValue)
+        void StaysOpenParentPopup(bool newValue)
         {
             if (this.parentPopup != null)
                 this.parentPopup.StaysOpen = newValue;

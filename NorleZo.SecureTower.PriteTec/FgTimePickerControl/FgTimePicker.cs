@@ -18,7 +18,7 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
     /// </summary>
     public class FgTimePicker : System.Windows.Controls.TextBox
     {
-        const string ErrMessaage = "Incorrect date format";
+        const string ErrMessage = "Incorrect date format";
         private const double DefaultWidth = 118;
         private const double DefaultHeight = 23;
 
@@ -250,10 +250,10 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
                 }
             }
 
-            LoadChld();
+            LoadChild();
         }
 
-        private void LoadChld()
+        private void LoadChild()
         {
             // A null initial value turns on the empty state; a non-nullable picker always leaves
             // it.
@@ -320,7 +320,7 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
                 else
                 {
                     // Reached only for a token not starting with h, m or s.
-                    throw new Exception(string.Format(ErrMessaage));
+                    throw new Exception(string.Format(ErrMessage));
                 }
 
                 // элемент datepickerpart
