@@ -43,7 +43,7 @@ namespace NorleZo.SecureTower.HTMLViewerPlugin
         /// <summary>
         /// Print command.
         /// </summary>
-        private readonly RoutedUICommand _printCommand = new RoutedUICommand(string.Empty, "pint", typeof(HTMLViewerPlugin));
+        private readonly RoutedUICommand _printCommand = new RoutedUICommand(string.Empty, "print", typeof(HTMLViewerPlugin));
 
         /// <summary>
         /// Initializes a new instance of the HTMLViewerPlugin class.
