@@ -91,13 +91,13 @@ namespace NorleZo.SecureTower.ISFViewerPlugin
             // file without content.
             var fileName = _document.IsHasExtractedContent ? _document.FileName(WithContentTypes.Extracted) : _document.FileName(WithContentTypes.Original);
 
-            var objCSIntegerDisp = new ISFToPNG();
+            var convertor = new ISFToPNG();
 
             // The PNG is written next to the source file with ".png" appended, so "note.isf"
             // becomes "note.isf.png". It must exist before the BitmapImage below is created from
             // that path.
-            objCSIntegerDisp.OpenInkAsISF(fileName);
-            objCSIntegerDisp.SaveInkAsBitmap(null, fileName + ".png");
+            convertor.OpenInkAsISF(fileName);
+            convertor.SaveInkAsBitmap(null, fileName + ".png");
 
             ImageFileName = new BitmapImage(new Uri(fileName + ".png", UriKind.RelativeOrAbsolute));
 
