@@ -431,7 +431,7 @@ namespace NorleZo.SecureTower.MSNViewerPlugin {
 
             // A count of 1 uses the singular format, and any other count, including 0, uses the
             // plural format.
-            this.converationContentGroupBox.Header = " " + TranslationManager.Instance.Translate("Client.OSCARViewerPlugin.ConversationContent") + " (" + (this._messages.Count == 1 ? string.Format(TranslationManager.Instance.Translate("Client.OSCARViewerPlugin.SingleMessage"), this._messages.Count) : string.Format(TranslationManager.Instance.Translate("Client.OSCARViewerPlugin.MultyMessages"), this._messages.Count)) + ")";
+            this.conversationContentGroupBox.Header = " " + TranslationManager.Instance.Translate("Client.OSCARViewerPlugin.ConversationContent") + " (" + (this._messages.Count == 1 ? string.Format(TranslationManager.Instance.Translate("Client.OSCARViewerPlugin.SingleMessage"), this._messages.Count) : string.Format(TranslationManager.Instance.Translate("Client.OSCARViewerPlugin.MultyMessages"), this._messages.Count)) + ")";
         }
     }
 

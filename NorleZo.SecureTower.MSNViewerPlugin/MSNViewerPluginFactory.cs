@@ -69,7 +69,7 @@ namespace NorleZo.SecureTower.MSNViewerPlugin {
         }
 
         /// <summary>Accepted format.</summary>
-        public static string AcceptedFormat = "msn";
+        public static string AcceptedFormat = InternalViewerFormats.Msn;
 
         private IManagersCoordinator _managersCoordinator;
     }
