@@ -127,7 +127,7 @@ namespace NorleZo.SecureTower.CommonInformation
         public const string Image16_IPRangeDeleteKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/IPRangeDelete.png";
         public const string Image16_CopyLinkKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/CopyLink.png";
         public const string Image16_SecurityCenterSettingsKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/SecurityCenterSettings.png";
-        public const string Image16_GettingStatredKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/GettingStatred.png";
+        public const string Image16_GettingStartedKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/GettingStarted.png";
         public const string Image16_LoggerClearKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/LoggerClear.png";
         /// <summary>
         /// The small regular-expression pictures cover add, delete, duplicate and modify. The 32
@@ -135,7 +135,7 @@ namespace NorleZo.SecureTower.CommonInformation
         /// </summary>
         public const string Image16_RegExAddKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/RegExAdd.png";
         public const string Image16_RegExDeleteKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/RegExDelete.png";
-        public const string Image16_RegExDublicateKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/RegExDublicate.png";
+        public const string Image16_RegExDuplicateKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/RegExDuplicate.png";
         public const string Image16_RegExModifyKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/RegExModify.png";
 
         /// <summary>
@@ -177,7 +177,7 @@ namespace NorleZo.SecureTower.CommonInformation
         public const string Image32_SecurityCenterSettingsKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/32/SecurityCenterSettings.png";
         public const string Image32_ChooseFormatKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/32/ChooseFormat.png";
         public const string Image32_RegExAddKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/32/RegExAdd.png";
-        public const string Image32_RegExDublicateKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/32/RegExDublicate.png";
+        public const string Image32_RegExDuplicateKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/32/RegExDuplicate.png";
         public const string Image32_RegExModifyKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/32/RegExModify.png";
         public const string Image32_RegExManagerKey = "pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/32/RegExManager.png";
         /// <summary>
@@ -315,11 +315,11 @@ namespace NorleZo.SecureTower.CommonInformation
         public static readonly Uri Image16_IPRangeDelete = new Uri(Image16_IPRangeDeleteKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image16_CopyLink = new Uri(Image16_CopyLinkKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image16_SecurityCenterSettings = new Uri(Image16_SecurityCenterSettingsKey, UriKind.RelativeOrAbsolute);
-        public static readonly Uri Image16_GettingStatred = new Uri(Image16_GettingStatredKey, UriKind.RelativeOrAbsolute);
+        public static readonly Uri Image16_GettingStarted = new Uri(Image16_GettingStartedKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image16_LoggerClear = new Uri(Image16_LoggerClearKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image16_RegExAdd = new Uri(Image16_RegExAddKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image16_RegExDelete = new Uri(Image16_RegExDeleteKey, UriKind.RelativeOrAbsolute);
-        public static readonly Uri Image16_RegExDublicate = new Uri(Image16_RegExDublicateKey, UriKind.RelativeOrAbsolute);
+        public static readonly Uri Image16_RegExDuplicate = new Uri(Image16_RegExDuplicateKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image16_RegExModify = new Uri(Image16_RegExModifyKey, UriKind.RelativeOrAbsolute);
 
 
@@ -365,7 +365,7 @@ namespace NorleZo.SecureTower.CommonInformation
         public static readonly Uri Image32_SecurityCenterSettings = new Uri(Image32_SecurityCenterSettingsKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image32_ChooseFormat = new Uri(Image32_ChooseFormatKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image32_RegExAdd = new Uri(Image32_RegExAddKey, UriKind.RelativeOrAbsolute);
-        public static readonly Uri Image32_RegExDublicate = new Uri(Image32_RegExDublicateKey, UriKind.RelativeOrAbsolute);
+        public static readonly Uri Image32_RegExDuplicate = new Uri(Image32_RegExDuplicateKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image32_RegExModify = new Uri(Image32_RegExModifyKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image32_RegExManager = new Uri(Image32_RegExManagerKey, UriKind.RelativeOrAbsolute);
         public static readonly Uri Image32_Mail2 = new Uri(Image32_Mail2Key, UriKind.RelativeOrAbsolute);

@@ -712,7 +712,7 @@ namespace NorleZo.SecureTower.SearchClient
                 var tabHeaderBinding = new System.Windows.Data.Binding("Value") { Source = tabHeader };
                 textBlock.SetBinding(TextBlock.TextProperty, tabHeaderBinding);
             }
-            AddTabHeader(tabItem, new BitmapImage(Images.Image16_GettingStatred), textBlock);
+            AddTabHeader(tabItem, new BitmapImage(Images.Image16_GettingStarted), textBlock);
 
             StartPage startPage = new StartPage(this);
             tabItem.Content = startPage;

@@ -200,7 +200,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI {
                     Owner = this,
                     Regex = regexItem.Regex,
                     Caption = "Duplicate regular expression",
-                    TitleImage = new BitmapImage(Images.Image32_RegExDublicate),
+                    TitleImage = new BitmapImage(Images.Image32_RegExDuplicate),
                 };
                 if (editRegexWindow.ShowDialog() == true) {
                     RegexItem dupRegexItem = new RegexItem {
