@@ -81,7 +81,7 @@ namespace NorleZo.SecureTower.SearchClient
 
 		private readonly SearchServerAPIClass _searchServer;
 		private ISecurityCenterServerAPI _securityCenterServerAPI = null;
-		private bool _isAuthServerNotAvailabeTextVisible = false;
+		private bool _isAuthServerNotAvailableTextVisible = false;
 		private Mutex _startApplicationMutex = null;
 
 		private List<RecentDocument> _recentDocuments = new List<RecentDocument>();
@@ -174,21 +174,21 @@ namespace NorleZo.SecureTower.SearchClient
             }
 		}
 
-		public bool IsAuthServerNotAvailabeTextVisible
+		public bool IsAuthServerNotAvailableTextVisible
 		{
 			get
 			{
-				return _isAuthServerNotAvailabeTextVisible;
+				return _isAuthServerNotAvailableTextVisible;
 			}
 			set
 			{
 				// Raises PropertyChanged only on a real change. The status-bar separator and text
 				// bind to this property through BooleanToVisibilityConverter.
-				if (this._isAuthServerNotAvailabeTextVisible != value)
+				if (this._isAuthServerNotAvailableTextVisible != value)
 				{
-					this._isAuthServerNotAvailabeTextVisible = value;
+					this._isAuthServerNotAvailableTextVisible = value;
 					if (this.PropertyChanged != null)
-						this.PropertyChanged(this, new PropertyChangedEventArgs("IsAuthServerNotAvailabeTextVisible"));
+						this.PropertyChanged(this, new PropertyChangedEventArgs("IsAuthServerNotAvailableTextVisible"));
 				}
 			}
 		}
@@ -280,10 +280,10 @@ namespace NorleZo.SecureTower.SearchClient
 
 			this.Title = ClientMainWindow.TitleString;
 
-			// These status-bar elements bind to IsAuthServerNotAvailabeTextVisible on the window,
+			// These status-bar elements bind to IsAuthServerNotAvailableTextVisible on the window,
 			// not to the search server.
-			usersAuthServerNotAvailabe.DataContext = this;
-			usersAuthServerNotAvailabeSeparator.DataContext = this;
+			usersAuthServerNotAvailable.DataContext = this;
+			usersAuthServerNotAvailableSeparator.DataContext = this;
 
 			// Settings are loaded after InitializeComponent, because LoadSettings sets IsChecked
 			// on menu items created by the XAML.
@@ -457,7 +457,7 @@ namespace NorleZo.SecureTower.SearchClient
 		{
 			// User activity also needs the users auth server. The flag is set when the search
 			// server connected but the auth server did not.
-			e.CanExecute = (_searchServer != null) && _searchServer.IsConnected && !IsAuthServerNotAvailabeTextVisible;
+			e.CanExecute = (_searchServer != null) && _searchServer.IsConnected && !IsAuthServerNotAvailableTextVisible;
 		}
 
 		private void CanExecutedNewManageSecurityCenterWindowCommand(object sender, CanExecuteRoutedEventArgs e)
@@ -921,7 +921,7 @@ namespace NorleZo.SecureTower.SearchClient
                     }
 
                     string clientSideFormat = SearchDocumentHelper.RecognizeDocumentFormat(searchDocument);
-                    IViewerPluginFactory viewerFactory = PluginsManager.FormatViewersManager.AssosiatedViewer(clientSideFormat);
+                    IViewerPluginFactory viewerFactory = PluginsManager.FormatViewersManager.AssociatedViewer(clientSideFormat);
                     if (viewerFactory == null)
                     {
                         // Resets the wait cursor before the modal plugin-selection dialog; the
@@ -1281,7 +1281,7 @@ namespace NorleZo.SecureTower.SearchClient
 			CurrentServerName = string.Empty;
 			try
 			{
-				this.IsAuthServerNotAvailabeTextVisible = false;
+				this.IsAuthServerNotAvailableTextVisible = false;
 				PluginsManager.Coordinator.IsUsersAuthServerConnected = false;
 
 				// Tab changes must run on the UI thread. Invoke is synchronous, so the worker
@@ -1372,7 +1372,7 @@ namespace NorleZo.SecureTower.SearchClient
                     else
                     {
                         PluginsManager.Coordinator.IsUsersAuthServerConnected = false;
-                        this.IsAuthServerNotAvailabeTextVisible = true;
+                        this.IsAuthServerNotAvailableTextVisible = true;
                         System.Windows.MessageBox.Show(this, TranslationManager.Instance.Translate("Client.MainWindow.MessageCantConnectToUsersServer"),
                           System.Windows.Application.Current.MainWindow.Title, MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     }

@@ -19,7 +19,7 @@ namespace NorleZo.SecureTower.SearchClient
         public IList<IViewerPluginFactory> AvailableViewerPlugins { get; private set; }
 
         // Creates plugins with search client's managers
-        public FormatViewerPluginsManager(IManagersCoordinator managersCoordiantor)
+        public FormatViewerPluginsManager(IManagersCoordinator managersCoordinator)
         {
             // Created before the try so the list is never null, even when the folder scan fails
             // and callers get an empty list.
@@ -68,7 +68,7 @@ namespace NorleZo.SecureTower.SearchClient
                             
                             // The coordinator is handed over before the plugin becomes visible in
                             // the list.
-                            plugin.SetCoordinator(managersCoordiantor);
+                            plugin.SetCoordinator(managersCoordinator);
                             AvailableViewerPlugins.Add(plugin);
                         }
                     }
@@ -85,7 +85,7 @@ namespace NorleZo.SecureTower.SearchClient
         }
 
         // Return viewer plugin factory assosiated with the specified format type.
-        public IViewerPluginFactory AssosiatedViewer(string dataFormat)
+        public IViewerPluginFactory AssociatedViewer(string dataFormat)
         {
             // The first factory in load order that accepts the format wins, so order matters when
             // formats overlap; null when none accepts it.

@@ -106,14 +106,14 @@ namespace NorleZo.SecureTower.SearchClient
                     List<string> indexes = byGeneralAlert.Union(byStatisticalAlert).Distinct().ToList();
                     if (indexes.Count > 0)
                     {
-                        SearchSession serachSession = searchServerAPI.CreateSearchSession(indexes);
+                        SearchSession searchSession = searchServerAPI.CreateSearchSession(indexes);
                         List<AlertResultBase> searchAlerts = new List<AlertResultBase>();
                         foreach (var alert in alerts)
                         {
                             var gAlert = alert as GeneralAlertResult;
                             if (gAlert != null)
                             {
-                                serachSession.AddDocumentToSearchSession(gAlert.DocumentID.SerializedData);
+                                searchSession.AddDocumentToSearchSession(gAlert.DocumentID.SerializedData);
                                 searchAlerts.Add(gAlert);
                             }
 
@@ -122,7 +122,7 @@ namespace NorleZo.SecureTower.SearchClient
                             {
                                 foreach (var documentID in sAlert.DocumentIDs)
                                 {
-                                    serachSession.AddDocumentToSearchSession(documentID.SerializedData);
+                                    searchSession.AddDocumentToSearchSession(documentID.SerializedData);
                                     searchAlerts.Add(sAlert);
                                 }                                
                             }
@@ -141,7 +141,7 @@ namespace NorleZo.SecureTower.SearchClient
                         resultsPage.SetEmptyView();
                         resultsPage.SearchAlerts = searchAlerts;
                         ResultsPage.DictionarySearchRuleBase = dictionarySearchRuleBase;
-                        resultsPage.SetSearchSession(serachSession, true);
+                        resultsPage.SetSearchSession(searchSession, true);
                     }
                     else
                     {

@@ -30,9 +30,9 @@ namespace NorleZo.SecureTower.SearchClient {
             string autoPreviewFirstResult = userSettingsNode.GetStringAttribute("AutoPreviewFirstResult");
             // Same rule as above: auto-preview stays on unless the stored value is exactly "0".
             if (string.IsNullOrEmpty(autoPreviewFirstResult) || autoPreviewFirstResult != "0") {
-                autoPreviewirstResultCheckBox.IsChecked = true;
+                autoPreviewFirstResultCheckBox.IsChecked = true;
             } else {
-                autoPreviewirstResultCheckBox.IsChecked = false;
+                autoPreviewFirstResultCheckBox.IsChecked = false;
             }
             // The load-warning settings live under the plugin's own node in "Plugins", not under
             // "UserSettings".
@@ -64,7 +64,7 @@ namespace NorleZo.SecureTower.SearchClient {
             // Always writes an explicit "1" or "0", so after one save the load defaults no longer
             // apply.
             userSettingsNode.SetAttribute("OpenAtNewTabAlreadyOpenedDocument", (openAtNewTabCheckBox.IsChecked == true) ? "1" : "0");
-            userSettingsNode.SetAttribute("AutoPreviewFirstResult", (autoPreviewirstResultCheckBox.IsChecked == true) ? "1" : "0");
+            userSettingsNode.SetAttribute("AutoPreviewFirstResult", (autoPreviewFirstResultCheckBox.IsChecked == true) ? "1" : "0");
 
             userSettingsNode = UserPreferences.Preferences["Plugins"];
             ISettingsNode httpRCVViewerPluginSettingsNode = userSettingsNode["HTTPRCVViewerPlugin"];

@@ -192,7 +192,7 @@ namespace NorleZo.SecureTower.SearchClient
             if (previewControl.Visibility != Visibility.Visible || !selectedView.SearchResult.Open())
                 return;
 
-            IViewerPluginFactory viewerFactory = PluginsManager.FormatViewersManager.AssosiatedViewer(SearchDocumentHelper.RecognizeDocumentFormat(selectedView.SearchResult));
+            IViewerPluginFactory viewerFactory = PluginsManager.FormatViewersManager.AssociatedViewer(SearchDocumentHelper.RecognizeDocumentFormat(selectedView.SearchResult));
             if (viewerFactory == null)
                 return;
             IViewerPlugin viewer = viewerFactory.CreateViewer();

@@ -194,7 +194,7 @@ namespace NorleZo.SecureTower.SearchClient
             }
         }
 
-        public virtual BitmapSource EncrypedType
+        public virtual BitmapSource EncryptedType
         {
             get
             {
@@ -209,7 +209,7 @@ namespace NorleZo.SecureTower.SearchClient
 
         public override ImageSource MainImage
         {
-            get { return EncrypedType; }
+            get { return EncryptedType; }
         }
 
         public override string Type

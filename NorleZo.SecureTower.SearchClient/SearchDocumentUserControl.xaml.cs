@@ -128,7 +128,7 @@ namespace NorleZo.SecureTower.SearchClient
 			e.Handled = true;
 		}
 
-		private void сopyLinkTextBlock_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+		private void copyLinkTextBlock_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
 			var outer = sender as TextBlock;
 			if (outer == null)

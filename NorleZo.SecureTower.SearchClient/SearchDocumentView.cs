@@ -254,22 +254,22 @@ namespace NorleZo.SecureTower.SearchClient
 		{
 			get
 			{
-				if ( _synopsys == null )
+				if ( _synopsis == null )
 				{
-					_synopsys = SearchResult.Synopsys; 
+					_synopsis = SearchResult.Synopsys; 
 
 					// Only excerpts with highlight markup are shown. Anything else becomes empty,
 					// and IsSynopsisAvailable then collapses the area.
-					if ( _synopsys.Contains( "<fg_highlight>" ) )
+					if ( _synopsis.Contains( "<fg_highlight>" ) )
 					{
 						// Runs of newlines with whitespace between them become a single CRLF, and
 						// trailing newlines are dropped, so the line count below counts real text
 						// lines.
-						_synopsys = _regexReplcaeMultiNewline.Replace( _synopsys, "\r\n" );
-						_synopsys = _regexReplaceEndNewline.Replace( _synopsys, String.Empty );
+						_synopsis = _regexReplaceMultiNewline.Replace( _synopsis, "\r\n" );
+						_synopsis = _regexReplaceEndNewline.Replace( _synopsis, String.Empty );
 
 						int previousNewLineIndex = 0;
-						previousNewLineIndex = _synopsys.IndexOf( '\n', previousNewLineIndex );
+						previousNewLineIndex = _synopsis.IndexOf( '\n', previousNewLineIndex );
 
 						int numberNewLines = 0;
 						// Counts '\n' characters and cuts at the fifth one, so at most five lines
@@ -279,23 +279,23 @@ namespace NorleZo.SecureTower.SearchClient
 						{
 							if ( numberNewLines >= 4 )
 							{
-								_synopsys = _synopsys.Substring( 0, previousNewLineIndex );
-								_synopsys = _regexReplaceEndNewline.Replace( _synopsys, String.Empty );
-								_synopsys += "...";
+								_synopsis = _synopsis.Substring( 0, previousNewLineIndex );
+								_synopsis = _regexReplaceEndNewline.Replace( _synopsis, String.Empty );
+								_synopsis += "...";
 								break;
 							}
 
-							previousNewLineIndex = _synopsys.IndexOf( '\n', previousNewLineIndex + 1 );
+							previousNewLineIndex = _synopsis.IndexOf( '\n', previousNewLineIndex + 1 );
 							++numberNewLines;
 						}
 					}
 					else
 					{
-						_synopsys = String.Empty;
+						_synopsis = String.Empty;
 					}
 				}
 
-				return _synopsys;
+				return _synopsis;
 			}
 		}
 
@@ -538,7 +538,7 @@ namespace NorleZo.SecureTower.SearchClient
 		private string _size;
 		private long? _sizeInBytes;
 		private string _relevance;
-		private string _synopsys;
+		private string _synopsis;
 		private string _internalId;
 		private bool _isSelected;
 		/// <summary>
@@ -548,7 +548,7 @@ namespace NorleZo.SecureTower.SearchClient
 		protected List<PropertyData> _documentProperties;
 		private AlertResultBase _alertResult;
 
-		private static readonly Regex _regexReplcaeMultiNewline = new Regex( "[\\r\\n]*\\s*[\\r\\n]+", RegexOptions.Compiled );
+		private static readonly Regex _regexReplaceMultiNewline = new Regex( "[\\r\\n]*\\s*[\\r\\n]+", RegexOptions.Compiled );
 		private static readonly Regex _regexReplaceEndNewline = new Regex( "[\\r\\n]+$", RegexOptions.Compiled );
 	}
 

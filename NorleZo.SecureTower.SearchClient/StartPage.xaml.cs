@@ -33,7 +33,7 @@ namespace NorleZo.SecureTower.SearchClient
             Action action = () =>
             {
                 // User activity needs the auth server available and the search server connected.
-                viewUserActivityLabel.IsEnabled = !_mainWindow.IsAuthServerNotAvailabeTextVisible &&
+                viewUserActivityLabel.IsEnabled = !_mainWindow.IsAuthServerNotAvailableTextVisible &&
                                                   _mainWindow.SearchServer != null &&
                                                   _mainWindow.SearchServer.IsConnected;
             };

@@ -20,6 +20,6 @@ namespace NorleZo.SecureTower.ViewerPluginInterface
         /// </summary>
         /// <param name="dataFormat">Data format</param>
         /// <returns>Viewer</returns>
-        IViewerPluginFactory AssosiatedViewer(string dataFormat);
+        IViewerPluginFactory AssociatedViewer(string dataFormat);
     }
 }
