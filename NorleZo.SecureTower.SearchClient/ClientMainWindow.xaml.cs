@@ -1310,7 +1310,7 @@ namespace NorleZo.SecureTower.SearchClient
 						// the built-in default. The same pattern is used for the auth and search
 						// ports below.
 						securityCenterPort = UInt16.TryParse(UserPreferences.Preferences["SecurityCenterConnection"].GetStringAttribute("Port"), out securityCenterPort)
-												? securityCenterPort : (UInt16)39002;
+												? securityCenterPort : ProjectCommonInformation.SecurityCenterServerDefaultPort;
 						// A Security Center failure is logged only. Connecting continues with
 						// _securityCenterServerAPI left null, which disables the Security Center
 						// command.
@@ -1330,7 +1330,7 @@ namespace NorleZo.SecureTower.SearchClient
 				UsersAuthServerAPIObject = new UsersAuthServerAPIObject();
 				int authServerPort;
 				authServerPort = int.TryParse(UserPreferences.Preferences["AuthServerConnection"].GetStringAttribute("Port"), out authServerPort)
-										? authServerPort : 39001;
+										? authServerPort : ProjectCommonInformation.AuthServerDefaultPort;
 				if (UsersAuthServerAPIObject.Connect(serverName, authServerPort))
 				{
 					var authRetrieve = UsersAuthServerAPIObject.Users;
@@ -1341,7 +1341,7 @@ namespace NorleZo.SecureTower.SearchClient
 
 				int searchServerPort;
 				searchServerPort = int.TryParse(UserPreferences.Preferences["SearchServerConnection"].GetStringAttribute("Port"), out searchServerPort)
-										? searchServerPort : 20043;
+										? searchServerPort : ProjectCommonInformation.SearchServerDefaultPort;
 				try
 				{
 					_searchServer.Connect(serverName, searchServerPort);
@@ -1477,8 +1477,7 @@ namespace NorleZo.SecureTower.SearchClient
             {
                 documentID = documentID.Substring("ds://".Length);
             }
-            string documentLink = Utilities.CreateDocumentUrlLink(server, indexID, documentID);
-            return documentLink;
+            return Utilities.CreateDocumentUrlLink(server, indexID, documentID);
         }
 
         private bool CopyLinkToDocumentToClipboardCommandExecute(object sender, object param)
