@@ -135,10 +135,10 @@ namespace NorleZo.SecureTower.HTTPRCVViewerPlugin
                                      {
                                          Text = hour + "-" + (hour + 1),
                                          ToolTip = hourUrlCount == 1
-                                                       ? string.Format(string.Format(TranslationManager.Instance.Translate("Client.HTTPRCVViewerPlugin.SingleUrl"),
-                                                         hourUrlCount))
-                                                       : string.Format(string.Format(TranslationManager.Instance.Translate("Client.HTTPRCVViewerPlugin.MultyUrls"),
-                                                         hourUrlCount))
+                                                       ? string.Format(TranslationManager.Instance.Translate("Client.HTTPRCVViewerPlugin.SingleUrl"),
+                                                         hourUrlCount)
+                                                       : string.Format(TranslationManager.Instance.Translate("Client.HTTPRCVViewerPlugin.MultyUrls"),
+                                                         hourUrlCount)
                                      };
                     tabItem.Header = header;
                     tabItem.AllowDelete = false;
@@ -450,10 +450,10 @@ namespace NorleZo.SecureTower.HTTPRCVViewerPlugin
             urlsGroupBox.Header = " " + TranslationManager.Instance.Translate("Client.HTTPRCVViewerPlugin.VisitedUrls") + " (" +
 
                 (_messages.Count == 1
-                            ? string.Format(string.Format(TranslationManager.Instance.Translate("Client.HTTPRCVViewerPlugin.SingleUrl"),
-                                      _messages.Count))
-                            : string.Format(string.Format(TranslationManager.Instance.Translate("Client.HTTPRCVViewerPlugin.MultyUrls"),
-                                      _messages.Count))) + ")";
+                            ? string.Format(TranslationManager.Instance.Translate("Client.HTTPRCVViewerPlugin.SingleUrl"),
+                                      _messages.Count)
+                            : string.Format(TranslationManager.Instance.Translate("Client.HTTPRCVViewerPlugin.MultyUrls"),
+                                      _messages.Count)) + ")";
         }
     }
 }
