@@ -228,7 +228,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                     string[] tempArr = CustomFormat.Split(SeparatorsArray);
                     if (tempArr.Length != 3)
                     {
-                        throw new Exception(string.Format(ErrMessage));
+                        throw new Exception(ErrMessage);
                     }
                     tempStr = CustomFormat;
                     break;
@@ -293,7 +293,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                 }
                 else
                 {
-                    throw new Exception(string.Format(ErrMessage));
+                    throw new Exception(ErrMessage);
                 }
                 // With no date, 31 is used so any day number can be typed.
                 var daysInMonth = 31;

@@ -320,7 +320,7 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
                 else
                 {
                     // Reached only for a token not starting with h, m or s.
-                    throw new Exception(string.Format(ErrMessage));
+                    throw new Exception(ErrMessage);
                 }
 
                 // элемент datepickerpart
