@@ -69,8 +69,8 @@ namespace NorleZo.SecureTower.SearchClient
 			}
 		}
 
-		private readonly RoutedUICommand _newSearchWindowCommand = new RoutedUICommand(string.Empty, "seacrhCommand", typeof(ClientMainWindow));
-		private readonly RoutedUICommand _newAdvancedSearchWindowCommand = new RoutedUICommand(string.Empty, "advancedSeacrhCommand", typeof(ClientMainWindow));
+		private readonly RoutedUICommand _newSearchWindowCommand = new RoutedUICommand(string.Empty, "searchCommand", typeof(ClientMainWindow));
+		private readonly RoutedUICommand _newAdvancedSearchWindowCommand = new RoutedUICommand(string.Empty, "advancedSearchCommand", typeof(ClientMainWindow));
 		private readonly RoutedUICommand _newUserActivityWindowCommand = new RoutedUICommand(string.Empty, "userActivityCommand", typeof(ClientMainWindow));
 		private readonly RoutedUICommand _newManageSecurityCenterWindowCommand = new RoutedUICommand(string.Empty, "manageSecurityCenterCommand", typeof(ClientMainWindow));
 		private readonly RoutedUICommand _connectToServerCommand;
@@ -249,7 +249,7 @@ namespace NorleZo.SecureTower.SearchClient
 			this.newAdvancedSearchWindowButton.Command = _newAdvancedSearchWindowCommand;
 
 			_newUserActivityWindowCommand.InputGestures.Add(new KeyGesture(Key.U, ModifierKeys.Control));
-			CommandManager.RegisterClassCommandBinding(typeof(UIElement), new CommandBinding(_newUserActivityWindowCommand, this.ExecutedNewAUserActivityWindowCommand, this.CanExecutedNewUserActivityWindowCommand));
+			CommandManager.RegisterClassCommandBinding(typeof(UIElement), new CommandBinding(_newUserActivityWindowCommand, this.ExecutedNewUserActivityWindowCommand, this.CanExecutedNewUserActivityWindowCommand));
 			this.userActivityWindowMenuItem.Command = _newUserActivityWindowCommand;
 			this.userActivityWindowButton.Command = _newUserActivityWindowCommand;
 
@@ -334,7 +334,7 @@ namespace NorleZo.SecureTower.SearchClient
 		{
 			// Named mutex taken with initial ownership when the window loads, and closed in the
 			// Unloaded handler.
-			_startApplicationMutex = new Mutex(true, "FgStAppClientMutex");
+			_startApplicationMutex = new Mutex(true, ProjectCommonInformation.ClientApplicationStartMutexName);
 
 			AddStartPage(true);
             CreateViewerCommands();
@@ -1159,7 +1159,7 @@ namespace NorleZo.SecureTower.SearchClient
             this.AddManageSecurityCenterPage(true);
         }
 
-        private void ExecutedNewAUserActivityWindowCommand(object sender, ExecutedRoutedEventArgs e)
+        private void ExecutedNewUserActivityWindowCommand(object sender, ExecutedRoutedEventArgs e)
         {
             this.AddUserActivityReportPage(true);
         }
