@@ -600,7 +600,7 @@ namespace NorleZo.SecureTower.SearchClient
 						ClientMainWindow.TitleString, MessageBoxButton.OK, MessageBoxImage.Exclamation);
 					return;
 				}
-				else if (!searchSession.SearchSuccessfull && (searchSession.SearchReturnCode == 2))
+				else if (!searchSession.SearchSuccessful && (searchSession.SearchReturnCode == 2))
 				{
 					if (MessageBox.Show(this, TranslationManager.Instance.Translate("Client.MainWindow.MessageReconnect"),
 						ClientMainWindow.TitleString, MessageBoxButton.YesNo, MessageBoxImage.Exclamation) == MessageBoxResult.Yes)
@@ -978,7 +978,7 @@ namespace NorleZo.SecureTower.SearchClient
                     }
 
                     var page = new TabItem();
-                    var image = SearchDocumentHelper.DocumentUserFriedlyImage(searchDocument, false);
+                    var image = SearchDocumentHelper.DocumentUserFriendlyImage(searchDocument, false);
                     string header = searchDocument.DisplayName;
                     AddTabHeader(page, image, header);
 

@@ -256,7 +256,7 @@ namespace NorleZo.SecureTower.SearchClient
 			{
 				if ( _synopsis == null )
 				{
-					_synopsis = SearchResult.Synopsys; 
+					_synopsis = SearchResult.Synopsis; 
 
 					// Only excerpts with highlight markup are shown. Anything else becomes empty,
 					// and IsSynopsisAvailable then collapses the area.

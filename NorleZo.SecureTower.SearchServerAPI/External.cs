@@ -197,7 +197,7 @@ namespace NorleZo.SecureTower.SearchServerAPI
         public static extern int ContentDocument(IntPtr documentHandle, IntPtr treeHandle, int index);
 
         [DllImport(DLLName, EntryPoint = "FGS_Doc_GetSynopsisW", CharSet = CharSet.Unicode)]
-        public static extern int Synopsys(IntPtr documentHandle, StringBuilder synopsys, int synopsysSize);
+        public static extern int Synopsis(IntPtr documentHandle, StringBuilder synopsis, int synopsisSize);
 
         [DllImport(DLLName, EntryPoint = "FGS_Doc_GetScorePercent", CharSet = CharSet.Unicode)]
         public static extern int Relevance(IntPtr documentHandle);

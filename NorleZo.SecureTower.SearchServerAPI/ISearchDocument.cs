@@ -31,7 +31,7 @@ namespace NorleZo.SecureTower.SearchServerAPI
         string DocumentFieldName(int index);
         string DocumentFieldValue(string fieldName);
         string DocumentFieldValue(int index);
-        string Synopsys { get; }
+        string Synopsis { get; }
         string Charset(WithContentTypes contentType);
         int SaveToFile(WithContentTypes contentType, string filename);
         /// <summary>

@@ -10,7 +10,7 @@ namespace NorleZo.SecureTower.SearchServerAPI
     public class OSCARSearchRequestGenerator : SearchRequestGenerator
     {
         public string LocalUserUIN { get; set; }
-        public string LocaUserIPAddress { get; set; }
+        public string LocalUserIPAddress { get; set; }
         public string RemoteUserUIN { get; set; }
         public SearchRequestType Type { get; set; }
 
@@ -89,11 +89,11 @@ namespace NorleZo.SecureTower.SearchServerAPI
                         }
 
                         IRequestRestrictionOperationIPAddressSearch ipLocalSearch = null;
-                        if (LocaUserIPAddress != String.Empty)
+                        if (LocalUserIPAddress != String.Empty)
                         {
                             ipLocalSearch = RequestRestrictionsProcessor.Create_IPAddressSearch_RequestRestriction();
                             ipLocalSearch.FieldName = "local_ip";
-                            ipLocalSearch.IPAddress1 = LocaUserIPAddress;
+                            ipLocalSearch.IPAddress1 = LocalUserIPAddress;
                         }
 
 
@@ -172,11 +172,11 @@ namespace NorleZo.SecureTower.SearchServerAPI
                             userRestrictions.Operand2 = remoteUserIMRestriction;
                         }
 
-                        if (LocaUserIPAddress != String.Empty)
+                        if (LocalUserIPAddress != String.Empty)
                         {
                             IRequestRestrictionOperationIPAddressSearch ipLocalSearch = RequestRestrictionsProcessor.Create_IPAddressSearch_RequestRestriction();
                             ipLocalSearch.FieldName = "local_ip";
-                            ipLocalSearch.IPAddress1 = LocaUserIPAddress;
+                            ipLocalSearch.IPAddress1 = LocalUserIPAddress;
 
                             // When there is no ID filter, the OR node gets only Operand1, leaving
                             // Operand2 null. When both inputs are empty, userRestrictions stays

@@ -193,14 +193,14 @@ namespace NorleZo.SecureTower.SearchServerAPI
             }
         }
 
-        public string Synopsys
+        public string Synopsis
         {
             get
             {
-                var totalLength = External.Synopsys(_documentHandle, null, 0);
+                var totalLength = External.Synopsis(_documentHandle, null, 0);
                 if (totalLength <= 0) return String.Empty;
                 var outData = new StringBuilder(totalLength);
-                if (External.Synopsys(_documentHandle, outData, totalLength) > 0)
+                if (External.Synopsis(_documentHandle, outData, totalLength) > 0)
                     return outData.ToString();
                 return String.Empty;
             }
@@ -378,7 +378,7 @@ namespace NorleZo.SecureTower.SearchServerAPI
         {
             // A new children object is built on every access, so the tree XML is fetched and
             // parsed again each time.
-            get { return new SearchDocumentChidlren(_searchSessionHandle, _documentTreeHandle, _searchDocumentIndexNumber); }
+            get { return new SearchDocumentChildren(_searchSessionHandle, _documentTreeHandle, _searchDocumentIndexNumber); }
         }
 
         public object Tag { get; set; }

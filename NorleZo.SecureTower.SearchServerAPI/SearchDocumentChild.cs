@@ -5,9 +5,9 @@ namespace NorleZo.SecureTower.SearchServerAPI
     public class SearchDocumentChild : ISearchDocumentChild
     {
         readonly XmlNode _xmlNode;
-        readonly SearchDocumentChidlren _parent;
+        readonly SearchDocumentChildren _parent;
 
-        public SearchDocumentChild(XmlNode xmlNode, SearchDocumentChidlren parent)
+        public SearchDocumentChild(XmlNode xmlNode, SearchDocumentChildren parent)
         {
             _xmlNode = xmlNode;
             _parent = parent;

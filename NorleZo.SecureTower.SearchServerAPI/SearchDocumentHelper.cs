@@ -45,7 +45,7 @@ namespace NorleZo.SecureTower.SearchServerAPI
         /// <summary>
         /// The picture of the kind of the document, 32 pixels large where there is one, else 16.
         /// </summary>
-        public static ImageSource DocumentUserFriedlyImage(ISearchDocumentBase searchDocument, bool large)
+        public static ImageSource DocumentUserFriendlyImage(ISearchDocumentBase searchDocument, bool large)
         {
             Uri image;
             switch (FormatByMimeType(searchDocument.MimeType(WithContentTypes.Original)))

@@ -23,7 +23,7 @@ namespace NorleZo.SecureTower.SearchServerAPI
         {
             _searchSessionHandle = searchSessionHandle;
             SearchReturnCode = searchReturnCode;
-            DocumentsCount = SearchSuccessfull ? documentsCount : 0;
+            DocumentsCount = SearchSuccessful ? documentsCount : 0;
 
             _documentListHandle = External.OpenResultsList(_searchSessionHandle);
             External.SetSynopsisParameters(_documentListHandle, SynopsisContextWords, ProjectCommonInformation.SynopsisHighlightBegin,
@@ -37,7 +37,7 @@ namespace NorleZo.SecureTower.SearchServerAPI
         /// </summary>
         public int SearchReturnCode { get; private set; }
 
-        public bool SearchSuccessfull
+        public bool SearchSuccessful
         {
             get { return SearchReturnCode == 0; }
         }

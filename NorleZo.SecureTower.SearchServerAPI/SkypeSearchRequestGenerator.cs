@@ -13,12 +13,12 @@ namespace NorleZo.SecureTower.SearchServerAPI
         public SkypeSearchRequestGenerator()
         {
             LocalUser = String.Empty;
-            LocaUserIPAddress = String.Empty;
+            LocalUserIPAddress = String.Empty;
             RemoteUsers = new List<string>();
         }
 
         public string LocalUser { get; set; }
-        public string LocaUserIPAddress { get; set; }
+        public string LocalUserIPAddress { get; set; }
         public List<string> RemoteUsers { get; set; }
         public SearchRequestType Type { get; set; }
 
@@ -60,11 +60,11 @@ namespace NorleZo.SecureTower.SearchServerAPI
             }
 
             IRequestRestrictionOperationIPAddressSearch localIPAddress = null;
-            if (!String.IsNullOrEmpty(LocaUserIPAddress))
+            if (!String.IsNullOrEmpty(LocalUserIPAddress))
             {
                 localIPAddress = RequestRestrictionsProcessor.Create_IPAddressSearch_RequestRestriction();
                 localIPAddress.FieldName = "local_ip";
-                localIPAddress.IPAddress1 = LocaUserIPAddress;
+                localIPAddress.IPAddress1 = LocalUserIPAddress;
             }
 
             return RequestRestrictionsProcessor.CombineRestrictionByOR(localUser, localIPAddress);

@@ -573,7 +573,7 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
             var skypeSearchRequest = new SkypeSearchRequestGenerator
                                      {
                                          QueryString = string.Empty,
-                                         LocaUserIPAddress = LocalIPAddress,
+                                         LocalUserIPAddress = LocalIPAddress,
                                          LocalUser = LocalUser,
                                          RemoteUsers = RemoteUsers,
                                          Type = SearchRequestType.BothUsers,
@@ -605,7 +605,7 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
             var skypeSearchRequest = new SkypeSearchRequestGenerator
                                      {
                                          QueryString = string.Empty,
-                                         LocaUserIPAddress = LocalIPAddress,
+                                         LocalUserIPAddress = LocalIPAddress,
                                          LocalUser = LocalUser,
                                          Type = SearchRequestType.LocalUser,
                                          SearchInMessengers = true,

@@ -131,7 +131,7 @@ namespace NorleZo.SecureTower.ViewerParentLinePart
                 parentsStackPanel.Children.Insert(0, docBlock);
 
                 // images
-                ImageSource img = SearchDocumentHelper.DocumentUserFriedlyImage(currentDocument, false);
+                ImageSource img = SearchDocumentHelper.DocumentUserFriendlyImage(currentDocument, false);
                 Image image = new Image()
                 {
                     Source = img,

@@ -320,7 +320,7 @@ namespace NorleZo.SecureTower.SecurityCenterServer
 
                 using (SearchSession searchSession = searchServer.ExecuteSearch(searchRequest))
                 {
-                    if (searchSession == null || !searchSession.SearchSuccessfull)
+                    if (searchSession == null || !searchSession.SearchSuccessful)
                     {
                         _logger.Add(LoggerLevel.Warning, "Security rule \"" + rule.Name + "\" could not be checked.");
                         continue;

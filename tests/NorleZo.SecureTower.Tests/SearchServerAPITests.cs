@@ -59,12 +59,12 @@ namespace NorleZo.SecureTower.Tests
 
             using (SearchSession searchSession = _searchServer.ExecuteSearch(searchRequest))
             {
-                Assert.True(searchSession.SearchSuccessfull);
+                Assert.True(searchSession.SearchSuccessful);
                 SearchDocument found = Assert.Single(searchSession.GetDocuments());
                 Assert.Equal("ds://mail1", found.ID);
                 Assert.Equal("Quarterly figures", found.FieldValue("subject"));
                 Assert.Equal(new DateTime(2026, 12, 1, 10, 0, 0, DateTimeKind.Utc), found.InterceptDate.ToUniversalTime());
-                Assert.Contains(ProjectCommonInformation.SynopsisHighlightBegin + "quarterly" + ProjectCommonInformation.SynopsisHighlightEnd, found.Synopsys);
+                Assert.Contains(ProjectCommonInformation.SynopsisHighlightBegin + "quarterly" + ProjectCommonInformation.SynopsisHighlightEnd, found.Synopsis);
                 Assert.True(found.Open());
                 Assert.True(found.IsHasExtractedContent);
                 Assert.Equal("Here is the quarterly report that you asked for last week", File.ReadAllText(found.FileName(WithContentTypes.Extracted)));
