@@ -134,9 +134,9 @@ namespace NorleZo.SecureTower.SearchServerAPI
             {
                 int totalLength = External.GetDocumentIndexID(_documentHandle, null, 0);
                 if (totalLength <= 0) return String.Empty;
-                StringBuilder outDocumentID = new StringBuilder(totalLength);
-                if (External.GetDocumentIndexID(_documentHandle, outDocumentID, totalLength) > 0)
-                    return outDocumentID.ToString();
+                StringBuilder outIndexID = new StringBuilder(totalLength);
+                if (External.GetDocumentIndexID(_documentHandle, outIndexID, totalLength) > 0)
+                    return outIndexID.ToString();
                 return String.Empty;
             }
         }
@@ -240,12 +240,12 @@ namespace NorleZo.SecureTower.SearchServerAPI
         {
             get
             {
-                int intercept_date;
-                int.TryParse(FieldValue("begin_date"), out intercept_date);
-                int intercept_time;
-                int.TryParse(FieldValue("begin_time"), out intercept_time);
-                DateTime dateTemp = DateTimeExtentions.FromIDateToDateTime(intercept_date);
-                TimeSpan time = DateTimeExtentions.FromITimeToTime(intercept_time);
+                int begin_date;
+                int.TryParse(FieldValue("begin_date"), out begin_date);
+                int begin_time;
+                int.TryParse(FieldValue("begin_time"), out begin_time);
+                DateTime dateTemp = DateTimeExtentions.FromIDateToDateTime(begin_date);
+                TimeSpan time = DateTimeExtentions.FromITimeToTime(begin_time);
                 return (dateTemp + time).ToLocalTime();
             }
         }
@@ -256,12 +256,12 @@ namespace NorleZo.SecureTower.SearchServerAPI
         {
             get
             {
-                int intercept_date;
-                int.TryParse(FieldValue("end_date"), out intercept_date);
-                int intercept_time;
-                int.TryParse(FieldValue("end_time"), out intercept_time);
-                DateTime dateTemp = DateTimeExtentions.FromIDateToDateTime(intercept_date);
-                TimeSpan time = DateTimeExtentions.FromITimeToTime(intercept_time);
+                int end_date;
+                int.TryParse(FieldValue("end_date"), out end_date);
+                int end_time;
+                int.TryParse(FieldValue("end_time"), out end_time);
+                DateTime dateTemp = DateTimeExtentions.FromIDateToDateTime(end_date);
+                TimeSpan time = DateTimeExtentions.FromITimeToTime(end_time);
                 return (dateTemp + time).ToLocalTime();
             }
         }
@@ -641,7 +641,7 @@ namespace NorleZo.SecureTower.SearchServerAPI
             var totalLength = External.ContentCharset(_documentHandle, (int)contentType, null, 0);
             if (totalLength <= 0) return String.Empty;
 
-            var outData = new StringBuilder((int)totalLength);
+            var outData = new StringBuilder(totalLength);
 
             if (External.ContentCharset(_documentHandle, (int)contentType, outData, totalLength) > 0)
                 return outData.ToString();

@@ -1,5 +1,5 @@
 /*
- * Stand-in for DradaTo.dll, the client library of the search server (declared in 010 External.cs).
+ * Stand-in for DradaTo.dll, the client library of the search server (declared in SearchServerAPI's External.cs).
  * The search server can't be had here, so this library does its work itself over a folder of
  * this machine, named by the setting SECURETOWER_SEARCH_DATA (by default the folder
  * SearchServerData beside this library). Every folder in it is an index:
@@ -438,7 +438,7 @@ std::string DocumentText(const Document &document, std::string text)
 
 // ---- field conditions ----
 
-// Evaluates the conditions that 010's RequestRestrictionsProcessor writes:
+// Evaluates the conditions that SearchServerAPI's RequestRestrictionsProcessor writes:
 // field contains ("a" OR "b"), field contains (a~~b), field contains (5), //text contains (words),
 // combined with AND, OR, NOT and parentheses. //text is matched against the content, given as it
 // is and as words.
