@@ -302,9 +302,7 @@ namespace NorleZo.SecureTower.SearchServerAPI
 
                         // Text is sent inside the parentheses unquoted, so any query syntax it
                         // contains reaches the server as written.
-                        var operandStr = "//text contains (" + textSearchRequestRestriction.Text + ")";
-
-                        return operandStr;
+                        return "//text contains (" + textSearchRequestRestriction.Text + ")";
                     }
 
                 case RequestRestrictionType.IntSearch:
@@ -320,9 +318,7 @@ namespace NorleZo.SecureTower.SearchServerAPI
                         if (!intSearchRequestRestriction.Value.HasValue)
                             return String.Empty;
 
-                        var operandStr = intSearchRequestRestriction.FieldName + " contains(" + intSearchRequestRestriction.Value + ")";
-
-                        return operandStr;
+                        return intSearchRequestRestriction.FieldName + " contains(" + intSearchRequestRestriction.Value + ")";
                     }
 
                 case RequestRestrictionType.IntRangeSearch:

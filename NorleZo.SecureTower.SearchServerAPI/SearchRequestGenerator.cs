@@ -41,8 +41,7 @@ namespace NorleZo.SecureTower.SearchServerAPI
         {
             get
             {
-                var restrictionsBuilder = Processor.BuildRequestRestrictionString();
-                return restrictionsBuilder;
+                return Processor.BuildRequestRestrictionString();
             }
         }
 
