@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using NorleZo.SecureTower.CommonInformation;
 
 namespace NorleZo.SecureTower.SearchServerAPI
 {
@@ -39,14 +40,14 @@ namespace NorleZo.SecureTower.SearchServerAPI
             typeOscar.FieldName = "ProtocolName";
             typeOscar.Strings = new List<string>
 			    {
-				    "OSCAR"
+				    AvailableProtocols.OSCARProtocolName
 			    };
 
             IRequestRestrictionOperationTextSearch mimetext = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
             mimetext.FieldName = "MimeType";
             mimetext.Strings = new List<string>
 			    {
-				    "text/oscar"
+				    MimeTypes.Oscar
 			    };
 
             
@@ -79,7 +80,7 @@ namespace NorleZo.SecureTower.SearchServerAPI
 							    };
 
                             // The same local ID is searched in remote_user as well, so it can be
-                            // used for the reversed direction in bin122.
+                            // used for the reversed direction.
                             remoteUserIMRestriction = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
                             remoteUserIMRestriction.FieldName = "remote_user";
                             remoteUserIMRestriction.Strings = new List<String>()
@@ -103,46 +104,42 @@ namespace NorleZo.SecureTower.SearchServerAPI
                         binLocalRestrictions.Operand1 = localUserIMRestriction;
                         binLocalRestrictions.Operand2 = ipLocalSearch;
 
-                        IRequestRestrictionOperationTextSearch localUserIMRestrictionR = null;
                         IRequestRestrictionOperationTextSearch remoteUserIMRestrictionR = null;
+                        IRequestRestrictionOperationTextSearch localUserIMRestrictionR = null;
                         if (RemoteUserUIN != String.Empty)
                         {
-                            // The variable names are swapped relative to their fields: the ...R
-                            // variable named local holds remote_user and the one named remote
-                            // holds local_user. The pairing in bin111 and bin122 depends on
-                            // exactly this.
-                            localUserIMRestrictionR = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
-                            localUserIMRestrictionR.FieldName = "remote_user";
-                            localUserIMRestrictionR.Strings = new List<String>()
+                            remoteUserIMRestrictionR = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
+                            remoteUserIMRestrictionR.FieldName = "remote_user";
+                            remoteUserIMRestrictionR.Strings = new List<String>()
 						    {
 							    RemoteUserUIN
 						    };
 
-                            remoteUserIMRestrictionR = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
-                            remoteUserIMRestrictionR.FieldName = "local_user";
-                            remoteUserIMRestrictionR.Strings = new List<String>()
+                            localUserIMRestrictionR = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
+                            localUserIMRestrictionR.FieldName = "local_user";
+                            localUserIMRestrictionR.Strings = new List<String>()
 						    {
 							    RemoteUserUIN
 						    };
                         }
 
-                        IRequestRestrictionBinary bin111 = RequestRestrictionsProcessor.Create_AND_RequestRestriction();
-                        bin111.Operand1 = binLocalRestrictions;
-                        bin111.Operand2 = localUserIMRestrictionR;
+                        IRequestRestrictionBinary directRestrictions = RequestRestrictionsProcessor.Create_AND_RequestRestriction();
+                        directRestrictions.Operand1 = binLocalRestrictions;
+                        directRestrictions.Operand2 = remoteUserIMRestrictionR;
 
-                        IRequestRestrictionBinary bin122 = RequestRestrictionsProcessor.Create_AND_RequestRestriction();
-                        bin122.Operand1 = remoteUserIMRestriction;
-                        bin122.Operand2 = remoteUserIMRestrictionR;
+                        IRequestRestrictionBinary reversedRestrictions = RequestRestrictionsProcessor.Create_AND_RequestRestriction();
+                        reversedRestrictions.Operand1 = remoteUserIMRestriction;
+                        reversedRestrictions.Operand2 = localUserIMRestrictionR;
 
-                        IRequestRestrictionBinary bin11 = RequestRestrictionsProcessor.Create_OR_RequestRestriction();
-                        bin11.Operand1 = bin111;
-                        bin11.Operand2 = bin122;
+                        IRequestRestrictionBinary userRestrictions = RequestRestrictionsProcessor.Create_OR_RequestRestriction();
+                        userRestrictions.Operand1 = directRestrictions;
+                        userRestrictions.Operand2 = reversedRestrictions;
 
-                        IRequestRestrictionBinary bin1 = RequestRestrictionsProcessor.Create_AND_RequestRestriction();
-                        bin1.Operand1 = bin11;
-                        bin1.Operand2 = typeRestrictions;
+                        IRequestRestrictionBinary bin = RequestRestrictionsProcessor.Create_AND_RequestRestriction();
+                        bin.Operand1 = userRestrictions;
+                        bin.Operand2 = typeRestrictions;
 
-                        Processor.RequestRestrictionsTree = bin1;
+                        Processor.RequestRestrictionsTree = bin;
                         break;
                     }
 
