@@ -76,7 +76,7 @@ namespace NorleZo.SecureTower.SearchClient
         private void SetLoggerWindowVisible(bool isVisible)
         {
             disableBlock.Visibility = loggerGrid.Visibility = isVisible ? Visibility.Visible : Visibility.Collapsed;
-            operationListUserControl.ShowHideButtonCheked = isVisible;
+            operationListUserControl.ShowHideButtonChecked = isVisible;
             resultsPage.previewControl.Visibility = isVisible ? Visibility.Hidden : Visibility.Visible;
 
             if (isVisible)

@@ -32,11 +32,11 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         /// <summary>
         /// Содержит
         /// </summary>
-        Сontains = 5,
+        Contains = 5,
         /// <summary>
         /// Не содержит
         /// </summary>
-        NotСontains = 6,
+        NotContains = 6,
         /// <summary>
         /// Все эти слова
         /// </summary>

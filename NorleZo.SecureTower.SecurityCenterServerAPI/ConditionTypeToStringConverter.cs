@@ -39,15 +39,15 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                     return TranslationManager.Instance.Translate(
                         "SecurityCenterServerAPI.ConditionOperation.ConditionTypeNotEqual");
 
-                // The enum names Сontains and NotСontains, and the matching resource keys, contain
-                // a non-Latin 'С'; retyping them with a Latin C would no longer match.
-                case ConditionType.Сontains:
+                // The resource keys of Contains and NotContains hold a non-Latin 'С'; retyping them
+                // with a Latin C would no longer match the translation data.
+                case ConditionType.Contains:
                     return TranslationManager.Instance.Translate(
                         "SecurityCenterServerAPI.ConditionOperation.ConditionTypeСontains");
 
                 // This key is spelled ConditionTypNotСontains, and the resource file must use the
                 // same spelling.
-                case ConditionType.NotСontains:
+                case ConditionType.NotContains:
                     return TranslationManager.Instance.Translate(
                         "SecurityCenterServerAPI.ConditionOperation.ConditionTypNotСontains");
 

@@ -36,7 +36,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         /// that validation errors point at, null until GetControl runs.
         /// </summary>
         [NonSerialized]
-        private FrameworkElement _lastGettedControl;
+        private FrameworkElement _lastGottenControl;
 
         public DateCondition()
         {
@@ -158,7 +158,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         }
 
         /// <summary>
-        /// Errors are keyed to _lastGettedControl, so the key is null if GetControl has not been
+        /// Errors are keyed to _lastGottenControl, so the key is null if GetControl has not been
         /// called yet.
         /// </summary>
         public override List<KeyValuePair<FrameworkElement, string>> GetErrorsList()
@@ -178,7 +178,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                 {
                     errors.Add(
                         new KeyValuePair<FrameworkElement, string>(
-                            _lastGettedControl,
+                            _lastGottenControl,
                             TranslationManager.Instance.Translate(
                                 "SecurityCenterServerAPI.Operations.DateCondition.NotDateRange")));
                 }
@@ -200,7 +200,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                     // after end is rejected.
                     if (d_min > d_max)
                     {
-                        errors.Add(new KeyValuePair<FrameworkElement, string>(_lastGettedControl,
+                        errors.Add(new KeyValuePair<FrameworkElement, string>(_lastGottenControl,
                                                                               TranslationManager.Instance
                                                                                                 .Translate(
                                                                                                     "SecurityCenterServerAPI.Operations.DateCondition.NotValidDateRange")));
@@ -211,7 +211,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
             {
                 errors.Add(
                     new KeyValuePair<FrameworkElement, string>(
-                        _lastGettedControl,
+                        _lastGottenControl,
                         TranslationManager.Instance.Translate(
                             "SecurityCenterServerAPI.Operations.DateCondition.NotDateValue")));
             }
@@ -296,7 +296,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 
             // The transparent one-pixel border gives an outline that can be highlighted on error
             // without shifting the layout; it is also stored as the target for validation errors.
-            return _lastGettedControl = new Border
+            return _lastGottenControl = new Border
                                             {
                                                 BorderThickness = new Thickness(1),
                                                 BorderBrush = Brushes.Transparent,

@@ -111,7 +111,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         private void testButton_Click(object sender, RoutedEventArgs e)
         {
             //Создаём окно.
-            var numeWindow = new EditEMailWindow
+            var editEMailWindow = new EditEMailWindow
             {
                 Owner = Application.Current.MainWindow,
                 TitleImage = new BitmapImage(NorleZo.SecureTower.CommonInformation.Images.Image32_Mail2),
@@ -123,9 +123,9 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
             string eMail;
             // ShowDialog returns a nullable bool; only an explicit true, reached after the address
             // passed validation, proceeds to sending.
-            if (numeWindow.ShowDialog() == true)
+            if (editEMailWindow.ShowDialog() == true)
             {
-                eMail = numeWindow.EMail;
+                eMail = editEMailWindow.EMail;
 
                 try
                 {

@@ -95,14 +95,14 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
             {
                 if (string.IsNullOrEmpty(Parameter1) && string.IsNullOrEmpty(Parameter2))
                 {
-                    result.Add(new KeyValuePair<FrameworkElement, string>(_lastGettedControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.IPCondition.NoIPRange")));
+                    result.Add(new KeyValuePair<FrameworkElement, string>(_lastGottenControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.IPCondition.NoIPRange")));
                 }
             }
             else
             {
                 if (string.IsNullOrEmpty(Parameter1))
                 {
-                    result.Add(new KeyValuePair<FrameworkElement, string>(_lastGettedControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.IPCondition.NoIPValue")));
+                    result.Add(new KeyValuePair<FrameworkElement, string>(_lastGottenControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.IPCondition.NoIPValue")));
                 }
             }
 
@@ -114,7 +114,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         /// before then carry a null element.
         /// </summary>
         [System.NonSerialized]
-        private FrameworkElement _lastGettedControl;
+        private FrameworkElement _lastGottenControl;
         public override FrameworkElement GetControl(ConditionType conditionType)
         {       
             FrameworkElement element;
@@ -149,7 +149,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
             // The transparent one-pixel border leaves room for an error highlight on the same
             // element that GetErrorsList reports, without shifting the layout.
             var wrapBorder = new Border { BorderThickness = new Thickness(1), BorderBrush = System.Windows.Media.Brushes.Transparent, Child = element };
-            return _lastGettedControl = wrapBorder;            
+            return _lastGottenControl = wrapBorder;            
         }
         #endregion
 

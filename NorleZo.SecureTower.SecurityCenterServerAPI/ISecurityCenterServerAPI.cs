@@ -48,10 +48,10 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         void RemoveSearchGroup(int groupID);
 
         /// <summary>
-        /// Returns at most maxCount alerts; alertaCount carries the full total, which may be
+        /// Returns at most maxCount alerts; alertsCount carries the full total, which may be
         /// larger.
         /// </summary>
-        List<AlertResultBase> GetSearchAlerts(int nodeID, int maxCount, out int alertaCount);
+        List<AlertResultBase> GetSearchAlerts(int nodeID, int maxCount, out int alertsCount);
 
         void StartCheckIndexes();
 

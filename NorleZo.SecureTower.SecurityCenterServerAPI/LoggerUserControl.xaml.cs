@@ -66,10 +66,10 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                     // Starting the cursor 500 before the end limits the initial load, e.g. 1200
                     // messages gives a cursor of 700. With 500 or fewer messages the cursor starts
                     // again before the first one, whatever an earlier logger left in it.
-                    int messgesCount = _logger.MessgesCount;
+                    int messagesCount = _logger.MessgesCount;
 
-                    if (messgesCount > 500)
-                        _lastLoggerMessageNum = messgesCount - 500;
+                    if (messagesCount > 500)
+                        _lastLoggerMessageNum = messagesCount - 500;
                     else
                         _lastLoggerMessageNum = -1;
                 }

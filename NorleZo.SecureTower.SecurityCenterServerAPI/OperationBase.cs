@@ -13,9 +13,9 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         /// <summary>
         /// Получить параметры запроса
         /// </summary>
-        /// <param name="reguest">строка запроса</param>
+        /// <param name="request">строка запроса</param>
         /// <param name="requestRestriction">ограничения запроса</param>
-        public abstract void GetSearchRequest(out string reguest, out IRequestRestriction requestRestriction);
+        public abstract void GetSearchRequest(out string request, out IRequestRestriction requestRestriction);
 
         /// <summary>
         /// Проверка на корректность заполнения элементов управления

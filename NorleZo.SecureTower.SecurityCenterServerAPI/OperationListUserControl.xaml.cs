@@ -33,7 +33,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 		private ObservableCollection<SearchRuleBase> _searchRules;
 		private ObservableCollection<SearchRuleTreeListViewItem> _searchRulesTreeListViewItems;
 
-		private object _searchRulesLockaer = new object();
+		private object _searchRulesLocker = new object();
 		private int _revisionStructure = -1;
 		private int _revisionContent = -1;
 		private int _revisionAlerts = -1;
@@ -58,7 +58,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 			Owner = Application.Current.MainWindow;
 			DataContext = this;
 		}
-		#region Propertiies -----------------------------------------------------
+		#region Properties -----------------------------------------------------
 		public static ISecurityCenterServerAPI SecurityCenterServerAPI
 		{
 			get { return _securityCenterServerAPI; }
@@ -193,7 +193,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 			}
 		}
 
-		public bool ShowHideButtonCheked
+		public bool ShowHideButtonChecked
 		{
 			get { return _showHideButtonCheked; }
 			set
@@ -203,7 +203,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 					_showHideButtonCheked = value;
 					if (PropertyChanged != null)
 					{
-						PropertyChanged(this, new PropertyChangedEventArgs("ShowHideButtonCheked"));
+						PropertyChanged(this, new PropertyChangedEventArgs("ShowHideButtonChecked"));
 					}
 				}
 			}
@@ -267,7 +267,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 		{
 			_securityCenterServerAPI = securityCenterServerAPI;
 
-			UpdateStrucrure();
+			UpdateStructure();
 			// A failed load has already reported the disconnect and cleared the API.
 			if (_securityCenterServerAPI == null)
 			{
@@ -276,7 +276,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 
 			try
 			{
-				lock (_searchRulesLockaer)
+				lock (_searchRulesLocker)
 				{
 					// Revisions are read right after the initial load so the first timer tick does
 					// not see a change and reload again.
@@ -294,7 +294,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 			if ((SearchRules != null) && (SearchRules.Count != 0))
 			{
 				// Only the first root is walked; SearchRules holds a single root group built in
-				// UpdateStrucrure.
+				// UpdateStructure.
 				var rootSearchGroupRule = SearchRules[0] as SearchRuleGroup;
 				if (rootSearchGroupRule != null)
 				{
@@ -321,14 +321,14 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 			searchRuleGroup.UpdateBinding();
 		}
 
-		private void UpdateStrucrure()
+		private void UpdateStructure()
 		{
 			if (_securityCenterServerAPI == null)
 			{
 				return;
 			}
 
-			lock (_searchRulesLockaer)
+			lock (_searchRulesLocker)
 			{
 				SearchRuleGroup rootSearchRuleGroup;
 				try
@@ -616,7 +616,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 				if (wind.ShowDialog() == true)
 				{
 					// Добавляем на сервере и получаем ID
-					lock (_searchRulesLockaer)
+					lock (_searchRulesLocker)
 					{
 						try
 						{
@@ -715,7 +715,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 				if (wind.ShowDialog() == true)
 				{
 					// Добавляем на сервере и получаем ID
-					lock (_searchRulesLockaer)
+					lock (_searchRulesLocker)
 					{
 						var searchRuleBase = new SearchRule
 							{
@@ -790,7 +790,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 
 						if (wind.ShowDialog() == true)
 						{
-							lock (_searchRulesLockaer)
+							lock (_searchRulesLocker)
 							{
 								_securityCenterServerAPI.SetSearchRule(searchRule.ID, wind.ResultOperation, wind.SearchRuleName, wind.SearchRuleDescription, wind.IsEnabledCheckBox);
 								// The local content revision follows the server increment caused
@@ -829,7 +829,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 					{
 						try
 						{
-							lock (_searchRulesLockaer)
+							lock (_searchRulesLocker)
 							{
 								_securityCenterServerAPI.EditSearchGroup(searchRuleGroup.ID, searchRuleGroup.Name, searchRuleGroup.Description, searchRuleGroup.Subscribers);
 								_revisionContent++;
@@ -907,7 +907,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 					}
 				}
 
-				lock (_searchRulesLockaer)
+				lock (_searchRulesLocker)
 				{
 					try
 					{
@@ -1048,7 +1048,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 				int revisionContent;
 				int revisionAlerts;
 
-				lock (_searchRulesLockaer)
+				lock (_searchRulesLocker)
 				{
 					try
 					{
@@ -1065,8 +1065,8 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 					// restarted.
 					if (revisionStructure != _revisionStructure)
 					{
-						UpdateStrucrure();
-						// Stored after UpdateStrucrure, so if the reload failed and disconnected,
+						UpdateStructure();
+						// Stored after UpdateStructure, so if the reload failed and disconnected,
 						// the next successful connection still sees a changed revision.
 						_revisionStructure = revisionStructure;
 						_revisionContent = revisionContent;
@@ -1079,7 +1079,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 						// both reload the tree and restart the alert pass.
 						if (revisionContent != _revisionContent)
 						{
-							UpdateStrucrure();
+							UpdateStructure();
 							_revisionContent = revisionContent;
 						}
 

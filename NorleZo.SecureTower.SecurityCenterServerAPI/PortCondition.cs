@@ -91,7 +91,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
             {
                 if (string.IsNullOrEmpty(Parameter1) && string.IsNullOrEmpty(Parameter2))
                 {
-                    result.Add(new KeyValuePair<FrameworkElement, string>(_lastGettedControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.PortCondition.NotPortRange")));
+                    result.Add(new KeyValuePair<FrameworkElement, string>(_lastGottenControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.PortCondition.NotPortRange")));
                 }
                 else
                 {
@@ -107,7 +107,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                         }
                         catch (System.Exception)
                         {
-                            result.Add(new KeyValuePair<FrameworkElement, string>(_lastGettedControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.PortCondition.BadStartValue")));
+                            result.Add(new KeyValuePair<FrameworkElement, string>(_lastGottenControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.PortCondition.BadStartValue")));
                         }
                     }
                     
@@ -122,7 +122,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                         }
                         catch (System.Exception)
                         {
-                            result.Add(new KeyValuePair<FrameworkElement, string>(_lastGettedControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.PortCondition.BadEndValue")));
+                            result.Add(new KeyValuePair<FrameworkElement, string>(_lastGottenControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.PortCondition.BadEndValue")));
                         }
                     }
 
@@ -130,7 +130,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                     // limit is checked only for a single port, not for range ends.
                     if (portStart > portEnd)
                     {
-                        result.Add(new KeyValuePair<FrameworkElement, string>(_lastGettedControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.PortCondition.NotValidPortRange")));
+                        result.Add(new KeyValuePair<FrameworkElement, string>(_lastGottenControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.PortCondition.NotValidPortRange")));
                     }
                 }
             }
@@ -143,19 +143,19 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                     var port = int.Parse(Parameter1);
                     if (port < 0 || port > 65535)
                     {
-                        result.Add(new KeyValuePair<FrameworkElement, string>(_lastGettedControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.PortCondition.NotValidPortInterval")));
+                        result.Add(new KeyValuePair<FrameworkElement, string>(_lastGottenControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.PortCondition.NotValidPortInterval")));
                     }
                 }
                 catch (System.Exception)
                 {
-                    result.Add(new KeyValuePair<FrameworkElement, string>(_lastGettedControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.PortCondition.NotValidPortValue")));
+                    result.Add(new KeyValuePair<FrameworkElement, string>(_lastGottenControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.PortCondition.NotValidPortValue")));
                 }
             }
             return result;
         }
 
         [System.NonSerialized]
-        private FrameworkElement _lastGettedControl;
+        private FrameworkElement _lastGottenControl;
         public override FrameworkElement GetControl(ConditionType conditionType)
         {
             FrameworkElement element;
@@ -191,7 +191,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
             }
             element.HorizontalAlignment = HorizontalAlignment.Left;
             var wrapBorder = new Border { BorderThickness = new Thickness(1), BorderBrush = System.Windows.Media.Brushes.Transparent, Child = element };
-            return _lastGettedControl = wrapBorder;            
+            return _lastGottenControl = wrapBorder;            
         }
         #endregion
     }

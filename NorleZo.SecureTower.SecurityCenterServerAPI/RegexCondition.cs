@@ -10,8 +10,8 @@ using NorleZo.SecureTower.SearchServerAPI;
 namespace NorleZo.SecureTower.SecurityCenterServerAPI
 {
     /// <summary>
-    /// Text condition that matches document text against a regular expression, with Сontains and
-    /// NotСontains choices.
+    /// Text condition that matches document text against a regular expression, with Contains and
+    /// NotContains choices.
     /// </summary>
     [Serializable]
     public class RegexCondition : ConditionOperation, INotifyPropertyChanged
@@ -48,8 +48,8 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                 // exactly that way to compile.
                 List<ConditionType> list = new List<ConditionType>
                                                 {
-                                                    ConditionType.Сontains,
-                                                    ConditionType.NotСontains,
+                                                    ConditionType.Contains,
+                                                    ConditionType.NotContains,
                                                 };
                 return list;
             }
@@ -89,9 +89,9 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                 requestRestriction = RequestRestrictionsProcessor.Create_DocumentTextSearch_RequestRestriction();
                 ((IRequestRestrictionOperationDocumentTextSearch) requestRestriction).Text = Regex;
 
-                // NotСontains wraps the text search as Operand1 of a NOT restriction instead of
+                // NotContains wraps the text search as Operand1 of a NOT restriction instead of
                 // changing the text search itself.
-                if (SelectedConditionType == ConditionType.NotСontains)
+                if (SelectedConditionType == ConditionType.NotContains)
                 {
                     var requestRestrictionNot = RequestRestrictionsProcessor.Create_NOT_RequestRestriction();
                     requestRestrictionNot.Operand1 = requestRestriction;

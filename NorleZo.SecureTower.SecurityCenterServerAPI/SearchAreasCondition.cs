@@ -18,7 +18,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI {
     [Serializable]
     public class SearchAreasCondition : ConditionOperation {
         [NonSerialized]
-        private FrameworkElement _lastGettedControl;
+        private FrameworkElement _lastGottenControl;
 
         #region Parameters
 
@@ -124,7 +124,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI {
             List<KeyValuePair<FrameworkElement, string>> errorsList = new List<KeyValuePair<FrameworkElement, string>>();
             if (!IsMailAreaChecked && !IsMessengersAreaChecked && !IsWebAreaChecked && !IsFilesAreaChecked) {
                 errorsList.Add(
-                  new KeyValuePair<FrameworkElement, string>(_lastGettedControl,
+                  new KeyValuePair<FrameworkElement, string>(_lastGottenControl,
                   TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.SearchAreasCondition.NotSearchIn")));
             }
             return errorsList;
@@ -171,7 +171,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI {
                 Child = availableSearchAreas,
             };
             // Remembered so that GetErrorsList can point to the control that is currently shown.
-            _lastGettedControl = borderControl;
+            _lastGottenControl = borderControl;
             return borderControl;
         }
     }

@@ -21,7 +21,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         /// Holds the Border controls marked red by the last validation, so their frames can be
         /// reset later.
         /// </summary>
-        private List<Border> _badCobtrols = new List<Border>();
+        private List<Border> _badControls = new List<Border>();
         private readonly bool _isStatisticalAlertMode;
         private readonly bool _isNeedSelectRuleNameTextBox;
 
@@ -313,21 +313,21 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                     RequestRestrictionsTree = requestRestriction
                 };
 
-            string fromRequestRestiction;
+            string fromRequestRestriction;
 
-            fromRequestRestiction = reqProc.BuildRequestRestrictionString();
+            fromRequestRestriction = reqProc.BuildRequestRestrictionString();
 
-            MessageBox.Show(searchRequestString + Environment.NewLine + fromRequestRestiction);
+            MessageBox.Show(searchRequestString + Environment.NewLine + fromRequestRestriction);
         }
 
         private void okButton_Click(object sender, RoutedEventArgs e)
         {
             // Red borders from an earlier failed attempt are reset before validating again. A
             // control that has since been fixed must not stay marked.
-            foreach (var b in _badCobtrols)
+            foreach (var b in _badControls)
                 b.BorderBrush = System.Windows.Media.Brushes.Transparent;
 
-            _badCobtrols.Clear();
+            _badControls.Clear();
 
             // The name needs at least one non-whitespace character. For example, "   " is rejected
             // and " a" is accepted.
@@ -404,7 +404,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                             var badControl = (Border) error.Key;
                             badControl.BorderBrush = Brushes.Red;
 
-                            _badCobtrols.Add(badControl);
+                            _badControls.Add(badControl);
                         }
                     }
 
@@ -583,7 +583,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
             // Both optional editors are hidden first, so only the one matching the new period
             // becomes visible.
             nGrid.Visibility = Visibility.Collapsed;
-            temeRangeGrid.Visibility = Visibility.Collapsed;
+            timeRangeGrid.Visibility = Visibility.Collapsed;
 
             var conditionPeriodComboItem = conditionPeriodCombo.SelectedItem as ConditionPeriodComboItem;
 
@@ -635,7 +635,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                         fromTime.SetTime = new TimeSpan(9, 0, 0);
                         toTime.SetTime = new TimeSpan(18, 0, 0);
 
-                        temeRangeGrid.Visibility = Visibility.Visible;
+                        timeRangeGrid.Visibility = Visibility.Visible;
                         break;
                 }
 

@@ -82,9 +82,9 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
       }
       catch (InvalidCastException exc)
       {
-        ApplicationException exceprion = new ApplicationException("Server and client protocols are not compatible: " + exc.Message, exc);
-        exceprion.HelpLink = "INVALID_PROTOCOL_VERSION";
-        throw exceprion;
+        ApplicationException exception = new ApplicationException("Server and client protocols are not compatible: " + exc.Message, exc);
+        exception.HelpLink = "INVALID_PROTOCOL_VERSION";
+        throw exception;
       }
       catch (SystemException exc)
       {

@@ -32,7 +32,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         /// Последний созданный контрол
         /// </summary>
         [NonSerialized]
-        private FrameworkElement _lastGettedControl = null;
+        private FrameworkElement _lastGottenControl = null;
 
 
         /// <summary>
@@ -222,7 +222,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                 // GetSearchRequest, which builds nothing in that case.
                 if ((string.IsNullOrEmpty(Parameter1)) && (string.IsNullOrEmpty(Parameter2)))
                 {
-                    errorList.Add(new KeyValuePair<FrameworkElement, string>(this._lastGettedControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.SizeCondition.NotSizeRange")));
+                    errorList.Add(new KeyValuePair<FrameworkElement, string>(this._lastGottenControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.SizeCondition.NotSizeRange")));
                 }
                 else
                 {
@@ -239,7 +239,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                         }
                         catch (Exception)
                         {
-                            errorList.Add(new KeyValuePair<FrameworkElement, string>(this._lastGettedControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.SizeCondition.BadStartValue")));
+                            errorList.Add(new KeyValuePair<FrameworkElement, string>(this._lastGottenControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.SizeCondition.BadStartValue")));
                         }
                     }
 
@@ -252,7 +252,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                         }
                         catch (Exception)
                         {
-                            errorList.Add(new KeyValuePair<FrameworkElement, string>(this._lastGettedControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.SizeCondition.BadEndValue")));
+                            errorList.Add(new KeyValuePair<FrameworkElement, string>(this._lastGottenControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.SizeCondition.BadEndValue")));
                         }
                     }
 
@@ -260,7 +260,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                     // size of exactly 50.
                     if (startValue > endValue)
                     {
-                        errorList.Add(new KeyValuePair<FrameworkElement, string>(this._lastGettedControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.SizeCondition.NotValidSizeRange")));
+                        errorList.Add(new KeyValuePair<FrameworkElement, string>(this._lastGottenControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.SizeCondition.NotValidSizeRange")));
                     }
                 }
             }
@@ -274,7 +274,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                 }
                 catch (Exception)
                 {
-                    errorList.Add(new KeyValuePair<FrameworkElement, string>(this._lastGettedControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.SizeCondition.NotValidSizeValue")));
+                    errorList.Add(new KeyValuePair<FrameworkElement, string>(this._lastGottenControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.SizeCondition.NotValidSizeValue")));
                 }
             }
 
@@ -353,7 +353,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 
             // The returned border is remembered so that GetErrorsList can attach messages to it.
             // It is not serialized and is lost after deserialization.
-            return this._lastGettedControl = retBorder;
+            return this._lastGottenControl = retBorder;
         }
     }
 }

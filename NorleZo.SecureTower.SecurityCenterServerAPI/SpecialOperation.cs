@@ -16,13 +16,13 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         /// <summary>
         /// Получает текст запроса поиска (для каждого перехвата)
         /// </summary>
-        /// <param name="reguest"></param>
+        /// <param name="request"></param>
         /// <param name="requestRestriction"></param>
-        public override void GetSearchRequest(out string reguest, out IRequestRestriction requestRestriction)
+        public override void GetSearchRequest(out string request, out IRequestRestriction requestRestriction)
         {
             // The statistical operation filters by exactly what its inner block filters by. The
             // counting settings in Condition are not part of the search request.
-            this._operationBlock.GetSearchRequest(out reguest, out requestRestriction);
+            this._operationBlock.GetSearchRequest(out request, out requestRestriction);
         }
 
         /// <summary>

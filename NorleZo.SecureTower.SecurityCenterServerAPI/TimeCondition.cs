@@ -32,7 +32,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         /// Последний созданный контрол
         /// </summary>
         [NonSerialized]
-        private FrameworkElement _lastGettedControl = null;
+        private FrameworkElement _lastGottenControl = null;
 
 
         /// <summary>
@@ -263,7 +263,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                 // is reported as an error.
                 if (this.Parameter1 == null && this.Parameter2 == null)
                 { 
-                    errorList.Add(new KeyValuePair<FrameworkElement, string>(this._lastGettedControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.TimeCondition.NotTimeRange")));
+                    errorList.Add(new KeyValuePair<FrameworkElement, string>(this._lastGottenControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.TimeCondition.NotTimeRange")));
                 }
                 else
                 {
@@ -282,7 +282,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                     // are allowed.
                     if (startValue > endValue)
                     {
-                        errorList.Add(new KeyValuePair<FrameworkElement, string>(this._lastGettedControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.TimeCondition.NotValidTimeRange")));
+                        errorList.Add(new KeyValuePair<FrameworkElement, string>(this._lastGottenControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.TimeCondition.NotValidTimeRange")));
                     }
                 }
             }
@@ -292,7 +292,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                 // modes.
                 if (this.Parameter1 == null)
                 {
-                    errorList.Add(new KeyValuePair<FrameworkElement, string>(this._lastGettedControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.TimeCondition.NotTimeValue")));
+                    errorList.Add(new KeyValuePair<FrameworkElement, string>(this._lastGottenControl, TranslationManager.Instance.Translate("SecurityCenterServerAPI.Operations.TimeCondition.NotTimeValue")));
                 }
             }
 
@@ -373,7 +373,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
             retBorder.BorderBrush = Brushes.Transparent;
             retBorder.Child = control;
 
-            return this._lastGettedControl = retBorder;
+            return this._lastGottenControl = retBorder;
         }
     }
 }

@@ -213,13 +213,13 @@ namespace NorleZo.SecureTower.SecurityCenterServer
         /// <summary>
         /// The alerts of a rule, or of all rules of a group, newest first.
         /// </summary>
-        public List<AlertResultBase> GetSearchAlerts(int nodeID, int maxCount, out int alertaCount)
+        public List<AlertResultBase> GetSearchAlerts(int nodeID, int maxCount, out int alertsCount)
         {
             lock (_locker)
             {
                 SearchRuleBase rule = Find(_root, nodeID);
                 List<AlertResultBase> alerts = rule == null ? new List<AlertResultBase>() : AlertsOf(rule);
-                alertaCount = alerts.Count;
+                alertsCount = alerts.Count;
                 return alerts.AsEnumerable().Reverse().Take(maxCount).ToList();
             }
         }
