@@ -39,7 +39,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 		private int _revisionAlerts = -1;
 
 		private bool _showHideButtonVisibility;
-		private bool _showHideButtonCheked;
+		private bool _showHideButtonChecked;
 		private bool _showButtonSettings;
 
 		private bool _showAlertsButtonEnabled;
@@ -195,12 +195,12 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 
 		public bool ShowHideButtonChecked
 		{
-			get { return _showHideButtonCheked; }
+			get { return _showHideButtonChecked; }
 			set
 			{
-				if (_showHideButtonCheked != value)
+				if (_showHideButtonChecked != value)
 				{
-					_showHideButtonCheked = value;
+					_showHideButtonChecked = value;
 					if (PropertyChanged != null)
 					{
 						PropertyChanged(this, new PropertyChangedEventArgs("ShowHideButtonChecked"));
