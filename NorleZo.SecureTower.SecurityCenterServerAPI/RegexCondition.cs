@@ -105,9 +105,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         /// </summary>
         public override List<KeyValuePair<FrameworkElement, string>> GetErrorsList()
         {
-            //Error list to be returned.
-            var errors = new List<KeyValuePair<FrameworkElement, string>>();
-            return errors;
+            return new List<KeyValuePair<FrameworkElement, string>>();
         }
 
         public override FrameworkElement GetControl(ConditionType conditionType)

@@ -37,8 +37,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI {
 
         public override List<ConditionType> ConditionTypes {
             get {
-                List<ConditionType> conditionTypes = new List<ConditionType> {ConditionType.Equal};
-                return conditionTypes;
+                return new List<ConditionType> {ConditionType.Equal};
             }
         }
 
