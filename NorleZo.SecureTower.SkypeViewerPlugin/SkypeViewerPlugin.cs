@@ -42,7 +42,7 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
 
         private int _hour;
 
-        private bool _isAudiAlreadySet;
+        private bool _isAudioAlreadySet;
 
         private readonly RoutedUICommand _showUsersConversationsCommand =
             new RoutedUICommand(string.Empty, "showUserConversations", typeof(SkypeViewerPlugin));
@@ -351,9 +351,8 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
                                                                ? int.Parse(messageTypeAttribute.Value)
                                                                : -1);
 
-                    XmlAttribute senderUserAttribute2 = node.Attributes["sender_user"];
-                    message.User = senderUserAttribute2 != null
-                                       ? senderUserAttribute2.Value
+                    message.User = senderUserAttribute != null
+                                       ? senderUserAttribute.Value
                                        : TranslationManager.Instance.Translate("Client.OSCARViewerPlugin.Unknown");
 
                     foreach (XmlNode childNode in node.ChildNodes)
@@ -843,19 +842,17 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
             if (MessageCount != 0)
             {
                 // The header shows the singular or plural form depending on the message count.
-                converationContentGroupBox.Header = " " + TranslationManager.Instance.Translate("Client.OSCARViewerPlugin.ConversationContent") +
+                conversationContentGroupBox.Header = " " + TranslationManager.Instance.Translate("Client.OSCARViewerPlugin.ConversationContent") +
                                                     " (" +
                                                     (MessageCount == 1
                                                          ? string.Format(
-                                                               string.Format(
-                                                                   TranslationManager.Instance.Translate(
-                                                                       "Client.OSCARViewerPlugin.SingleMessage"),
-                                                                   MessageCount))
+                                                               TranslationManager.Instance.Translate(
+                                                                   "Client.OSCARViewerPlugin.SingleMessage"),
+                                                               MessageCount)
                                                          : string.Format(
-                                                               string.Format(
-                                                                   TranslationManager.Instance.Translate(
-                                                                       "Client.OSCARViewerPlugin.MultyMessages"),
-                                                                   MessageCount))) + ")";
+                                                               TranslationManager.Instance.Translate(
+                                                                   "Client.OSCARViewerPlugin.MultyMessages"),
+                                                               MessageCount)) + ")";
             }
 
             if (CallDuration != 0)
@@ -871,14 +868,14 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
             {
                 // The stored rate is in thousandths per minute. For example, 1250 is shown as
                 // 1.25.
-                double rateperminut = System.Math.Round((double)CallRate / 1000, 4);
+                double ratePerMinute = System.Math.Round((double)CallRate / 1000, 4);
 
-                string ratePerMinutString = string.Format(TranslationManager.Instance.Translate("Client.SkypeViewerPlugin.RateIn"), rateperminut, CallRateCurrency);
+                string ratePerMinuteString = string.Format(TranslationManager.Instance.Translate("Client.SkypeViewerPlugin.RateIn"), ratePerMinute, CallRateCurrency);
 
                 _commonPropertyDictionary.Add(new PropertyData
                 {
                     Caption = TranslationManager.Instance.Translate("Client.SkypeViewerPlugin.CallRate"),
-                    Value = ratePerMinutString
+                    Value = ratePerMinuteString
                 });
 
                 if (CallDuration != 0)
@@ -898,26 +895,26 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
                 }              
             }
 
-            if (string.Compare(_mimeType, "text/skype", true) == 0)
+            if (string.Compare(_mimeType, MimeTypes.SkypeText, true) == 0)
             {
                 ViewDocumentText();
                 richTextBox.Visibility = Visibility.Visible;
             }
-            else if (string.Compare(_mimeType, "sms/skype", true) == 0)
+            else if (string.Compare(_mimeType, MimeTypes.SkypeSms, true) == 0)
             {
                 ViewDocumentSms();
                 richTextBox.Visibility = Visibility.Visible;
             }
             else
             {
-                converationContentGroupBox.Header = TranslationManager.Instance.Translate("Client.SkypeViewerPlugin.AudioContent");
+                conversationContentGroupBox.Header = TranslationManager.Instance.Translate("Client.SkypeViewerPlugin.AudioContent");
 
                 // Every language change calls this routine, so the player and the save handler are
                 // set up only once, and the save handler is subscribed only once.
-                if (!_isAudiAlreadySet)
+                if (!_isAudioAlreadySet)
                 {
                     player.SetDocument(_document);
-                    _isAudiAlreadySet = true;
+                    _isAudioAlreadySet = true;
                     player.Visibility = Visibility.Visible;
                     toolBarControl.SaveButtonVisible = true;
                     toolBarControl.OnSaveDocument += toolBarControl_OnSaveDocument;
