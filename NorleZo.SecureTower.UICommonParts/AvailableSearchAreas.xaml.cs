@@ -202,9 +202,9 @@ namespace NorleZo.SecureTower.UICommonParts
                     SearchDocumentSource searchSource = searchIndex.DocumentSources[j];
                         
                     //Если нашелся источник получения писем...
-                    if (String.Compare(searchSource.PluginID, "8B0C4BC6-66CD-4d6d-A2F4-09B00E22E837", StringComparison.InvariantCultureIgnoreCase) == 0 ||
-                        String.Compare(searchSource.PluginID, "2525C4F2-BC1E-4bba-A08F-E358FA3AADEB", StringComparison.InvariantCultureIgnoreCase) == 0 ||
-                        String.Compare(searchSource.PluginID, "98F2C35D-5714-4587-A5FA-CF141E1E70D4", StringComparison.InvariantCultureIgnoreCase) == 0)
+                    if (String.Compare(searchSource.PluginID, AvailableProtocols.POP3Protocol, StringComparison.InvariantCultureIgnoreCase) == 0 ||
+                        String.Compare(searchSource.PluginID, AvailableProtocols.SMTPProtocol, StringComparison.InvariantCultureIgnoreCase) == 0 ||
+                        String.Compare(searchSource.PluginID, AvailableProtocols.IMAPProtocol, StringComparison.InvariantCultureIgnoreCase) == 0)
                     {
                         //Разрешаем область поиска сообщений по почте
                         IsMailAreaAvailable = true;
@@ -220,9 +220,9 @@ namespace NorleZo.SecureTower.UICommonParts
                         areaAvailable = true;
                     }
                     //Если нашелся источник получения сообщений мессенджеров...
-                    else if (String.Compare(searchSource.PluginID, "BD327130-8CC4-4959-955B-C1DC7239B8E5", StringComparison.InvariantCultureIgnoreCase) == 0 ||
-                             String.Compare(searchSource.PluginID, "F627CFCF-02EB-4993-AD6B-0B5FEFD300B9", StringComparison.InvariantCultureIgnoreCase) == 0 ||
-                             String.Compare(searchSource.PluginID, "33078AEF-0595-4e2d-ADDF-826E4AFAEA3F", StringComparison.InvariantCultureIgnoreCase) == 0)
+                    else if (String.Compare(searchSource.PluginID, AvailableProtocols.OSCARProtocol, StringComparison.InvariantCultureIgnoreCase) == 0 ||
+                             String.Compare(searchSource.PluginID, AvailableProtocols.MSNProtocol, StringComparison.InvariantCultureIgnoreCase) == 0 ||
+                             String.Compare(searchSource.PluginID, AvailableProtocols.SkypeProtocol, StringComparison.InvariantCultureIgnoreCase) == 0)
                     {
                         //Разрешаем область поиска сообщений мессенджеров
                         IsMessengersAreaAvailable = true;
@@ -236,7 +236,7 @@ namespace NorleZo.SecureTower.UICommonParts
                         areaAvailable = true;
                     }
                     //Если нашелся источник получения посещений веб-страниц...
-                    else if (String.Compare(searchSource.PluginID, "C7805B85-458B-40e1-9168-8C2C7DB2F913", StringComparison.InvariantCultureIgnoreCase) == 0)
+                    else if (String.Compare(searchSource.PluginID, AvailableProtocols.HTTPProtocol, StringComparison.InvariantCultureIgnoreCase) == 0)
                     {
                         //Разрешаем область поиска Интернет-страниц
                         IsWebAreaAvailable = true;
@@ -250,7 +250,7 @@ namespace NorleZo.SecureTower.UICommonParts
                         areaAvailable = true;
                     }
                     //Если нашелся источник получения перемещённых файлов...
-                    else if (String.Compare(searchSource.PluginID, "B4AD4606-B27A-4E42-9237-6DC935CABF22", StringComparison.InvariantCultureIgnoreCase) == 0)
+                    else if (String.Compare(searchSource.PluginID, AvailableProtocols.FTPProtocol, StringComparison.InvariantCultureIgnoreCase) == 0)
                     {
                         //Разрешаем область поиска файлов
                         IsFilesAreaAvailable = true;
@@ -274,19 +274,19 @@ namespace NorleZo.SecureTower.UICommonParts
                 searchInTextBlock.Text = string.Empty;
 
                 // The bold run holds the headline. The plain run after it gives the reason.
-                Run do1 = new Run
+                Run headlineRun = new Run
                 {
                     Text = TranslationManager.Instance.Translate("UICommonParts.AvailableSearchAreas.MessageSearchNotAvailableNow"),
                     FontWeight = FontWeights.Bold
                 };
 
-                Run do2 = new Run
+                Run reasonRun = new Run
                 {
                     Text = TranslationManager.Instance.Translate("UICommonParts.AvailableSearchAreas.MessageSearchNotAvailableReason")
                 };
 
-                searchInTextBlock.Inlines.Add(do1);
-                searchInTextBlock.Inlines.Add(do2);
+                searchInTextBlock.Inlines.Add(headlineRun);
+                searchInTextBlock.Inlines.Add(reasonRun);
 
                 // The constructor hides this text. It is shown only when no area could be enabled.
                 IsSearchAreaTextVisible = true;
