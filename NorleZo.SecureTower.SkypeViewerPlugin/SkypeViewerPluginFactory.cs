@@ -44,7 +44,7 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
         /// <summary>
         /// Public and mutable, so changing this array changes what IsFormatAccepted accepts.
         /// </summary>
-        public static string[] AcceptedFormats = new[] { "skype", "skype-voice", "skype-sms" };
+        public static string[] AcceptedFormats = new[] { InternalViewerFormats.Skype, InternalViewerFormats.SkypeVoice, InternalViewerFormats.SkypeSMS };
 
         public void SetCoordinator(IManagersCoordinator managersCoordinator)
         {
