@@ -226,8 +226,8 @@ namespace NorleZo.SecureTower.SearchServerAPI
                 int.TryParse(FieldValue("intercept_date"), out intercept_date);
                 int intercept_time;
                 int.TryParse(FieldValue("intercept_time"), out intercept_time);
-                DateTime dateTemp = DateTimeExtentions.FromIDateToDateTime(intercept_date);
-                TimeSpan time = DateTimeExtentions.FromITimeToTime(intercept_time);
+                DateTime dateTemp = DateTimeExtensions.FromIDateToDateTime(intercept_date);
+                TimeSpan time = DateTimeExtensions.FromITimeToTime(intercept_time);
                 // The date and time are added together and treated as UTC-based before ToLocalTime
                 // converts them to local time.
                 return (dateTemp + time).ToLocalTime();
@@ -244,8 +244,8 @@ namespace NorleZo.SecureTower.SearchServerAPI
                 int.TryParse(FieldValue("begin_date"), out begin_date);
                 int begin_time;
                 int.TryParse(FieldValue("begin_time"), out begin_time);
-                DateTime dateTemp = DateTimeExtentions.FromIDateToDateTime(begin_date);
-                TimeSpan time = DateTimeExtentions.FromITimeToTime(begin_time);
+                DateTime dateTemp = DateTimeExtensions.FromIDateToDateTime(begin_date);
+                TimeSpan time = DateTimeExtensions.FromITimeToTime(begin_time);
                 return (dateTemp + time).ToLocalTime();
             }
         }
@@ -260,8 +260,8 @@ namespace NorleZo.SecureTower.SearchServerAPI
                 int.TryParse(FieldValue("end_date"), out end_date);
                 int end_time;
                 int.TryParse(FieldValue("end_time"), out end_time);
-                DateTime dateTemp = DateTimeExtentions.FromIDateToDateTime(end_date);
-                TimeSpan time = DateTimeExtentions.FromITimeToTime(end_time);
+                DateTime dateTemp = DateTimeExtensions.FromIDateToDateTime(end_date);
+                TimeSpan time = DateTimeExtensions.FromITimeToTime(end_time);
                 return (dateTemp + time).ToLocalTime();
             }
         }
