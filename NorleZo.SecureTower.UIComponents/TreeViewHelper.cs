@@ -66,13 +66,13 @@ namespace NorleZo.SecureTower.UIComponents
                 var current = (TreeViewItem) parentItemContainerGenerator.ContainerFromItem(child);
                 if (current == null)
                     return null;
-                var childContainer = current.ItemContainerGenerator.ItemFromContainer(container);
-                if (childContainer != DependencyProperty.UnsetValue)
-                    return childContainer;
+                var childItem = current.ItemContainerGenerator.ItemFromContainer(container);
+                if (childItem != DependencyProperty.UnsetValue)
+                    return childItem;
 
-                var containerInChildren = ItemFromContainer(current.ItemContainerGenerator, current.Items, container);
-                if (containerInChildren != null)
-                    return containerInChildren;
+                var itemInChildren = ItemFromContainer(current.ItemContainerGenerator, current.Items, container);
+                if (itemInChildren != null)
+                    return itemInChildren;
             }
 
             return null;
