@@ -84,7 +84,7 @@ namespace NorleZo.SecureTower.SearchClient {
             // invalid is checked again here before the dialog can close.
             var res = rule.Validate(urlCountTextBox.Text, culture);
             if (!res.IsValid) {
-                MessageBox.Show(Application.Current.MainWindow, TranslationManager.Instance.Translate("Client.OptionsWindow.MessageEnterValidMaximumSize") as string, ClientMainWindow.TitleString, MessageBoxButton.OK, MessageBoxImage.Information);
+                MessageBox.Show(Application.Current.MainWindow, TranslationManager.Instance.Translate("Client.OptionsWindow.MessageEnterValidMaximumSize"), ClientMainWindow.TitleString, MessageBoxButton.OK, MessageBoxImage.Information);
                 urlCountTextBox.Focus();
                 return;
             }

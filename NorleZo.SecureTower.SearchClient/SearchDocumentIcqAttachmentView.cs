@@ -70,12 +70,12 @@ namespace NorleZo.SecureTower.SearchClient
 
 		public override string Type
 		{
-			get { return (string)TranslationManager.Instance.Translate("Client.SearchDocument.TypeICQFile"); }
+			get { return TranslationManager.Instance.Translate("Client.SearchDocument.TypeICQFile"); }
 		}
 
 		public override string OpenParentText
 		{
-			get { return (string)TranslationManager.Instance.Translate("Client.SearchDocument.OpenICQInTab"); }
+			get { return TranslationManager.Instance.Translate("Client.SearchDocument.OpenICQInTab"); }
 		}
 
 		public override DateTime InterceptDateList
@@ -106,7 +106,7 @@ namespace NorleZo.SecureTower.SearchClient
 
 					_documentProperties.Add(new PropertyData
 												{
-													Caption = (string)TranslationManager.Instance.Translate("Client.SearchDocument.ElementTransferredFileName"), Value = FileName
+													Caption = TranslationManager.Instance.Translate("Client.SearchDocument.ElementTransferredFileName"), Value = FileName
 												});
 				}
 

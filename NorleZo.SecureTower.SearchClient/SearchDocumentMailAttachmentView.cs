@@ -70,12 +70,12 @@ namespace NorleZo.SecureTower.SearchClient
 
 		public override string Type
 		{
-			get { return (string)TranslationManager.Instance.Translate("Client.SearchDocument.TypeMailAttachment"); }
+			get { return TranslationManager.Instance.Translate("Client.SearchDocument.TypeMailAttachment"); }
 		}
 
 		public override string OpenParentText
 		{
-			get { return (string)TranslationManager.Instance.Translate("Client.SearchDocument.OpenParentMailInTab"); }
+			get { return TranslationManager.Instance.Translate("Client.SearchDocument.OpenParentMailInTab"); }
 		}
 
 		public override Visibility IsOpenParentAvailable
@@ -95,7 +95,7 @@ namespace NorleZo.SecureTower.SearchClient
 
 					_documentProperties.Add(new PropertyData
 												{
-													Caption = (string)TranslationManager.Instance.Translate("Client.SearchDocument.ElementAttachmentName"),
+													Caption = TranslationManager.Instance.Translate("Client.SearchDocument.ElementAttachmentName"),
 													Value = FileName
 												});
 				}

@@ -135,7 +135,7 @@ namespace NorleZo.SecureTower.SearchClient
 
 		public override string Type
 		{
-			get { return (string)TranslationManager.Instance.Translate("Client.SearchDocument.TypeMailMessage"); }
+			get { return TranslationManager.Instance.Translate("Client.SearchDocument.TypeMailMessage"); }
 		}
 
 		public override List<PropertyData> ElementProperties
@@ -150,17 +150,17 @@ namespace NorleZo.SecureTower.SearchClient
 
 					_documentProperties.Add(new PropertyData
 					{
-						Caption = (string)TranslationManager.Instance.Translate("Client.SearchDocument.ElementFrom"),
+						Caption = TranslationManager.Instance.Translate("Client.SearchDocument.ElementFrom"),
 						Value = From
 					});
 					_documentProperties.Add(new PropertyData
 					{
-						Caption = (string)TranslationManager.Instance.Translate("Client.SearchDocument.ElementTo"),
+						Caption = TranslationManager.Instance.Translate("Client.SearchDocument.ElementTo"),
 						Value = To
 					});
 					_documentProperties.Add(new PropertyData
 					{
-						Caption = (string)TranslationManager.Instance.Translate("Client.SearchDocument.ElementSubject"),
+						Caption = TranslationManager.Instance.Translate("Client.SearchDocument.ElementSubject"),
 						Value = Subject
 					});
 				}
@@ -177,7 +177,7 @@ namespace NorleZo.SecureTower.SearchClient
 				// visibility below collapses it.
 				if (IsOnlyHeader)
 				{
-					return (string)TranslationManager.Instance.Translate("Client.SearchDocument.ElementHeaderOnly");
+					return TranslationManager.Instance.Translate("Client.SearchDocument.ElementHeaderOnly");
 				}
 
 				return string.Empty;

@@ -605,7 +605,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 			{
 				var searchRuleGroup = new SearchRuleGroup
 					{
-						Name = (string) TranslationManager.Instance.Translate("SecurityCenterServerAPI.OperationList.MessageDefaultNewGroupName")
+						Name = TranslationManager.Instance.Translate("SecurityCenterServerAPI.OperationList.MessageDefaultNewGroupName")
 					};
 
 				var wind = new SearchRuleGroupPropertiesWindow(searchRuleGroup, false)
@@ -709,7 +709,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 				var wind = new SearchRulePropertiesWindow(isStatisticalAlertMode, null)
 					{
 						Owner = Owner,
-						SearchRuleName = (string) TranslationManager.Instance.Translate("SecurityCenterServerAPI.OperationList.MessageDefaultNewRuleName")
+						SearchRuleName = TranslationManager.Instance.Translate("SecurityCenterServerAPI.OperationList.MessageDefaultNewRuleName")
 					};
 
 				if (wind.ShowDialog() == true)
@@ -877,7 +877,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 				// Сообщение о том, что в группе есть правила
 				if (selectedItem.Items.Count != 0)
 				{
-					var result = MessageBox.Show(Owner, (string)TranslationManager.Instance.Translate("SecurityCenterServerAPI.OperationList.MessageDeleteGroupIsNotEmpty"), Owner.Title,
+					var result = MessageBox.Show(Owner, TranslationManager.Instance.Translate("SecurityCenterServerAPI.OperationList.MessageDeleteGroupIsNotEmpty"), Owner.Title,
 						MessageBoxButton.YesNo, MessageBoxImage.Question);
 
 					if (result == MessageBoxResult.No)
@@ -888,7 +888,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 				// То же самое, но сработавшие правила
 				else if (searchRuleBase.AlertsCount != 0)
 				{
-					var result = MessageBox.Show(Owner, (string)TranslationManager.Instance.Translate("SecurityCenterServerAPI.OperationList.MessageDeleteSecurityRule"), Owner.Title,
+					var result = MessageBox.Show(Owner, TranslationManager.Instance.Translate("SecurityCenterServerAPI.OperationList.MessageDeleteSecurityRule"), Owner.Title,
 						MessageBoxButton.YesNo, MessageBoxImage.Question);
 
 					if (result == MessageBoxResult.No)
@@ -898,7 +898,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 				}
 				else
 				{
-					var result = MessageBox.Show(Owner, (string)TranslationManager.Instance.Translate("SecurityCenterServerAPI.OperationList.MessageDeleteItem"), Owner.Title,
+					var result = MessageBox.Show(Owner, TranslationManager.Instance.Translate("SecurityCenterServerAPI.OperationList.MessageDeleteItem"), Owner.Title,
 						MessageBoxButton.YesNo, MessageBoxImage.Question);
 
 					if (result == MessageBoxResult.No)
@@ -1199,7 +1199,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 
 			Log.MainLog.Error("Connection to Security Center Server has been lost: ", ex);
 
-			MessageBox.Show(Owner, (string)TranslationManager.Instance.Translate("SecurityCenterServerAPI.OperationList.MessageDisconnectFromSecurityCenterServer") + Environment.NewLine + ex.Message,
+			MessageBox.Show(Owner, TranslationManager.Instance.Translate("SecurityCenterServerAPI.OperationList.MessageDisconnectFromSecurityCenterServer") + Environment.NewLine + ex.Message,
 				Owner.Title, MessageBoxButton.OK, MessageBoxImage.Exclamation);
 		}
 

@@ -17,7 +17,7 @@ namespace NorleZo.SecureTower.UserResolveManager
             {
                 // SID entries show a translated label instead of the raw Data.
                 if (Type == LinkInformationType.SID)
-                    return (string)TranslationManager.Instance.Translate("UserResolveManager.LinkUserWindow.ActiveDirectoryAccount");
+                    return TranslationManager.Instance.Translate("UserResolveManager.LinkUserWindow.ActiveDirectoryAccount");
 
                 return Data;
             }
@@ -25,7 +25,7 @@ namespace NorleZo.SecureTower.UserResolveManager
 
         public LinkInformation()
         {
-            Users = new ObservableCollection<LinkInfomationUIUser>();
+            Users = new ObservableCollection<LinkInformationUIUser>();
             // Only the constructor assigns Users, so this subscription stays tied to the
             // collection that is bound.
             Users.CollectionChanged += Users_CollectionChanged;
@@ -77,7 +77,7 @@ namespace NorleZo.SecureTower.UserResolveManager
             }
         }
 
-        public ObservableCollection<LinkInfomationUIUser> Users { get; private set; }
+        public ObservableCollection<LinkInformationUIUser> Users { get; private set; }
 
         public bool IsExpanded { get; set; }
 

@@ -30,9 +30,9 @@ namespace NorleZo.SecureTower.UserResolveManager
     /// <summary>
     /// A user card that an identifier is linked to, as the link window lists it.
     /// </summary>
-    public class LinkInfomationUIUser
+    public class LinkInformationUIUser
     {
-        public LinkInfomationUIUser(User user)
+        public LinkInformationUIUser(User user)
         {
             User = user;
         }

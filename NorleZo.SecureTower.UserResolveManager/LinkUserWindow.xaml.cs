@@ -34,7 +34,7 @@ namespace NorleZo.SecureTower.UserResolveManager
             if (response == null || response.ResolvedUsers == null)
                 return;
             foreach (User user in response.ResolvedUsers)
-                linkInformation.Users.Add(new LinkInfomationUIUser(user));
+                linkInformation.Users.Add(new LinkInformationUIUser(user));
         }
 
         private void linkButton_Click(object sender, RoutedEventArgs e)

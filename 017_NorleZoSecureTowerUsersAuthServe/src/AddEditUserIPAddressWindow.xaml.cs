@@ -62,8 +62,8 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
             if ((validToDate != null && validFromDate != null) &&
                 validToDate < validFromDate)
             {
-                MessageBox.Show(this, TranslationManager.Instance.Translate("AddEditUserIPAddressUsageWindow.ValidDateInterval") as string,
-                                TranslationManager.Instance.Translate("Warning") as string, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(this, TranslationManager.Instance.Translate("AddEditUserIPAddressUsageWindow.ValidDateInterval"),
+                                TranslationManager.Instance.Translate("Warning"), MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
@@ -72,8 +72,8 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
             if ((OnCheckIPAddress != null) &&
                 !OnCheckIPAddress(IPAddress, FromDate, ToDate))
             {
-                if (MessageBox.Show(this, TranslationManager.Instance.Translate("AddEditUserIPAddressUsageWindow.AlreadyAdded") as string,
-                                TranslationManager.Instance.Translate("Warning") as string, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
+                if (MessageBox.Show(this, TranslationManager.Instance.Translate("AddEditUserIPAddressUsageWindow.AlreadyAdded"),
+                                TranslationManager.Instance.Translate("Warning"), MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
                 {
                     return;
                 }

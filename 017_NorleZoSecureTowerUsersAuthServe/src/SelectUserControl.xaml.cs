@@ -151,8 +151,8 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
                 if (user == null)
                 {
                     MessageBox.Show(Application.Current.MainWindow,
-                        (string)TranslationManager.Instance.Translate("SelectUserControl.DeletedWarning"),
-                        (string)TranslationManager.Instance.Translate("Warning"), MessageBoxButton.OK,
+                        TranslationManager.Instance.Translate("SelectUserControl.DeletedWarning"),
+                        TranslationManager.Instance.Translate("Warning"), MessageBoxButton.OK,
                         MessageBoxImage.Exclamation);
                     // Removed from the backing list, which is then bound to the ListView again.
                     _uiUsers.Remove(uiUser);

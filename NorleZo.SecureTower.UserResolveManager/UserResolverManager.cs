@@ -214,8 +214,7 @@ namespace NorleZo.SecureTower.UserResolveManager
                     resolvedUsers = UsersAuthServerAPIObject.Users.Where(userCard => userCard.SkypeAccounts.Any(account => string.Compare(account, resolveRequest.Data, true) == 0)).ToList();
                 break;
             }
-            var userResponse = new UserResolveResponse(resolveRequest, resolvedUsers != null ? resolvedUsers.ToList() : null);
-            return userResponse;
+            return new UserResolveResponse(resolveRequest, resolvedUsers != null ? resolvedUsers.ToList() : null);
         }
 
 
@@ -249,8 +248,8 @@ namespace NorleZo.SecureTower.UserResolveManager
             {
                 MessageBox.Show(System.Windows.Application.Current.MainWindow, 
                     TranslationManager.Instance.Translate(
-                        @"UserResolveManager.UserResolveManager.MessgaeNoInformationToLink") as string, 
-                        TranslationManager.Instance.Translate(@"Warning") as string,
+                        @"UserResolveManager.UserResolveManager.MessgaeNoInformationToLink"), 
+                        TranslationManager.Instance.Translate(@"Warning"),
                     MessageBoxButton.OK, 
                     MessageBoxImage.Exclamation);
                 return;
@@ -258,8 +257,8 @@ namespace NorleZo.SecureTower.UserResolveManager
             if (UsersAuthServerAPIObject == null || !UsersAuthServerAPIObject.IsConnected)
             {
                 MessageBox.Show(Application.Current.MainWindow, 
-                    TranslationManager.Instance.Translate(@"UserResolveManager.UserResolveManager.UsersServerNotConnected") as string, 
-                    TranslationManager.Instance.Translate(@"Warning") as string,
+                    TranslationManager.Instance.Translate(@"UserResolveManager.UserResolveManager.UsersServerNotConnected"), 
+                    TranslationManager.Instance.Translate(@"Warning"),
                     MessageBoxButton.OK,
                     MessageBoxImage.Exclamation);
                 return;
@@ -290,8 +289,8 @@ namespace NorleZo.SecureTower.UserResolveManager
             {
                 MessageBox.Show(
                   Application.Current.MainWindow,
-                    TranslationManager.Instance.Translate(@"UserResolveManager.UserResolveManager.MessgaeNoInformationToLink") as string,
-                    TranslationManager.Instance.Translate(@"Warning") as string,
+                    TranslationManager.Instance.Translate(@"UserResolveManager.UserResolveManager.MessgaeNoInformationToLink"),
+                    TranslationManager.Instance.Translate(@"Warning"),
                 MessageBoxButton.OK,
                 MessageBoxImage.Exclamation);
                 
