@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Linq;
 using NorleZo.SecureTower.MultiLanguage;
+using NorleZo.SecureTower.CommonInformation;
 
 namespace NorleZo.SecureTower.UserResolveManager
 {
@@ -58,19 +59,19 @@ namespace NorleZo.SecureTower.UserResolveManager
                 switch (Type)
                 {
                     case LinkInformationType.SID:
-                        return @"pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/ADUser.png";
+                        return Images.Image16_ActiveDirectoryUserKey;
                     case LinkInformationType.EMail:
-                        return @"pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/Mail.png";
+                        return Images.Image16_MailKey;
                     case LinkInformationType.ICQUin:
-                        return @"pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/Icq.png";
+                        return Images.Image16_IcqKey;
                     case LinkInformationType.MSNAccount:
-                        return @"pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/Msn.png";
+                        return Images.Image16_MsnKey;
                     case LinkInformationType.IPAddress:
-                        return @"pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/NetworkCheck.png";
+                        return Images.Image16_NetworkCheckKey;
                     case LinkInformationType.Skype:
-                        return @"pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/Skype.png";
+                        return Images.Image16_SkypeKey;
                     case LinkInformationType.Phone:
-                        return @"pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/PhoneSound.png";
+                        return Images.Image16_PhoneSoundKey;
                 }
                 // Types not listed above get no icon.
                 return string.Empty;
