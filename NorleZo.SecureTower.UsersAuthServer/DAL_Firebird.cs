@@ -13,7 +13,7 @@ namespace NorleZo.SecureTower.UsersAuthServer
 {
 	/// <remarks> Доступ к базе данных сервера авторизации (встроенный Firebird).
 	/// Changes are made in one transaction, begun by the first change and ended by
-	/// CommitTransacation or RollbackTransacation; reads see the changes of that transaction.
+	/// CommitTransaction or RollbackTransaction; reads see the changes of that transaction.
 	/// </remarks>
 	public class DAL_Firebird : IDisposable
 	{
@@ -83,7 +83,7 @@ namespace NorleZo.SecureTower.UsersAuthServer
 
 		public void Dispose()
 		{
-			RollbackTransacation();
+			RollbackTransaction();
 			_connection.Dispose();
 		}
 
@@ -91,12 +91,12 @@ namespace NorleZo.SecureTower.UsersAuthServer
 
 		#region Transaction
 
-		public bool IsTransacationStarted
+		public bool IsTransactionStarted
 		{
 			get { return (_transaction != null); }
 		}
 
-		public void CommitTransacation()
+		public void CommitTransaction()
 		{
 			if (_transaction == null)
 				return;
@@ -105,7 +105,7 @@ namespace NorleZo.SecureTower.UsersAuthServer
 			_transaction = null;
 		}
 
-		public void RollbackTransacation()
+		public void RollbackTransaction()
 		{
 			if (_transaction == null)
 				return;

@@ -63,7 +63,7 @@ namespace NorleZo.SecureTower.UsersAuthServer
 			return (true);
 		}
 
-		public bool AuthenticateUser(AuthenticationMode authenticationMode, string accountNameorSID, string password)
+		public bool AuthenticateUser(AuthenticationMode authenticationMode, string accountNameOrSID, string password)
 		{
 			return (false);
 
@@ -71,12 +71,12 @@ namespace NorleZo.SecureTower.UsersAuthServer
 
 		public bool IsChanged()
 		{
-			return (_database.IsTransacationStarted);
+			return (_database.IsTransactionStarted);
 		}
 
 		public bool CommitChanges()
 		{
-			_database.CommitTransacation();
+			_database.CommitTransaction();
 			DatabaseEditRightsChecker.Instance.RemoveLocks(this._serverObjectGUID);
 			
 			return (true);
@@ -84,7 +84,7 @@ namespace NorleZo.SecureTower.UsersAuthServer
 
 		public bool RollbackChanges()
 		{
-			_database.RollbackTransacation();
+			_database.RollbackTransaction();
             DatabaseEditRightsChecker.Instance.RemoveLocks(this._serverObjectGUID);
 			
 			return (true);

@@ -47,7 +47,7 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
 		#region AuthenticateUser
 
 		//---------------------------------------------------------------------
-		bool AuthenticateUser(AuthenticationMode authenticationMode, string accountNameorSID, string password);
+		bool AuthenticateUser(AuthenticationMode authenticationMode, string accountNameOrSID, string password);
 		#endregion
 
 		#region IsChanged
