@@ -67,22 +67,22 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
             // Starts with an empty SID so the Tag holds a string even before any user data is
             // loaded.
             ADAccount = "";
-            ipAddresesListView.ItemsSource = _ipAddressLeases.AddressLeases;
+            ipAddressesListView.ItemsSource = _ipAddressLeases.AddressLeases;
         }
 
         bool CheckIPAddress(string IPAddress, DateTime? fromDate, DateTime? toDate)
         {
             // Addresses are compared case-insensitively. The add dialog is refused only when the
             // address is already in the list; the date arguments are not used in the check.
-            var t1 = from a in _ipAddressLeases.AddressLeases
-                     where string.Compare(a.IPAddress, IPAddress, true) == 0
-                     select a;
-            return t1.Count() == 0;
+            var sameAddressLeases = from lease in _ipAddressLeases.AddressLeases
+                                    where string.Compare(lease.IPAddress, IPAddress, true) == 0
+                                    select lease;
+            return sameAddressLeases.Count() == 0;
         }
 
         void ModifyIPAddressLeaseCommandExecute(object sender, ExecutedRoutedEventArgs e)
         {
-            var ipAddressLease = ipAddresesListView.SelectedItem as IPAddressLease;
+            var ipAddressLease = ipAddressesListView.SelectedItem as IPAddressLease;
             if (ipAddressLease == null)
                 return;
             var dlg = new AddEditUserIPAddressWindow
@@ -105,7 +105,7 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
 
         void DeleteIPAddressLeaseCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = ipAddresesListView.SelectedItem != null;
+            e.CanExecute = ipAddressesListView.SelectedItem != null;
         }
 
         void DeleteIPAddressLeaseCommandExecute(object sender, ExecutedRoutedEventArgs e)
@@ -114,7 +114,7 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
             // selection has been cleared by then.
             if (MessageBox.Show(this, TranslationManager.Instance.Translate("AddEditUserWindow.DeleteIPAddressUsageConfirmation"), TranslationManager.Instance.Translate("Confirmation"), MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
                 return;
-            var ipAddressLease = ipAddresesListView.SelectedItem as IPAddressLease;
+            var ipAddressLease = ipAddressesListView.SelectedItem as IPAddressLease;
             if (ipAddressLease == null)
                 return;
             _ipAddressLeases.DeleteIPAddressLease(ipAddressLease);
@@ -207,12 +207,12 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
                 _ipAddressLeases.Add(ipAddressLease);
             }
 
-            ipAddresesListView.ItemsSource = _ipAddressLeases.AddressLeases;
+            ipAddressesListView.ItemsSource = _ipAddressLeases.AddressLeases;
             // The custom sort orders the list by FromDate, with leases that have no start date
             // first.
-            var lcv = (ListCollectionView)CollectionViewSource.GetDefaultView(ipAddresesListView.ItemsSource);
+            var lcv = (ListCollectionView)CollectionViewSource.GetDefaultView(ipAddressesListView.ItemsSource);
             lcv.CustomSort = new IPAddressLeaseSorter();
-            ipAddresesListView.Items.Refresh();
+            ipAddressesListView.Items.Refresh();
         }
 
         public void SetUserData(User user)
@@ -235,37 +235,37 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
             // Entries may be separated by spaces, commas or line breaks, and empty pieces are
             // dropped, so "a, b" gives two entries. Entries are lowercased and a value already in
             // the list is skipped, so "A a" yields the single entry "a".
-            var a = phonesTextBox.Text.Split(new [] { " ", ",", Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            var entries = phonesTextBox.Text.Split(new [] { " ", ",", Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
             user.Phones.Clear();
-            foreach (var v in a)
-                if (user.Phones.IndexOf(v.ToLower()) == -1)
-                    user.Phones.Add(v.ToLower());
+            foreach (var entry in entries)
+                if (user.Phones.IndexOf(entry.ToLower()) == -1)
+                    user.Phones.Add(entry.ToLower());
 
-            a = emailsTextBox.Text.Split(new[] { " ", ",", Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            entries = emailsTextBox.Text.Split(new[] { " ", ",", Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
             user.EMails.Clear();
-            foreach (var v in a)
-                if (user.EMails.IndexOf(v.ToLower()) == -1)
-                    user.EMails.Add(v.ToLower());
+            foreach (var entry in entries)
+                if (user.EMails.IndexOf(entry.ToLower()) == -1)
+                    user.EMails.Add(entry.ToLower());
 
-            a = icqUINsTextBox.Text.Split(new[] { " ", ",", Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            entries = icqUINsTextBox.Text.Split(new[] { " ", ",", Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
             user.ICQUINs.Clear();
             // The duplicate test compares the lowercased value, but the entry is added with its
             // original case.
-            foreach (var v in a)
-                if (user.ICQUINs.IndexOf(v.ToLower()) == -1)
-                    user.ICQUINs.Add(v);
+            foreach (var entry in entries)
+                if (user.ICQUINs.IndexOf(entry.ToLower()) == -1)
+                    user.ICQUINs.Add(entry);
 
-            a = skypeTextBox.Text.Split(new[] { " ", ",", Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            entries = skypeTextBox.Text.Split(new[] { " ", ",", Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
             user.SkypeAccounts.Clear();
-            foreach (var v in a)
-                if (user.SkypeAccounts.IndexOf(v.ToLower()) == -1)
-                    user.SkypeAccounts.Add(v.ToLower());
+            foreach (var entry in entries)
+                if (user.SkypeAccounts.IndexOf(entry.ToLower()) == -1)
+                    user.SkypeAccounts.Add(entry.ToLower());
 
-            a = msnTextBox.Text.Split(new[] { " ", ",", Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            entries = msnTextBox.Text.Split(new[] { " ", ",", Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
             user.MSNLogins.Clear();
-            foreach (var v in a)
-                if (user.MSNLogins.IndexOf(v.ToLower()) == -1)
-                    user.MSNLogins.Add(v.ToLower());
+            foreach (var entry in entries)
+                if (user.MSNLogins.IndexOf(entry.ToLower()) == -1)
+                    user.MSNLogins.Add(entry.ToLower());
 
             // The user's leases are replaced by fresh copies, so later edits in this dialog never
             // touch the objects stored on the user.
@@ -306,8 +306,7 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
 
         void RemoveGroupCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            var t = groupsListBox.SelectedItem;
-            if (t == null)
+            if (groupsListBox.SelectedItem == null)
             {
                 e.CanExecute = false;
                 return;
@@ -425,16 +424,16 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
                     dSearch.PropertiesToLoad.Add("cn");
                     dSearch.PropertiesToLoad.Add("displayname");
                     dSearch.PropertiesToLoad.Add("objectsid");
-                    var sr = dSearch.FindOne();
-                    if (sr != null)
+                    var searchResult = dSearch.FindOne();
+                    if (searchResult != null)
                     {
-                        var v = SelectADUserWindow.GetProperty(sr, "displayname");
+                        var name = SelectADUserWindow.GetProperty(searchResult, "displayname");
                         // The display name is preferred and the common name is used when it is
                         // empty. When nothing matches, or the lookup throws (for example
                         // off-domain), the raw SID is shown instead.
-                        if (v == string.Empty)
-                            v = SelectADUserWindow.GetProperty(sr, "cn");
-                        adAccountTextBox.Text = v;
+                        if (name == string.Empty)
+                            name = SelectADUserWindow.GetProperty(searchResult, "cn");
+                        adAccountTextBox.Text = name;
                     }
                     else
                     {
@@ -464,7 +463,7 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
             ADAccount = selectedUser.SID;
         }
 
-        void IpAddresesListView_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
+        void IpAddressesListView_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             // The modify command runs only when its can-execute check passes, so a double-click
             // with no selected lease does nothing.

@@ -121,22 +121,22 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
 
                 SearchResultCollection searchResultCollection = directorySearcher.FindAll();
 
-                foreach (SearchResult Searchresult in searchResultCollection)
+                foreach (SearchResult searchResult in searchResultCollection)
                 {
                     // SID
-                    Object SID = Searchresult.Properties["objectsid"][0];
+                    Object SID = searchResult.Properties["objectsid"][0];
                     // The binary object SID is turned into its string form.
                     String SIDString = (new SecurityIdentifier(SID as Byte[], 0)).ToString();
 
                     // DisplayName
-                    String DisplayName = GetProperty(Searchresult, "displayname");
+                    String DisplayName = GetProperty(searchResult, "displayname");
 
                     // Accounts without a display name fall back to their common name.
                     if (DisplayName == String.Empty)
-                        DisplayName = GetProperty(Searchresult, "cn");
+                        DisplayName = GetProperty(searchResult, "cn");
 
 
-                    _ADUsers.Add(new ADUser(DisplayName, GetProperty(Searchresult, "mail"), GetProperty(Searchresult, "description"),
+                    _ADUsers.Add(new ADUser(DisplayName, GetProperty(searchResult, "mail"), GetProperty(searchResult, "description"),
                                                SIDString));
                 }
             }

@@ -168,15 +168,15 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
         {
             // Matched by ID, not by reference, so a fresh copy of a user from the server still
             // finds its row.
-            var lista = _uiUsers.Where(u => u.User.ID == user.ID);
-            return lista.Count() == 0 ? null : lista.First();
+            var matchingUsers = _uiUsers.Where(u => u.User.ID == user.ID);
+            return matchingUsers.Count() == 0 ? null : matchingUsers.First();
         }
 
         public void SelectUser(User user)
         {
             // Users that are not listed are ignored and the selection stays as it was.
-            var lista = _uiUsers.Where(u => u.User.ID == user.ID);
-            UIUser uiUser = lista.Count() == 0 ? null : lista.First();
+            var matchingUsers = _uiUsers.Where(u => u.User.ID == user.ID);
+            UIUser uiUser = matchingUsers.Count() == 0 ? null : matchingUsers.First();
             if (uiUser == null)
                 return;
 

@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Linq;
+using NorleZo.SecureTower.CommonInformation;
 
 namespace NorleZo.SecureTower.UsersAuthServerAPI
 {
@@ -34,9 +35,9 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
             get
             {
                 if (Group.IsSystemGroup == false)
-                    return @"pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/Group.png";
+                    return Images.Image16_GroupKey;
                 else
-                    return @"pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/GroupSecurity.png";
+                    return Images.Image16_GroupSecurityKey;
 
             }
         }

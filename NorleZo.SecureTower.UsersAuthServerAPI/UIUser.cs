@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Linq;
+using NorleZo.SecureTower.CommonInformation;
 
 namespace NorleZo.SecureTower.UsersAuthServerAPI
 {
@@ -42,9 +43,9 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
             get
             {
                 if (User.IsSystemUser == false)
-                    return @"pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/Contacts.png";
+                    return Images.Image16_ContactsKey;
                 else
-                    return @"pack://application:,,,/NorleZo.SecureTower.CommonInformation;component/Images/16/ContactsLocked.png";
+                    return Images.Image16_ContactsLockedKey;
 
             }
         }
