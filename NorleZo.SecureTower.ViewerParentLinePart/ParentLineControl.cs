@@ -73,11 +73,11 @@ namespace NorleZo.SecureTower.ViewerParentLinePart
 
             // True only on the first pass, for the opened document itself: it shows as plain text
             // with an arrow cursor, gets no click handler, and no separator follows it.
-            bool isTextBreak = true;
+            bool isOpenedDocument = true;
             ISearchDocumentBase currentDocument = _document;
             while (currentDocument != null)
             {                
-                if (isTextBreak == false)
+                if (isOpenedDocument == false)
                 {
                     // separator
                     TextBlock separator = new TextBlock()
@@ -93,15 +93,15 @@ namespace NorleZo.SecureTower.ViewerParentLinePart
                 }
 
                 // text
-                string fname = SearchDocumentHelper.DocumentUserFriendlyName(currentDocument);
+                string name = SearchDocumentHelper.DocumentUserFriendlyName(currentDocument);
 
                 string tooltip = string.Empty;
                 // Names over 25 characters are cut and the full name moves to the tooltip. A
                 // 40-character name shows as its first 25 characters plus "...".
-                if (fname.Length > 25)
+                if (name.Length > 25)
                 {
-                    tooltip = fname;
-                    fname = fname.Substring(0, 25) + "...";
+                    tooltip = name;
+                    name = name.Substring(0, 25) + "...";
                 }
 
                 TextBlock docBlock = new TextBlock()
@@ -111,17 +111,17 @@ namespace NorleZo.SecureTower.ViewerParentLinePart
                     VerticalAlignment = System.Windows.VerticalAlignment.Center
                 };
 
-                if (isTextBreak == false)
+                if (isOpenedDocument == false)
                 {
                     // add hyperlink to parents
-                    docBlock.Inlines.Add(new Hyperlink(new Run(fname)));
+                    docBlock.Inlines.Add(new Hyperlink(new Run(name)));
                     // The handler is attached to the text block, not to the Hyperlink's Click. It
                     // uses the tunnelling event, so it runs before the Hyperlink sees the press.
                     docBlock.PreviewMouseLeftButtonDown += OpenParentFromParentLineClick;
                 }
                 else
                 {
-                    docBlock.Text = fname;
+                    docBlock.Text = name;
                 }
                 if (tooltip != string.Empty)
                 {
@@ -139,17 +139,17 @@ namespace NorleZo.SecureTower.ViewerParentLinePart
                     Height = 16,
                     SnapsToDevicePixels = true,
                     Margin = new Thickness(1),
-                    Cursor = isTextBreak ? Cursors.Arrow : Cursors.Hand,
+                    Cursor = isOpenedDocument ? Cursors.Arrow : Cursors.Hand,
                     Tag = currentDocument
                 };
-                if (isTextBreak == false)
+                if (isOpenedDocument == false)
                 {
                     image.MouseLeftButtonDown += OpenParentFromParentLineClick;
                 }
 
                 parentsStackPanel.Children.Insert(0, image);                
 
-                isTextBreak = false;
+                isOpenedDocument = false;
 
                 // parent
                 currentDocument = currentDocument.Parent;                
@@ -179,13 +179,13 @@ namespace NorleZo.SecureTower.ViewerParentLinePart
             }
 
             // SetCommandsManager must be called before any link can be clicked.
-            var menu = _commandsManager.CommandByID(ViewerCommands.OpenCommandID);
-            if (menu == null)
+            var openCommand = _commandsManager.CommandByID(ViewerCommands.OpenCommandID);
+            if (openCommand == null)
             {
                 return;
             }
 
-            menu.Execute(this, lineDocument.Document);
+            openCommand.Execute(this, lineDocument.Document);
             
             // The click is marked handled only when the open command ran.
             e.Handled = true;
