@@ -30,7 +30,7 @@ namespace NorleZo.SecureTower.HTMLViewerPlugin
         /// <summary>
         /// Gets a value indicating whether is hidden plugin.
         /// </summary>
-        public bool IsHidenPlugin
+        public bool IsHiddenPlugin
         {
             get
             {

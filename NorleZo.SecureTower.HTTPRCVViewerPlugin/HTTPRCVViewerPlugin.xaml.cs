@@ -336,7 +336,7 @@ namespace NorleZo.SecureTower.HTTPRCVViewerPlugin
             // Обработка особых значений
             for (int i = 0; i < parameters.ParamCount; i++)
             {
-                if (string.Compare("SelectedHour", parameters.ParamName(i), true) == 0)
+                if (string.Compare(ViewerPluginInterface.ViewerParameters.SelectedHourParameter, parameters.ParamName(i), true) == 0)
                 {
                     object value = parameters.ParamValue(i);
                     if (value is int)

@@ -18,7 +18,7 @@ namespace NorleZo.SecureTower.HTTPRCVViewerPlugin
             get { return Images.Image16_HttpGet; }
         }
 
-        public bool IsHidenPlugin
+        public bool IsHiddenPlugin
         {
             get { return true; }
         }

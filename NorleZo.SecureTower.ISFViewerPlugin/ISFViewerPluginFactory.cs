@@ -19,7 +19,7 @@ namespace NorleZo.SecureTower.ISFViewerPlugin
             get { return Images.Image16_Files; }
         }
 
-        public bool IsHidenPlugin
+        public bool IsHiddenPlugin
         {
             get { return false; }
         }

@@ -18,7 +18,7 @@ namespace NorleZo.SecureTower.MSGViewerPlugin
             get { return Images.Image16_Mail; }
         }
 
-        public bool IsHidenPlugin
+        public bool IsHiddenPlugin
         {
             get { return true; }
         }

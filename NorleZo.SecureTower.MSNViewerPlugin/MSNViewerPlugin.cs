@@ -352,7 +352,7 @@ namespace NorleZo.SecureTower.MSNViewerPlugin {
             // The hour is read only during rendering, so setting it after SetDocument shows only
             // at the next SetDocument or language change.
             for (int i = 0; i < parameters.ParamCount; i++) {
-                if (0 == string.Compare("SelectedHour", parameters.ParamName(i), true)) {
+                if (0 == string.Compare(viewer.ViewerParameters.SelectedHourParameter, parameters.ParamName(i), true)) {
                     object value = parameters.ParamValue(i);
                     // The first SelectedHour with an int value wins, and non-int values are
                     // skipped. Without one, the hour stays 0.

@@ -13,7 +13,7 @@ namespace NorleZo.SecureTower.MSNViewerPlugin {
         }
 
         /// <summary>Признак скрытого плагина.</summary>
-        public bool IsHidenPlugin {
+        public bool IsHiddenPlugin {
             get {
                 // Always reports this plugin as hidden.
                 return true;

@@ -16,7 +16,7 @@ namespace NorleZo.SecureTower.SearchClient
 
             // Hidden plugins are never offered. The query is evaluated when the list enumerates
             // it.
-            var items = PluginsManager.FormatViewersManager.AvailableViewerPlugins.Where(p => !p.IsHidenPlugin);
+            var items = PluginsManager.FormatViewersManager.AvailableViewerPlugins.Where(p => !p.IsHiddenPlugin);
 
             listBox.ItemsSource = items;
         }

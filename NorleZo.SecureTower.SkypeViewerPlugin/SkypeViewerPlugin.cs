@@ -732,7 +732,7 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
             {
                 // The name match ignores case. The first Int32 value wins, and non-integer values
                 // are skipped.
-                if (string.Compare("SelectedHour", parameters.ParamName(i), true) == 0)
+                if (string.Compare(ViewerParameters.SelectedHourParameter, parameters.ParamName(i), true) == 0)
                 {
                     object paramValue = parameters.ParamValue(i);
 

@@ -16,7 +16,7 @@ namespace NorleZo.SecureTower.SkypeViewerPlugin
             get { return Images.Image16_Skype; }
         }
 
-        public bool IsHidenPlugin
+        public bool IsHiddenPlugin
         {
             get { return true; }
         }

@@ -18,7 +18,7 @@ namespace NorleZo.SecureTower.ViewerPluginInterface
         /// <summary>
         /// Is plugin hidden
         /// </summary>
-        bool IsHidenPlugin
+        bool IsHiddenPlugin
         {
             // When true the plugin is kept out of the visible plugin list.
             get;
