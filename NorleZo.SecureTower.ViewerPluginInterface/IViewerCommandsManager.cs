@@ -21,7 +21,7 @@ namespace NorleZo.SecureTower.ViewerPluginInterface
         /// <param name="command">Viewer command</param>
         void RegisterCommand(IViewerCommand command);
         /// <summary>
-        /// Returns a specified command by it\s identifier
+        /// Returns a specified command by its identifier
         /// </summary>
         /// <param name="commandID">Command identifier</param>
         /// <returns>Command</returns>

@@ -6,7 +6,7 @@ namespace NorleZo.SecureTower.ViewerPluginInterface
     public static class ViewerCommands
     {
         /// <summary>
-        /// Openning document
+        /// Opening document
         /// </summary>
         public static readonly string OpenCommandID = "OpenDocument";
         /// <summary>
