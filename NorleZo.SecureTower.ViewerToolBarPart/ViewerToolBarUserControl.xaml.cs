@@ -228,16 +228,16 @@ namespace NorleZo.SecureTower.ViewerToolBarPart
                                                     Visibility.Visible : Visibility.Collapsed;
 
             //Если скрыты все открывающие кнопки, надо скрыть разделить перед копированием ссылки
-            bool viewDocumentInNativeFormatButtonVisibility    = true;
+            bool isAnyButtonBeforeCopyLinkVisible    = true;
             // These tests read the Visibility property rather than IsVisible, so they follow what
             // the setters asked for even before the toolbar is shown. The save button is not part
             // of it, so hiding only the save button leaves this separator in place.
             if (viewDocumentInNativeFormatButton.Visibility != Visibility.Visible && printDocumentButton.Visibility != Visibility.Visible
                 && openAtNewTabButton.Visibility != Visibility.Visible && openExternalButton.Visibility != Visibility.Visible)
             {
-                viewDocumentInNativeFormatButtonVisibility = false;
+                isAnyButtonBeforeCopyLinkVisible = false;
             }
-            beforeCopyLinkSeparator.Visibility = viewDocumentInNativeFormatButtonVisibility ? Visibility.Visible : Visibility.Collapsed;
+            beforeCopyLinkSeparator.Visibility = isAnyButtonBeforeCopyLinkVisible ? Visibility.Visible : Visibility.Collapsed;
         }
         /// <summary>
         /// If a subscriber handles saving, it replaces the built-in copy to disk completely.
@@ -329,7 +329,7 @@ namespace NorleZo.SecureTower.ViewerToolBarPart
             if (_document == null)
                 return;
             string fileName = _document.FileName(WithContentTypes.Original);
-            // Opens the stored NoText file in whatever program the system associates with it.
+            // Opens the original file in whatever program the system associates with it.
             ProcessEx.StartEx(fileName);
         }
         private void copyLinkButton_Click(object sender, RoutedEventArgs e)
