@@ -1,11 +1,11 @@
 /*
  * Stand-in for the Security Center server, which can't be had here. It publishes
- * ISecurityCenterServerAPIAuth by .NET Remoting where 011's SecurityCenterServerRemotingActivator
+ * ISecurityCenterServerAPIAuth by .NET Remoting where SecurityCenterServerAPI's SecurityCenterServerRemotingActivator
  * looks, keeps the rule tree, regexes, e-mail settings, log and alerts in memory, and runs the
- * enabled rules against the search server through 010. Settings (environment variables):
- * SECURETOWER_SECURITY_CENTER_PORT (default 001's SecurityCenterServerDefaultPort),
- * SECURETOWER_SEARCH_SERVER and SECURETOWER_SEARCH_PORT (default localhost and 001's
- * SearchServerDefaultPort). 011's classes carry WPF types, so it runs on Windows only.
+ * enabled rules against the search server through SearchServerAPI. Settings (environment variables):
+ * SECURETOWER_SECURITY_CENTER_PORT (default CommonInformation's SecurityCenterServerDefaultPort),
+ * SECURETOWER_SEARCH_SERVER and SECURETOWER_SEARCH_PORT (default localhost and CommonInformation's
+ * SearchServerDefaultPort). SecurityCenterServerAPI's classes carry WPF types, so it runs on Windows only.
  */
 using System;
 using System.Collections;

@@ -1,6 +1,6 @@
 /*
  * Stand-in for the Windows console calls of kernel32 that log4net's ColoredConsoleAppender
- * makes (001 Log.cs writes to it), so that the log runs under Mono on Linux. Mono finds it as
+ * makes (CommonInformation's Log.cs writes to it), so that the log runs under Mono on Linux. Mono finds it as
  * libKernel32.so beside the assemblies. Text colours become ANSI escape sequences.
  */
 #include <stdint.h>
