@@ -291,9 +291,9 @@ namespace NorleZo.SecureTower.PriteTec.FGIPAddressControl
 				throw new Exception(string.Format(_errMessage, invalidPart));
 		}
 
-		private static void ValidateIPString(string strIpAddress, out string[] ippartArr)
+		private static void ValidateIPString(string strIpAddress, out string[] ipParts)
 		{
-			IpPartInputControl.ValidateIPString(strIpAddress, out ippartArr);
+			IpPartInputControl.ValidateIPString(strIpAddress, out ipParts);
 		}
 
 		private void IPAddressControl_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -388,10 +388,10 @@ namespace NorleZo.SecureTower.PriteTec.FGIPAddressControl
 			string sAddress = string.Empty;
 			if (this._ipPartInputControls != null)
 			{
-				var ippartArr = new string[4];
+				var ipParts = new string[4];
 				for (int index = 0; index < 4; index++)
-					ippartArr[index] = (string.IsNullOrEmpty(this._ipPartInputControls[index].Text) ? "-1" : this._ipPartInputControls[index].Text);
-				sAddress = string.Join(".", ippartArr);
+					ipParts[index] = (string.IsNullOrEmpty(this._ipPartInputControls[index].Text) ? "-1" : this._ipPartInputControls[index].Text);
+				sAddress = string.Join(".", ipParts);
 			}
 			return sAddress;
 		}

@@ -225,13 +225,13 @@ namespace NorleZo.SecureTower.PriteTec.FGIPAddressControl
 				return false;
 			}
 
-			int iresult;
+			int partValue;
 
 			foreach (string stas in strArr)
 			{
 				// A part that is not a number, such as an empty one from "1..2.3", makes the
 				// string invalid.
-				if (!int.TryParse(stas, out iresult))
+				if (!int.TryParse(stas, out partValue))
 				{
 					result = false;
 					break;
@@ -240,11 +240,11 @@ namespace NorleZo.SecureTower.PriteTec.FGIPAddressControl
 				if (!result)
 					break;
 
-				if (iresult == -1)
+				if (partValue == -1)
 					continue;
-				if (iresult < MinValue)
+				if (partValue < MinValue)
 					result = false;
-				if (iresult > MaxValue)
+				if (partValue > MaxValue)
 					result = false;
 			}
 			return result;

@@ -21,7 +21,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
         private Button _toggleButton;
         private Image _clearButton;
         private FgPartDateTimePicker[] _fgPartDateTimePicker;
-        private TextBlock[] _ipDotControls;
+        private TextBlock[] _dotControls;
         /// <summary>
         /// Lists every element that belongs to this box, so a focus move between them is not
         /// treated as leaving the control.
@@ -159,7 +159,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
         {
             // The old arrays are dropped first so a failed rebuild does not leave stale fields
             // behind.
-            _ipDotControls = null;
+            _dotControls = null;
             _fgPartDateTimePicker = null;
             _mainPanel = (StackPanel)GetTemplateChild("mainPanel");
             if (_mainPanel != null)
@@ -237,7 +237,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                     break;
             }
             // Always two separators between three fields, whatever the pattern held.
-            _ipDotControls = new TextBlock[2];
+            _dotControls = new TextBlock[2];
             _fgPartDateTimePicker = new FgPartDateTimePicker[3];
             FgPartDateTimePicker fgCtrl;
             // The shown separator is always Separator, not the one in the pattern, so "yyyy-MM-dd"
@@ -341,7 +341,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                                              VerticalAlignment = VerticalAlignment.Bottom,
                                              HorizontalAlignment = HorizontalAlignment.Center
                                          };
-                    _ipDotControls.SetValue(dotControl, i);
+                    _dotControls.SetValue(dotControl, i);
                     _allControls.Add(dotControl);
                     if (_mainPanel != null)
                     {
@@ -642,12 +642,12 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                         case PartType.Year:
                             if (SetDate != null && SetDate != null)
                             {
-                                var myCal = CultureInfo.InvariantCulture.Calendar;
+                                var calendar = CultureInfo.InvariantCulture.Calendar;
                                 // At the highest year the step is skipped, since AddYears would go
                                 // past the largest DateTime and throw.
                                 if (SetDate.Value.Year != DateTime.MaxValue.Year)
                                 {
-                                    SetDate = myCal.AddYears(SetDate.Value, 1);
+                                    SetDate = calendar.AddYears(SetDate.Value, 1);
                                 }
                                 break;
                             }
@@ -726,11 +726,11 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
                         case PartType.Year:
                             if (SetDate != null && SetDate != null)
                             {
-                                var myCal = CultureInfo.InvariantCulture.Calendar;
+                                var calendar = CultureInfo.InvariantCulture.Calendar;
                                 // Likewise the lowest year is not stepped down.
                                 if (SetDate.Value.Year != DateTime.MinValue.Year)
                                 {
-                                    SetDate = myCal.AddYears(SetDate.Value, -1);
+                                    SetDate = calendar.AddYears(SetDate.Value, -1);
                                 }
                                 break;
                             }
@@ -798,7 +798,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
         {
             // Sizing needs the separators and both buttons from the template; until they exist it
             // does nothing, which is why Loaded and SizeChanged also call it.
-            if (_ipDotControls == null || _ipDotControls.Length <= 0 || _toggleButton == null || _clearButton == null) return;
+            if (_dotControls == null || _dotControls.Length <= 0 || _toggleButton == null || _clearButton == null) return;
             var sizeD = GetSampleSize(_fgPartDateTimePicker[0].Text, FontSize, FontFamily, FontStyle, FontWeight, FontStretch);
             var sizeM = GetSampleSize(_fgPartDateTimePicker[1].Text, FontSize, FontFamily, FontStyle, FontWeight, FontStretch);
             var sizeG = GetSampleSize(_fgPartDateTimePicker[2].Text, FontSize, FontFamily, FontStyle, FontWeight, FontStretch);
@@ -806,7 +806,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
             // day field's text alone.
             var size = new Size(sizeD.Width + sizeM.Width + sizeG.Width + _toggleButton.ActualWidth + (_clearButton != null ? _clearButton.ActualWidth : 0), sizeD.Height);
             var sizeV = GetSampleSize(Separator, FontSize, FontFamily, FontStyle, FontWeight, FontStretch);
-            foreach (var dotControl in _ipDotControls)
+            foreach (var dotControl in _dotControls)
             {
                 // Four extra pixels of height leave room for the separator's top padding.
                 dotControl.Height = sizeV.Height + 4;
@@ -825,10 +825,10 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
             Height = size.Height + 6;
             // Room for three separators is reserved although only two are shown; the box only ever
             // grows to fit, a wider preset Width is kept.
-            var summaW = size.Width + (sizeV.Width * 3);
-            if (summaW >= Width)
+            var totalWidth = size.Width + (sizeV.Width * 3);
+            if (totalWidth >= Width)
             {
-                CalculateWidth(summaW);
+                CalculateWidth(totalWidth);
             }
             else
             {
@@ -906,7 +906,7 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
         private void CalculateWidth(double width)
         {      
             Width = width;
-            if (_ipDotControls == null || _ipDotControls.Length <= 0) return;
+            if (_dotControls == null || _dotControls.Length <= 0) return;
             foreach (var partDateTimePicker in _fgPartDateTimePicker)
             {
                 partDateTimePicker.Height = Height;

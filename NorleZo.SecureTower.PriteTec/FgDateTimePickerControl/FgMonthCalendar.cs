@@ -479,11 +479,11 @@ namespace NorleZo.SecureTower.PriteTec.FgDateTimePickerControl
 
         private void itmDay_Click(object sender, RoutedEventArgs e)
         {
-            var itm = (MenuItem)sender;
+            var monthItem = (MenuItem)sender;
 
             // The day is clamped to the length of the chosen month, so the 31st with April chosen
             // gives April 30.
-            AgreedValue = itm.Tag == null ? DateTime.Now : new DateTime(AgreedValue.Year, Convert.ToInt32(itm.Tag), Math.Min(AgreedValue.Day, DateTime.DaysInMonth(AgreedValue.Year, Convert.ToInt32(itm.Tag))));
+            AgreedValue = monthItem.Tag == null ? DateTime.Now : new DateTime(AgreedValue.Year, Convert.ToInt32(monthItem.Tag), Math.Min(AgreedValue.Day, DateTime.DaysInMonth(AgreedValue.Year, Convert.ToInt32(monthItem.Tag))));
 
             LoadMonthCalendar(AgreedValue);
 

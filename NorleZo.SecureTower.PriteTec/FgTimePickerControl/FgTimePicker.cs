@@ -34,7 +34,7 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
         Image _clearButton;
 
         FgPartTimePicker[] _fgPartTimePicker;
-        System.Windows.Controls.TextBlock[] _ipSepControls;
+        System.Windows.Controls.TextBlock[] _separatorControls;
         TimeSpan? _setTime;
 
         public static readonly DependencyProperty TimeFormatProperty;
@@ -214,7 +214,7 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
         private void CreatePartsTimePicker()
         {
             // создаем req-controls
-            _ipSepControls = null;
+            _separatorControls = null;
             // Both arrays are rebuilt below; handlers check them for null before the template is
             // applied.
             _fgPartTimePicker = null;
@@ -276,17 +276,17 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
                 case FormatTime.Short:
                      pickerArray = ShortFormatTime.Split(_separatorsArray);
                     _fgPartTimePicker = new FgPartTimePicker[2];
-                    _ipSepControls = new System.Windows.Controls.TextBlock[1];
+                    _separatorControls = new System.Windows.Controls.TextBlock[1];
                     break;
                 case FormatTime.Long:
                      pickerArray = LongFormatTime.Split(_separatorsArray);
                     _fgPartTimePicker = new FgPartTimePicker[3];
-                    _ipSepControls = new System.Windows.Controls.TextBlock[2];
+                    _separatorControls = new System.Windows.Controls.TextBlock[2];
                     break;
                 default:
                     pickerArray = ShortFormatTime.Split(_separatorsArray);
                     _fgPartTimePicker = new FgPartTimePicker[2];
-                    _ipSepControls = new System.Windows.Controls.TextBlock[1];
+                    _separatorControls = new System.Windows.Controls.TextBlock[1];
                     break;
             }
 
@@ -353,7 +353,7 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
                 var maxCount = (TimeFormat == FormatTime.Long ? 2 : 1);
                 if (i < maxCount)
                 {
-                    var td = new System.Windows.Controls.TextBlock
+                    var separator = new System.Windows.Controls.TextBlock
                         {
                             Name = string.Format("Dot{0}", i),
                             Text = ":",
@@ -364,11 +364,11 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
                             HorizontalAlignment = HorizontalAlignment.Center
                         };
 
-                    _ipSepControls.SetValue(td, i);
-                    _allControls.Add(td);
+                    _separatorControls.SetValue(separator, i);
+                    _allControls.Add(separator);
                     if (_mainPanel != null)
                     {
-                        _mainPanel.Children.Add(td);
+                        _mainPanel.Children.Add(separator);
                     }
                 }
             }
@@ -649,7 +649,7 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
         
         private void CalculateSizeByFont()
         {
-            if (_ipSepControls != null && _ipSepControls.Length > 0)
+            if (_separatorControls != null && _separatorControls.Length > 0)
             {
                 if (_clearButton == null) return;
                 // Measures the current text of the first two fields, and the third only in Long
@@ -673,7 +673,7 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
                 var yMinSize = new Size(widthRect, minSizeRectY.Height);
 
                 var s1 = GetSampleSize(":", FontSize, FontFamily, FontStyle, FontWeight, FontStretch);
-                foreach (System.Windows.Controls.TextBlock tb in _ipSepControls)
+                foreach (System.Windows.Controls.TextBlock tb in _separatorControls)
                 {
                     tb.Height = s1.Height + 4;
                     tb.Width = s1.Width - 1;
@@ -769,7 +769,7 @@ namespace NorleZo.SecureTower.PriteTec.FgTimePickerControl
         private void CalculateWidth(double width)
         {
             Width = width;
-            if (_ipSepControls != null && _ipSepControls.Length > 0)
+            if (_separatorControls != null && _separatorControls.Length > 0)
             {
                 foreach (var p in _fgPartTimePicker)
                 {
