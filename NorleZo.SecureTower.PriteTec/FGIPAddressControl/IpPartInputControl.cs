@@ -227,11 +227,11 @@ namespace NorleZo.SecureTower.PriteTec.FGIPAddressControl
 
 			int partValue;
 
-			foreach (string stas in strArr)
+			foreach (string part in strArr)
 			{
 				// A part that is not a number, such as an empty one from "1..2.3", makes the
 				// string invalid.
-				if (!int.TryParse(stas, out partValue))
+				if (!int.TryParse(part, out partValue))
 				{
 					result = false;
 					break;
