@@ -79,12 +79,12 @@ namespace NorleZo.SecureTower.SearchClient
 				// Registering or removing the protocol ends the process at once, so switches after
 				// it are never read.
 				case "-register_protocol":
-					RegistryProtocol();
+					RegisterProtocol();
 					Log.MainLog.Info("Exit application.");
 					Shutdown();
 					return;
 				case "-unregister_protocol":
-					UnRegistryProtocol();
+					UnregisterProtocol();
 					Log.MainLog.Info("Exit application.");
 					Shutdown();
 					return;
@@ -162,7 +162,7 @@ namespace NorleZo.SecureTower.SearchClient
 			Log.MainLog.Info("Bye!");
 		}
 
-		private static void RegistryProtocol()
+		private static void RegisterProtocol()
 		{
 			Log.MainLog.Info("Registering application protocol...");
 			try
@@ -183,7 +183,7 @@ namespace NorleZo.SecureTower.SearchClient
 			}
 		}
 
-		private static void UnRegistryProtocol()
+		private static void UnregisterProtocol()
 		{
 			Log.MainLog.Info("Unregistering application protocol...");
 			try

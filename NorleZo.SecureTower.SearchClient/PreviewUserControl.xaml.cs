@@ -31,10 +31,10 @@ namespace NorleZo.SecureTower.SearchClient {
             // reference left to the plugins.
             foreach (object o in previewGrid.Children) {
                 if (o is UserControl) {
-                    UserControl uc = (UserControl)o;
-                    IViewerPlugin plugin = uc.Tag as IViewerPlugin;
+                    UserControl viewerControl = (UserControl)o;
+                    IViewerPlugin plugin = viewerControl.Tag as IViewerPlugin;
                     if (plugin != null) {
-                        (plugin as IDisposable).Dispose();
+                        plugin.Dispose();
                     }
                 }
             }

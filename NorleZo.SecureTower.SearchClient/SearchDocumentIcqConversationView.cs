@@ -198,12 +198,12 @@ namespace NorleZo.SecureTower.SearchClient
         {
             get
             {
-                if (_encrypedType == null)
+                if (_encryptedType == null)
                 {
                     // Built once and reused, so the icon does not change after the first read.
-                    _encrypedType = new BitmapImage(IsEncrypted ? Images.Image32_IcqEncrypted : Images.Image32_Icq);
+                    _encryptedType = new BitmapImage(IsEncrypted ? Images.Image32_IcqEncrypted : Images.Image32_Icq);
                 }
-                return _encrypedType;
+                return _encryptedType;
             }
         }
 
@@ -301,7 +301,7 @@ namespace NorleZo.SecureTower.SearchClient
         private string _endTimeString;
         private string _timeInterval;
         private bool? _isEncrypted;
-        private BitmapSource _encrypedType;
+        private BitmapSource _encryptedType;
         private readonly string _hourMessageCount;
     }
 }

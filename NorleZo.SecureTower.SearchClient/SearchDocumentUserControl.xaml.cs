@@ -32,10 +32,10 @@ namespace NorleZo.SecureTower.SearchClient
 												{
 													// The callback is static, so the instance comes from
 													// the sender; a non-matching sender is ignored.
-													SearchDocumentUserControl sdu = o as SearchDocumentUserControl;
-													if (sdu == null)
+													SearchDocumentUserControl searchDocumentUserControl = o as SearchDocumentUserControl;
+													if (searchDocumentUserControl == null)
 														return;
-													sdu.mainArea.Background = e.NewValue as Brush;
+													searchDocumentUserControl.mainArea.Background = e.NewValue as Brush;
 												}
 												)));
 

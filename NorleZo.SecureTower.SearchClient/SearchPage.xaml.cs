@@ -83,7 +83,7 @@ namespace NorleZo.SecureTower.SearchClient
 
         private void ExecuteSearchCommand(object sender, ExecutedRoutedEventArgs e)
         {
-            var asrg = new SearchServerAPI.AdvancedSearchRequestGenerator(
+            var advancedSearchRequest = new SearchServerAPI.AdvancedSearchRequestGenerator(
                 _mainWindow.SearchServer.Indexes)
                            {
                                SearchInFiles = availableSearchAreas.IsFilesAreaChecked,
@@ -99,26 +99,26 @@ namespace NorleZo.SecureTower.SearchClient
             switch (_searchTimeInterval)
             {
                 case 1:
-                    asrg.FromDate = DateTime.Now.Date;
-                    asrg.ToDate = DateTime.Now.Date +
+                    advancedSearchRequest.FromDate = DateTime.Now.Date;
+                    advancedSearchRequest.ToDate = DateTime.Now.Date +
                                   new TimeSpan(0, 23, 59, 59, 999);
                     break;
 
                 case 2:
-                    asrg.FromDate = DateTime.Now.Date.AddDays(-1);
-                    asrg.ToDate = DateTime.Now.Date +
+                    advancedSearchRequest.FromDate = DateTime.Now.Date.AddDays(-1);
+                    advancedSearchRequest.ToDate = DateTime.Now.Date +
                                   new TimeSpan(0, 23, 59, 59, 999);
                     break;
 
                 case 3:
-                    asrg.FromDate = DateTime.Now.Date.AddDays(-7);
-                    asrg.ToDate = DateTime.Now.Date +
+                    advancedSearchRequest.FromDate = DateTime.Now.Date.AddDays(-7);
+                    advancedSearchRequest.ToDate = DateTime.Now.Date +
                                   new TimeSpan(0, 23, 59, 59, 999);
                     break;
 
                 case 4:
-                    asrg.FromDate = DateTime.Now.Date.AddDays(-30);
-                    asrg.ToDate = DateTime.Now.Date +
+                    advancedSearchRequest.FromDate = DateTime.Now.Date.AddDays(-30);
+                    advancedSearchRequest.ToDate = DateTime.Now.Date +
                                   new TimeSpan(0, 23, 59, 59, 999);
                     break;
             }
@@ -129,13 +129,13 @@ namespace NorleZo.SecureTower.SearchClient
             SearchQueryCollection.Instance.AddQuery(searchComboBox.Text.Trim());
             searchComboBox.Text = text;
 
-            if (!asrg.SearchInFiles && !asrg.SearchInMail && !asrg.SearchInMessengers && !asrg.SearchInWeb)
+            if (!advancedSearchRequest.SearchInFiles && !advancedSearchRequest.SearchInMail && !advancedSearchRequest.SearchInMessengers && !advancedSearchRequest.SearchInWeb)
             {
                 availableSearchAreas.BlinkAreas();
                 return;
             }
 
-            _mainWindow.ExecuteSearch(asrg, null);
+            _mainWindow.ExecuteSearch(advancedSearchRequest, null);
         }
 
         private void CanExecuteSearchCommand(object sender, CanExecuteRoutedEventArgs e)
@@ -264,17 +264,17 @@ namespace NorleZo.SecureTower.SearchClient
                 return;
             }
 
-            bool isFlag = false;
+            bool isOtherItemChecked = false;
             foreach (MenuItem item in menu.Items)
             {
                 if (item != menuItem && item.IsChecked)
                 {
-                    isFlag = true;
+                    isOtherItemChecked = true;
                     break;
                 }
             }
 
-            if (!isFlag)
+            if (!isOtherItemChecked)
             {
                 menuItem.IsChecked = true;
             }

@@ -45,26 +45,26 @@ namespace NorleZo.SecureTower.SearchClient
             else action();
         }
 
-        private void Label_MouseDown(object sender, MouseButtonEventArgs e)
+        private void searchLabel_MouseDown(object sender, MouseButtonEventArgs e)
         {
             _mainWindow.OpenSearch(true);
             // Marks the click handled so MouseDown stops bubbling to parent elements.
             e.Handled = true;
         }
 
-        private void Label_MouseDown_1(object sender, MouseButtonEventArgs e)
+        private void advancedSearchLabel_MouseDown(object sender, MouseButtonEventArgs e)
         {
             _mainWindow.OpenAdvancedSearch(true);
             e.Handled = true;
         }
 
-        private void Label_MouseDown_2(object sender, MouseButtonEventArgs e)
+        private void viewUserActivityLabel_MouseDown(object sender, MouseButtonEventArgs e)
         {
             _mainWindow.OpenUserActivityPage(true);
             e.Handled = true;
         }
 
-        private void Label_MouseDown_3(object sender, MouseButtonEventArgs e)
+        private void manageSecurityCenterLabel_MouseDown(object sender, MouseButtonEventArgs e)
         {
             _mainWindow.OpenManageSecurityCenterPage(true);
             e.Handled = true;
