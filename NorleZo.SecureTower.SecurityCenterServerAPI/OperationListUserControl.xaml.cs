@@ -442,11 +442,11 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
 				if (oldSearchRuleBase is SearchRuleGroup)
 				{
 					// Recurses only into groups; a rule has no children to merge.
-					SearchRuleTreeListViewItem foundedSearchRuleTreeListViewItem =
+					SearchRuleTreeListViewItem foundSearchRuleTreeListViewItem =
 						searchRuleTreeListViewItem.Items.Cast<SearchRuleTreeListViewItem>()
 							.First(n => ((SearchRuleBase)n.Tag).ID == oldSearchRuleBase.ID);
 
-					UpdateRulesTreeListViewItems((SearchRuleGroup)oldSearchRuleBase, (SearchRuleGroup)newSearchRuleBase, foundedSearchRuleTreeListViewItem);
+					UpdateRulesTreeListViewItems((SearchRuleGroup)oldSearchRuleBase, (SearchRuleGroup)newSearchRuleBase, foundSearchRuleTreeListViewItem);
 				}
 			}
 

@@ -117,15 +117,15 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         // All these words
         if(SelectedConditionType == ConditionType.AllTheseWords)
         {
-          string[] t = Text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-          List<IRequestRestrictionOperationDocumentTextSearch> hl = new List<IRequestRestrictionOperationDocumentTextSearch>(t.Length);
-          foreach (var s in t)
+          string[] words = Text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+          List<IRequestRestrictionOperationDocumentTextSearch> wordRestrictions = new List<IRequestRestrictionOperationDocumentTextSearch>(words.Length);
+          foreach (var word in words)
           {
-            IRequestRestrictionOperationDocumentTextSearch ft = RequestRestrictionsProcessor.Create_DocumentTextSearch_RequestRestriction();
-            ft.Text = s;
-            hl.Add(ft);
+            IRequestRestrictionOperationDocumentTextSearch wordRestriction = RequestRestrictionsProcessor.Create_DocumentTextSearch_RequestRestriction();
+            wordRestriction.Text = word;
+            wordRestrictions.Add(wordRestriction);
           }
-          requestRestriction = RequestRestrictionsProcessor.CombineRestrictions(hl.ToArray(), RequestRestrictionType.And);
+          requestRestriction = RequestRestrictionsProcessor.CombineRestrictions(wordRestrictions.ToArray(), RequestRestrictionType.And);
         }
 
         // This exact wording or phrase
@@ -138,34 +138,34 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
         // Any of these words
         if (SelectedConditionType == ConditionType.AnyOfTheseWords)
         {
-          string[] t = Text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-          List<IRequestRestrictionOperationDocumentTextSearch> hl = new List<IRequestRestrictionOperationDocumentTextSearch>(t.Length);
-          foreach (var s in t)
+          string[] words = Text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+          List<IRequestRestrictionOperationDocumentTextSearch> wordRestrictions = new List<IRequestRestrictionOperationDocumentTextSearch>(words.Length);
+          foreach (var word in words)
           {
-            IRequestRestrictionOperationDocumentTextSearch ft = RequestRestrictionsProcessor.Create_DocumentTextSearch_RequestRestriction();
-            ft.Text = s;
-            hl.Add(ft);
+            IRequestRestrictionOperationDocumentTextSearch wordRestriction = RequestRestrictionsProcessor.Create_DocumentTextSearch_RequestRestriction();
+            wordRestriction.Text = word;
+            wordRestrictions.Add(wordRestriction);
           }
-          requestRestriction = RequestRestrictionsProcessor.CombineRestrictions(hl.ToArray(), RequestRestrictionType.Or);
+          requestRestriction = RequestRestrictionsProcessor.CombineRestrictions(wordRestrictions.ToArray(), RequestRestrictionType.Or);
         }
 
         // None of these words
         if (SelectedConditionType == ConditionType.NoneOfTheseWords)
         {
-          string[] t = Text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-          List<IRequestRestrictionOperationDocumentTextSearch> hl = new List<IRequestRestrictionOperationDocumentTextSearch>(t.Length);
-          if (t.Length > 0)
+          string[] words = Text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+          List<IRequestRestrictionOperationDocumentTextSearch> wordRestrictions = new List<IRequestRestrictionOperationDocumentTextSearch>(words.Length);
+          if (words.Length > 0)
           {
-            foreach (var s in t)
+            foreach (var word in words)
             {
-              IRequestRestrictionOperationDocumentTextSearch ft = RequestRestrictionsProcessor.Create_DocumentTextSearch_RequestRestriction();
-              ft.Text = s;
-              hl.Add(ft);
+              IRequestRestrictionOperationDocumentTextSearch wordRestriction = RequestRestrictionsProcessor.Create_DocumentTextSearch_RequestRestriction();
+              wordRestriction.Text = word;
+              wordRestrictions.Add(wordRestriction);
             }
-            requestRestriction = RequestRestrictionsProcessor.CombineRestrictions(hl.ToArray(), RequestRestrictionType.Or);
-            IRequestRestrictionUnary rr = RequestRestrictionsProcessor.Create_NOT_RequestRestriction();
-            rr.Operand1 = requestRestriction;
-            requestRestriction = rr;
+            requestRestriction = RequestRestrictionsProcessor.CombineRestrictions(wordRestrictions.ToArray(), RequestRestrictionType.Or);
+            IRequestRestrictionUnary notRestriction = RequestRestrictionsProcessor.Create_NOT_RequestRestriction();
+            notRestriction.Operand1 = requestRestriction;
+            requestRestriction = notRestriction;
           }
         }
       }
