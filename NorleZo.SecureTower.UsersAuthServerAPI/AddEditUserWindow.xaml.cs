@@ -196,13 +196,13 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
 
             // Leases are copied rather than shared, so edits and deletions made here reach the
             // user only when SetUserData runs.
-            foreach (var v in user.IPAddressLeases.AddressLeases)
+            foreach (var lease in user.IPAddressLeases.AddressLeases)
             {
                 var ipAddressLease = new IPAddressLease
                 {
-                    FromDate = v.FromDate,
-                    ToDate = v.ToDate,
-                    IPAddress = v.IPAddress
+                    FromDate = lease.FromDate,
+                    ToDate = lease.ToDate,
+                    IPAddress = lease.IPAddress
                 };
                 _ipAddressLeases.Add(ipAddressLease);
             }
@@ -270,13 +270,13 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
             // The user's leases are replaced by fresh copies, so later edits in this dialog never
             // touch the objects stored on the user.
             user.IPAddressLeases.AddressLeases.Clear();
-            foreach (var v in _ipAddressLeases.AddressLeases)
+            foreach (var lease in _ipAddressLeases.AddressLeases)
             {
                 var ipAddressLease = new IPAddressLease
                 {
-                    FromDate = v.FromDate,
-                    ToDate = v.ToDate,
-                    IPAddress = v.IPAddress
+                    FromDate = lease.FromDate,
+                    ToDate = lease.ToDate,
+                    IPAddress = lease.IPAddress
                 };
                 user.IPAddressLeases.AddressLeases.Add(ipAddressLease);
             }
@@ -343,12 +343,12 @@ namespace NorleZo.SecureTower.UsersAuthServerAPI
                 return;
             // Groups are matched by ID. A group already in the list is only selected again, so no
             // duplicates are added.
-            var tmp = from userGroup in Groups
-                      where userGroup.Group.ID == selectedGroup.Group.ID
-                      select userGroup;
-            if (tmp.Count() > 0)
+            var sameGroups = from userGroup in Groups
+                             where userGroup.Group.ID == selectedGroup.Group.ID
+                             select userGroup;
+            if (sameGroups.Count() > 0)
             {
-                groupsListBox.SelectedItem = tmp.First();
+                groupsListBox.SelectedItem = sameGroups.First();
                 return;
             }
             Groups.Add(selectedGroup);
