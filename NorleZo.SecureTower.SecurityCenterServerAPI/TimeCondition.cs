@@ -169,7 +169,7 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                         IRequestRestrictionOperationTimeRangeSearch requestRestriction_Intercept = RequestRestrictionsProcessor.Create_TimeRangeSearch_RequestRestriction();
                         requestRestriction_Intercept.StartValue = parameter1;
                         requestRestriction_Intercept.EndValue = parameter2;
-                        (requestRestriction_Intercept as IRequestRestrictionOperation).FieldName = "intercept_time";
+                        requestRestriction_Intercept.FieldName = "intercept_time";
 
                         // The second branch matches an item that began before the range ended and
                         // ended after it started. This catches items that span the range without a
@@ -177,12 +177,12 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                         IRequestRestrictionOperationTimeRangeSearch requestRestriction_Begin = RequestRestrictionsProcessor.Create_TimeRangeSearch_RequestRestriction();
                         requestRestriction_Begin.StartValue = null;
                         requestRestriction_Begin.EndValue = parameter2;
-                        (requestRestriction_Begin as IRequestRestrictionOperation).FieldName = "begin_time";
+                        requestRestriction_Begin.FieldName = "begin_time";
 
                         IRequestRestrictionOperationTimeRangeSearch requestRestriction_End = RequestRestrictionsProcessor.Create_TimeRangeSearch_RequestRestriction();
                         requestRestriction_End.StartValue = parameter1;
                         requestRestriction_End.EndValue = null;
-                        (requestRestriction_End as IRequestRestrictionOperation).FieldName = "end_time";
+                        requestRestriction_End.FieldName = "end_time";
 
                         IRequestRestrictionBinary requestRestriction_AND = RequestRestrictionsProcessor.Create_AND_RequestRestriction();
                         requestRestriction_AND.Operand1 = requestRestriction_Begin;
@@ -208,17 +208,17 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI
                         IRequestRestrictionOperationTimeRangeSearch requestRestriction_Intercept = RequestRestrictionsProcessor.Create_TimeRangeSearch_RequestRestriction();
                         requestRestriction_Intercept.StartValue = parameter1;
                         requestRestriction_Intercept.EndValue = parameter2;
-                        (requestRestriction_Intercept as IRequestRestrictionOperation).FieldName = "intercept_time";
+                        requestRestriction_Intercept.FieldName = "intercept_time";
 
                         IRequestRestrictionOperationTimeRangeSearch requestRestriction_Begin = RequestRestrictionsProcessor.Create_TimeRangeSearch_RequestRestriction();
                         requestRestriction_Begin.StartValue = null;
                         requestRestriction_Begin.EndValue = parameter2;
-                        (requestRestriction_Begin as IRequestRestrictionOperation).FieldName = "begin_time";
+                        requestRestriction_Begin.FieldName = "begin_time";
 
                         IRequestRestrictionOperationTimeRangeSearch requestRestriction_End = RequestRestrictionsProcessor.Create_TimeRangeSearch_RequestRestriction();
                         requestRestriction_End.StartValue = parameter1;
                         requestRestriction_End.EndValue = null;
-                        (requestRestriction_End as IRequestRestrictionOperation).FieldName = "end_time";
+                        requestRestriction_End.FieldName = "end_time";
 
                         IRequestRestrictionBinary requestRestriction_AND = RequestRestrictionsProcessor.Create_AND_RequestRestriction();
                         requestRestriction_AND.Operand1 = requestRestriction_Begin;
