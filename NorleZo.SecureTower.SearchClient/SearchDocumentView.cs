@@ -260,7 +260,7 @@ namespace NorleZo.SecureTower.SearchClient
 
 					// Only excerpts with highlight markup are shown. Anything else becomes empty,
 					// and IsSynopsisAvailable then collapses the area.
-					if ( _synopsis.Contains( "<fg_highlight>" ) )
+					if ( _synopsis.Contains( ProjectCommonInformation.SynopsisHighlightBegin ) )
 					{
 						// Runs of newlines with whitespace between them become a single CRLF, and
 						// trailing newlines are dropped, so the line count below counts real text
@@ -303,7 +303,7 @@ namespace NorleZo.SecureTower.SearchClient
 		{
 			get
 			{
-				return ( Synopsis != String.Empty && Synopsis.Contains( "<fg_highlight>" ) ) ? Visibility.Visible : Visibility.Collapsed;
+				return ( Synopsis != String.Empty && Synopsis.Contains( ProjectCommonInformation.SynopsisHighlightBegin ) ) ? Visibility.Visible : Visibility.Collapsed;
 			}
 		}
 
