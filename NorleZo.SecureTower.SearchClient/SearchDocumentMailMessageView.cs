@@ -109,7 +109,7 @@ namespace NorleZo.SecureTower.SearchClient
 			{
 				// A message from the SMTP protocol gets the sent icon; every other protocol, or
 				// none, gets the received icon.
-				if (string.Compare(FromProtocol, "SMTP", true) == 0)
+				if (string.Compare(FromProtocol, AvailableProtocols.SMTPProtocolName, true) == 0)
 				{
 					return new BitmapImage(Images.Image32_MailSent);
 				}

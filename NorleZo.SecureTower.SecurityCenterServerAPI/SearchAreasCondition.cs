@@ -78,25 +78,25 @@ namespace NorleZo.SecureTower.SecurityCenterServerAPI {
                 if (IsMailAreaChecked) {
                     IRequestRestrictionOperationTextSearch requestRestriction_TextSearch = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
                     requestRestriction_TextSearch.FieldName = "ProtocolName";
-                    requestRestriction_TextSearch.Strings = new List<string> { "SMTP", "POP3", "IMAP" };
+                    requestRestriction_TextSearch.Strings = new List<string> { AvailableProtocols.SMTPProtocolName, AvailableProtocols.POP3ProtocolName, AvailableProtocols.IMAPProtocolName };
                     restrictions.Add(requestRestriction_TextSearch);
                 }
                 if (IsMessengersAreaChecked) {
                     IRequestRestrictionOperationTextSearch requestRestriction_TextSearch = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
                     requestRestriction_TextSearch.FieldName = "ProtocolName";
-                    requestRestriction_TextSearch.Strings = new List<string> { "OSCAR", "MSN", "Skype" };
+                    requestRestriction_TextSearch.Strings = new List<string> { AvailableProtocols.OSCARProtocolName, AvailableProtocols.MSNProtocolName, AvailableProtocols.SkypeProtocolName };
                     restrictions.Add(requestRestriction_TextSearch);
                 }
                 if (IsWebAreaChecked) {
                     IRequestRestrictionOperationTextSearch requestRestriction_TextSearch = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
                     requestRestriction_TextSearch.FieldName = "ProtocolName";
-                    requestRestriction_TextSearch.Strings = new List<string> { "HTTP" };
+                    requestRestriction_TextSearch.Strings = new List<string> { AvailableProtocols.HTTPProtocolName };
                     restrictions.Add(requestRestriction_TextSearch);
                 }
                 if (IsFilesAreaChecked) {
                     IRequestRestrictionOperationTextSearch requestRestriction_TextSearch = RequestRestrictionsProcessor.Create_TextSearch_RequestRestriction();
                     requestRestriction_TextSearch.FieldName = "ProtocolName";
-                    requestRestriction_TextSearch.Strings = new List<string> { "FTP" };
+                    requestRestriction_TextSearch.Strings = new List<string> { AvailableProtocols.FTPProtocolName };
                     restrictions.Add(requestRestriction_TextSearch);
                     
                     // The files area adds a second restriction on top_document = "no". Because
